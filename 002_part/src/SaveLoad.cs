@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no data or behaviour.
+/// </summary>
+public class SaveLoad : MonoBehaviour {
+}
