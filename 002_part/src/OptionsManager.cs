@@ -22,7 +22,7 @@ public class OptionsManager : MonoBehaviour
 		OptionsManager.optionsPanel = this.optionsPanelObject;
 		if (File.Exists(Application.persistentDataPath + "/options.dat"))
 		{
-			Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
+			System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
 			BinaryFormatter binaryFormatter = new BinaryFormatter();
 			// A file naming any type other than OptionsData makes the binder throw
 			// SerializationException, which is not caught here.
@@ -282,7 +282,7 @@ public class OptionsManager : MonoBehaviour
 
 	public void SaveOptions()
 	{
-		Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
+		System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
 		FileStream fileStream = File.Create(Application.persistentDataPath + "/options.dat");
 		OptionsManager.OptionsData optionsData = new OptionsManager.OptionsData();

@@ -327,7 +327,7 @@ public partial class UIFunctions : MonoBehaviour
                         obj4.transform.rotation = Quaternion.Slerp(obj4.transform.rotation, Quaternion.Euler(0f, playerObjectToModify.transform.eulerAngles.y, 0f), 1f);
                         Projectile_DepthCharge charge2 = obj4.GetComponent<Projectile_DepthCharge>();
                         charge2.dcExplodeDepth = vector3.x;
-                        this.autoNextTimer = 1f;
+                        autoNextTimer = 1f;
                         if (GameDataManager.followIJN)
                         {
                             ManualCameraZoom.distance = 6f;
@@ -392,7 +392,7 @@ public partial class UIFunctions : MonoBehaviour
                         this.aircraftmanager.currentAirStrikeAircraft = obj6.GetComponent<Aircraft>();
                         this.aircraftmanager.currentAirStrikeAircraft.takeoffVessel = playerVessel;
                         this.AircraftCamera(obj6.transform, true, this.aircraftmanager.currentAirStrikeAircraft.startcameradist, 14f);
-                        this.autoNextTimer = 4f;
+                        autoNextTimer = 4f;
                     }
                     break;
 
@@ -450,7 +450,7 @@ public partial class UIFunctions : MonoBehaviour
                         Aircraft component = GameDataManager.currentProjectile.GetComponent<Aircraft>();
                         this.aircraftmanager.currentAirStrikeAircraft = prefab.GetComponent<Aircraft>();
                         this.AircraftCamera(prefab.transform, true, this.aircraftmanager.currentAirStrikeAircraft.startcameradist, 14f);
-                        this.autoNextTimer = 4f;
+                        autoNextTimer = 4f;
                     }
                     break;
 
@@ -483,7 +483,7 @@ public partial class UIFunctions : MonoBehaviour
                     playerVessel.lastActionTaken++;
                     GameDataManager.ActionDone = true;
                     GameDataManager.PlayersTurn = false;
-                    this.autoNextTimer = 1f;
+                    autoNextTimer = 1f;
                     break;
 
                 case 16:
@@ -521,7 +521,7 @@ public partial class UIFunctions : MonoBehaviour
                         playerVessel.airwingsource.airStrikesAvailable[playerVessel.airwingsource.currentWing] = playerVessel.airwingsource.wingSize;
                         playerVessel.lastActionTaken = 13;
                         playerVessel.capableactions[13] = true;
-                        this.autoNextTimer = 1f;
+                        autoNextTimer = 1f;
                     }
                     break;
 
@@ -553,7 +553,7 @@ public partial class UIFunctions : MonoBehaviour
                     playerVessel.lastActionTaken = 15;
                     GameDataManager.ActionDone = true;
                     GameDataManager.PlayersTurn = false;
-                    this.autoNextTimer = 1f;
+                    autoNextTimer = 1f;
                     break;
 
                 // Case 18 cancels the wing being prepared on deck. It returns to the hangar with
@@ -572,7 +572,7 @@ public partial class UIFunctions : MonoBehaviour
                     playerVessel.lastActionTaken = 15;
                     GameDataManager.ActionDone = true;
                     GameDataManager.PlayersTurn = false;
-                    this.autoNextTimer = 1f;
+                    autoNextTimer = 1f;
                     break;
 
                 // Case 20 rises one depth step. Depth 0 is the surface, where the wake and bow
@@ -719,7 +719,7 @@ public partial class UIFunctions : MonoBehaviour
                     {
                         this.skyobjectcenterer.ForceSkyboxPosition(playerVessel.transform);
                     }
-                    this.autoNextTimer = 1f;
+                    autoNextTimer = 1f;
                     break;
 
                 case 22:
@@ -743,7 +743,7 @@ public partial class UIFunctions : MonoBehaviour
                     GameDataManager.playersunk++;
                     GameDataManager.ActionDone = true;
                     GameDataManager.PlayersTurn = false;
-                    this.autoNextTimer = 1f;
+                    autoNextTimer = 1f;
                     break;
 
                 case 19:
@@ -767,7 +767,7 @@ public partial class UIFunctions : MonoBehaviour
                     break;
             }
         }
-        this.playerHUDUp = false;
+        playerHUDUp = false;
         this.keybindmanager.enabled = false;
         // The range given to every vessel is cleared with -1, so ranges are announced again next
         // turn.

@@ -5,21 +5,7 @@ using UnityEngine;
 public partial class UIFunctions : MonoBehaviour
 {
 
-    public LevelLoadManager levelloadmanager;
-    public CombatAI combatai;
 
-    public SpriteText ElevationDisplay;
-    public SpriteText[] HeadingDisplay;
-    public UISlider HeadingSlider;
-    public UISlider RudderSlider;
-    public UISlider ElevationSliderAircraft;
-    public UISlider HeadingSliderAircraft;
-    /// <summary>
-    /// 1 asks for one manual torpedo, and 100 is the automatic mode set for AI ships.
-    /// CheckWeaponOnTarget resets it to 0.
-    /// </summary>
-    public int    fireTorpedoes;
-    public SpriteText USNactionTextlocal;
     public GameObject        MainCamera;        // Self explanatory
     public GameObject[] bearinglabels;   // Label containing heading indicator
     public GameObject        distanceMarker;    // 3d cube object marker that shows the closest range of the ordinance
@@ -34,9 +20,7 @@ public partial class UIFunctions : MonoBehaviour
     public Vector2           elevationLimits;   // If the gun's current elevation is out of bounds, then reset it to the nearest limit
     public GameObject       elevationError;    // Pops up a sprite that tells the player that their elevation is out of those limits
     public static bool    autoHold;            // Checks if the ship should push to the turnBuffer
-    public SpriteText torpOnTargetDisplay;
 
-    public int[] gunfiringpattern;
 
     /// <summary>
     /// Uses shipSpeed.z as speed. Returns 0 when the navy has no vessels or none with positive

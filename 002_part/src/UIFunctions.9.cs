@@ -3,49 +3,17 @@ using System.Collections;
 
 public partial class UIFunctions : MonoBehaviour
 {
-	public LevelLoadManager levelloadmanager;
-	public AircraftManager aircraftmanager;
-	public Database database;
-	public CombatAI combatai;
-	public SkyObjectCenterer skyobjectcenterer;
 	
-	public UIPanel HUD;
-	public UIPanel EnemyActionDisplay;
-	public SpriteText TorpedoRangeDisplay;
-	public SpriteText enemyactionText;
-	public SpriteText sonarReadout;
-	public GameObject sonarReadoutBackground;
 	
-	public GameObject MainCamera;
 	
-	public UIStateToggleBtn followIJNButton;
-	public GameObject distanceMarker;
 	
-	public Transform directionFinder;
 	
-	public UIStateToggleBtn binoculars;
-	public UIStateToggleBtn zoomToggle;
-	public GameObject binocularMask;
-	public GameObject periscopeMask;
-	public Transform cameraMount;
 	
-	public PackedSprite bearingMarker;
-	public GameObject tapeBearingGameObject;
-	public Material tapeBearing;
-	public Material tapeBearingSolution;
-	public Transform telegraphMarker;
 	
-	public SpriteText torpRange;
 	
-	public GameObject asw_marker;
-	public GameObject sonar_marker;
 	
-	public AudioSource sonarPing;
 	
-	public Transform weatherholder;
 	
-	public static Projectile cameraFollowingTorpedo;
-	public int[] gunfiringpattern;
 	
 	void ClearAllTorps(bool playernavy)
 	{

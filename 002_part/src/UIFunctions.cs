@@ -66,6 +66,10 @@ public partial class UIFunctions : MonoBehaviour {
     public GameObject allies_SquidArray;
     public GameObject axis_DepthChargeArray;
     public int torpedoType = 0;
+    /// <summary>
+    /// 1 asks for one manual torpedo, and 100 is the automatic mode set for AI ships.
+    /// CheckWeaponOnTarget resets it to 0.
+    /// </summary>
     public int fireTorpedoes = 0;
     public GameObject torpedoLine;
     public static string USNactionText;
@@ -78,7 +82,6 @@ public partial class UIFunctions : MonoBehaviour {
     GameObject IJN;
     public GameObject GUICamera;
     public GameObject HUDCamera;
-    public GameObject MainCamera;
     bool rotateShip;
     Quaternion weaponRotation;
     public UIStateToggleBtn shotHistoryButton;
@@ -89,8 +92,6 @@ public partial class UIFunctions : MonoBehaviour {
     public GameObject splashHistoryData;
     public SpriteText[] historyReadout;
     public SpriteText[] splashReadout;
-    public GameObject[] bearinglabels;
-    public GameObject distanceMarker;
     public GameObject pacificmap;
     public bool gameloaded = false;
     public bool enemyactionbaron;
@@ -120,7 +121,6 @@ public partial class UIFunctions : MonoBehaviour {
     public AudioClip[] musicScores;
     public int[] actionorder;
     public SpriteText shipname;
-    public SpriteText shipclass;
     public SpriteText shipguns;
     public SpriteText renownDisplay2;
     public SpriteText startOptionsDesc;
@@ -139,7 +139,6 @@ public partial class UIFunctions : MonoBehaviour {
     public GameObject elevationFineTuneDisplay;
     public GameObject torpedoFineTuneDisplay;
     public GameObject torpedoRangeFineTuneDisplay;
-    public Transform directionFinder;
 
     public bool ijnFinished;
     public bool warwon;
@@ -154,7 +153,6 @@ public partial class UIFunctions : MonoBehaviour {
     public UIPanel airstrikepanel;
     public UIPanel aircraftpanel;
     public UIPanel specialpanel;
-    public UIStateToggleBtn binoculars;
     public UIStateToggleBtn zoomToggle;
     public GameObject binocularMask;
     public GameObject periscopeMask;
@@ -169,8 +167,6 @@ public partial class UIFunctions : MonoBehaviour {
     public GameObject tapeBearingSlider;
     public GameObject tapeTorpRangeSlider;
     public Material tapeBearing;
-    public Material tapeRange;
-    public Material tapeBearingSolution;
     public Material tapeBearingSolution2;
     public Transform telegraphMarker;
     public UIButton grabBox;
@@ -189,8 +185,6 @@ public partial class UIFunctions : MonoBehaviour {
     public SpriteText playerTonsType;
     public SpriteText enemyTonsType;
     public SpriteText earnedText;
-    public Vector2 elevationLimits;
-    public GameObject elevationError;
     public SpriteText torpRange;
     public GameObject asw_marker;
     public GameObject sonar_marker;
@@ -199,7 +193,6 @@ public partial class UIFunctions : MonoBehaviour {
     public AudioSource sonarPing;
     public Transform weatherholder;
     public static float autoNextTimer;
-    public static bool autoHold = false;
     public SpriteText targetInfo;
     public SpriteText highlightdata;
     public Vessel currentTarget;

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The campaign's ship information panel.
+/// </summary>
+public class DynamicCampaignShipInfo : MonoBehaviour
+{
+	public Material infoBackgroundMaterial;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class WaveClock : MonoBehaviour
+{
+	public void Start()
+	{
+	}
+}

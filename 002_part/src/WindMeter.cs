@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class WindMeter : MonoBehaviour
+{
+	public void Start()
+	{
+	}
+}
