@@ -40,5 +40,6 @@ public class LevelLoadManager : MonoBehaviour
 
 	public void SetCetoOceanDetail(int level)
 	{
+		cetoOceanDetailLevel = level;
 	}
 }

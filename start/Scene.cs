@@ -1,0 +1,177 @@
+// The engine's part of the game's one scene: it makes the objects the scene held, as Unity would after
+// loading it. One object tagged UIFunctionsObject carries UIFunctions and the managers; every scene reference
+// a public field names gets a blank placeholder named after the field (art is not rebuilt); scene.txt holds
+// the inspector values, the array lengths, the menu panels and the Resources assets.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scene
+{
+    static readonly Type[] managers =
+    {
+        typeof(UIFunctions), typeof(GameDataManager), typeof(LevelLoadManager), typeof(OptionsManager), typeof(KeyBindManager),
+        typeof(UIPanelManager), typeof(AircraftManager), typeof(DynamicCampaign), typeof(DynamicCampaignData), typeof(MissionManager),
+        typeof(Database), typeof(CombatAI), typeof(DynamicCampaignShipInfo), typeof(SkyObjectCenterer), typeof(TacticalMap),
+    };
+
+    static GameObject main;
+    static Dictionary<string, string> values;
+    static readonly Dictionary<string, object> made = new Dictionary<string, object>();
+    static readonly Queue<(Component, Transform)> toFill = new Queue<(Component, Transform)>();
+
+    public static string DataFile = Path.Combine(AppContext.BaseDirectory, "scene.txt");
+
+    // Builds the scene afresh and returns the UIFunctions object; its scripts wake now and start on the first frame.
+    public static GameObject Build()
+    {
+        EngineLoop.Clear();
+        made.Clear();
+        values = new Dictionary<string, string>();
+        var lines = File.ReadAllLines(DataFile).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).ToList();
+        foreach (string l in lines.Where(l => l.Contains(" = ")))
+            values[l.Substring(0, l.IndexOf(" = "))] = l.Substring(l.IndexOf(" = ") + 3);
+
+        main = new GameObject("UIFunctionsObject") { tag = "UIFunctionsObject" };
+        main.SetActive(false);
+        foreach (Type t in managers) toFill.Enqueue((main.AddComponent(t), null));
+        UIPanel firstPanel = null;
+        foreach (string l in lines.Where(l => !l.Contains(" = ") && !l.StartsWith("in ")))
+        {
+            string[] w = l.Split(' ', 3);
+            if (w[0] == "panel")
+            {
+                var panel = new GameObject(l.Substring(6)).AddComponent<UIPanel>();
+                panel.gameObject.SetActive(firstPanel == null);
+                firstPanel = firstPanel ?? panel;
+                made["panel"] = panel.transform;
+            }
+            else if (w[0] == "button")
+            {
+                var button = new GameObject(w[1]).AddComponent<UIButton>();
+                button.Text = w[2];
+                button.transform.parent = (Transform)made["panel"];
+            }
+            else if (w[0] == "resource")
+            {
+                Type t = FindType(w[2].Split(' ')[0]);
+                Texture texture = t == typeof(Texture) ? new Texture { name = w[1] } : null;
+                GameObject asset = texture == null ? new GameObject(w[1].Substring(w[1].LastIndexOf('/') + 1)) : null;
+                foreach (string c in w[2].Split(' ').Where(c => texture == null && c != "GameObject"))
+                    toFill.Enqueue((asset.AddComponent(FindType(c)), asset.transform));
+                EngineLoop.AddResource(w[1], (UnityEngine.Object)texture ?? asset);
+            }
+            else if (w[0] == "add")
+            {
+                GameObject on = Placeholder(typeof(GameObject), w[1], null) as GameObject;
+                toFill.Enqueue((on.AddComponent(FindType(w[2])), on.transform));
+            }
+        }
+        while (toFill.Count > 0)
+        {
+            var (c, parent) = toFill.Dequeue();
+            Fill(c, parent);
+        }
+        foreach (string l in lines.Where(l => l.StartsWith("in ")))
+        {
+            Transform panel = ((GameObject)Shared(l.Substring(3, l.IndexOf(':') - 3), typeof(GameObject))).transform;
+            foreach (string n in l.Substring(l.IndexOf(':') + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                ((GameObject)Shared(n, typeof(GameObject))).transform.parent = panel;
+        }
+        main.GetComponent<UIPanelManager>().CurrentPanel = firstPanel;
+        main.SetActive(true);
+        return main;
+    }
+
+    static Type FindType(string name)
+    {
+        return typeof(UIFunctions).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType("UnityEngine." + name)
+               ?? typeof(UIPanel).Assembly.GetType(name) ?? throw new ArgumentException("no type " + name);
+    }
+
+    // What Unity's loading gives a script's public fields: the inspector's values, its references, empty arrays and strings.
+    static void Fill(Component c, Transform parent)
+    {
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (f.DeclaringType.Assembly != typeof(UIFunctions).Assembly) continue;
+            string key = f.DeclaringType.Name + "." + f.Name;
+            Type t = f.FieldType;
+            if (values.TryGetValue(key, out string v))
+                f.SetValue(c, v.StartsWith("@") ? Shared(v.Substring(1), t) : v == "new" ? Placeholder(t, f.Name, parent) : Parse(v, t, f.Name, parent));
+            else if (f.GetValue(c) is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(t.GetElementType()))
+            {
+                for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Placeholder(t.GetElementType(), f.Name + i, parent), i);
+            }
+            else if (f.GetValue(c) != null) continue;
+            else if (t == typeof(string)) f.SetValue(c, "");
+            else if (t.IsArray) f.SetValue(c, Array.CreateInstance(t.GetElementType(), 0));
+            else if (managers.Contains(t)) f.SetValue(c, main.GetComponent(t));
+            else if (t.IsSubclassOf(typeof(UnityEngine.Object)) && t.Assembly != typeof(UIFunctions).Assembly) f.SetValue(c, Placeholder(t, f.Name, parent));
+        }
+    }
+
+    // The object the scene holds under that name, seen as a t (a component is added where the object lacks it).
+    static object Shared(string name, Type t)
+    {
+        if (!made.TryGetValue(name, out object o)) o = Placeholder(t, name, null);
+        if (t.IsInstanceOfType(o)) return o;
+        GameObject go = o as GameObject ?? ((Component)o).gameObject;
+        return t == typeof(GameObject) ? go : t == typeof(Transform) ? go.transform : go.GetComponent(t) ?? go.AddComponent(t);
+    }
+
+    static object Placeholder(Type t, string name, Transform parent)
+    {
+        if (parent == null && made.ContainsKey(name) && (made[name] is GameObject || made[name] is Component || t.IsInstanceOfType(made[name])))
+            return Shared(name, t);
+        object o;
+        if (t == typeof(GameObject) || t.IsSubclassOf(typeof(Component)))
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent;
+            Component c = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform : go.AddComponent(t);
+            if (c is UIPanel) go.SetActive(false);
+            if (c != null && t.Assembly == typeof(UIFunctions).Assembly) toFill.Enqueue((c, parent));
+            o = (object)c ?? go;
+        }
+        else o = Activator.CreateInstance(t);
+        if (o is UnityEngine.Object u) u.name = name;
+        if (parent == null) made[name] = o;
+        return o;
+    }
+
+    static object Parse(string v, Type t, string name, Transform parent)
+    {
+        if (t.IsArray)
+        {
+            Type e = t.GetElementType();
+            if (typeof(UnityEngine.Object).IsAssignableFrom(e))
+            {
+                Array refs = Array.CreateInstance(e, int.Parse(v.Trim('[', ']')));
+                for (int i = 0; i < refs.Length; i++) refs.SetValue(Placeholder(e, name + i, parent), i);
+                return refs;
+            }
+            string[] parts = v.Split(';');
+            Array a = Array.CreateInstance(e, parts.Length);
+            for (int i = 0; i < parts.Length; i++) a.SetValue(Parse(parts[i].Trim(), e, name, parent), i);
+            return a;
+        }
+        if (t == typeof(string)) return v;
+        if (t == typeof(SpriteText)) { var text = (SpriteText)Placeholder(t, name, parent); text.Text = v; return text; }
+        if (t == typeof(Color))
+        {
+            float[] p = v.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+            return new Color(p[0], p[1], p[2], p.Length > 3 ? p[3] : 1);
+        }
+        if (t == typeof(Vector2) || t == typeof(Vector3))
+        {
+            float[] p = v.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+            return t == typeof(Vector2) ? (object)new Vector2(p[0], p[1]) : new Vector3(p[0], p[1], p[2]);
+        }
+        return Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
+    }
+}

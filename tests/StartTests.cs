@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The jobs of the start and the main menu, through the scene the start builds.
+public class StartTests : IDisposable
+{
+    readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
+    readonly GameObject main;
+    readonly UIFunctions ui;
+    readonly OptionsManager options;
+
+    public StartTests()
+    {
+        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        main = Scene.Build();
+        ui = main.GetComponent<UIFunctions>();
+        options = main.GetComponent<OptionsManager>();
+    }
+
+    public void Dispose() { Directory.Delete(dataPath, true); }
+
+    void Click(string method) { Program.Run(main, "click", method); }
+
+    [Fact]
+    public void BootShowsTheMainMenuWithDefaultOptions()
+    {
+        EngineLoop.Frame(0.02f);
+        Assert.Equal(new[] { "CampaignSelect: Start New Campaign", "ChainSelect: Mission Chains", "BringInOptionsMenu: Options / Help", "QuitApp: Quit" }, Program.Show());
+        Assert.Equal(0.75f, GameDataManager.currentmusicvolume);
+        Assert.True(ui.music.isPlaying);
+        Assert.False(OptionsManager.optionsPanel.activeSelf);
+    }
+
+    [Fact]
+    public void AcceptedOptionsAreSavedAndLoadedByTheNextStart()
+    {
+        EngineLoop.Frame(0.02f);
+        Click("BringInOptionsMenu");
+        Assert.True(OptionsManager.optionsPanel.activeSelf);
+        options.musicSlider.Value = 0.3f;
+        Click("AdjustMusicVolume");
+        Assert.Equal(0.3f, ui.music.volume);
+        options.optionsButtons[7].SetToggleState(1);
+        Click("AcceptOptions");
+        Assert.True(File.Exists(Path.Combine(dataPath, "options.dat")));
+        Assert.Contains("CampaignSelect: Start New Campaign", Program.Show());
+
+        Scene.Build();
+        EngineLoop.Frame(0.02f);
+        Assert.Equal(0.3f, GameDataManager.currentmusicvolume);
+        Assert.True(GameDataManager.windOnShells);
+    }
+
+    [Fact]
+    public void CancelledOptionsKeepTheSavedValues()
+    {
+        EngineLoop.Frame(0.02f);
+        Click("BringInOptionsMenu");
+        options.musicSlider.Value = 0f;
+        Click("AdjustMusicVolume");
+        Assert.False(ui.music.isPlaying);
+        Click("CancelOptions");
+        Assert.Equal(0.75f, ui.music.volume);
+        Assert.True(ui.music.isPlaying);
+        Assert.False(OptionsManager.optionsPanel.activeSelf);
+    }
+
+    [Fact]
+    public void HelpPagesOpenAndCloseAndCreditsScroll()
+    {
+        EngineLoop.Frame(0.02f);
+        Click("BringInOptionsMenu");
+        Click("BringInHelp");
+        Assert.True(options.helpMenu.activeSelf);
+        Click("HelpGunnery");
+        Assert.Equal("help_gunnery(Clone)", options.currentHelp.name);
+        Assert.True(options.helpTemplate.activeSelf);
+        Click("CloseHelpTemplate");
+        EngineLoop.Frame(0.02f);
+        Assert.Null(GameObject.Find("help_gunnery(Clone)"));
+        Assert.True(options.helpMenu.activeSelf);
+
+        Click("HelpCredits");
+        Transform credits = options.currentHelp.GetComponent<CreditScroll>().creditObject;
+        EngineLoop.Run(1f);
+        Assert.InRange(credits.localPosition.y, 19f, 21f);
+        Click("CloseHelpTemplate");
+        Click("CloseHelp");
+        Assert.True(OptionsManager.optionsPanel.activeSelf);
+        Assert.False(options.helpMenu.activeSelf);
+    }
+
+    [Fact]
+    public void QuitEndsTheRunAndQuitCleansTheSharedMaterials()
+    {
+        EngineLoop.Frame(0.02f);
+        Assert.NotNull(ui.atlanticMap.GetTexture("_MainTex"));
+        ui.hudmaterial.color = Color.red;
+        Click("QuitApp");
+        Assert.True(EngineLoop.quitRequested);
+        EngineLoop.Quit();
+        Assert.Null(ui.atlanticMap.GetTexture("_MainTex"));
+        Assert.Equal(Color.white, ui.hudmaterial.color);
+    }
+
+    [Fact]
+    public void LinksOpenTheirAddresses()
+    {
+        var output = new StringWriter();
+        EngineLoop.log = output;
+        try { Click("OpenMelletorYouTube"); }
+        finally { EngineLoop.log = Console.Out; }
+        Assert.Contains("OpenURL: https://www.youtube.com/channel/EXAMPLE_CHANNEL_ID/", output.ToString());
+    }
+
+    [Fact]
+    public void HudSizeMovesTheScreenEdgesOutwardOnce()
+    {
+        EngineLoop.Frame(0.02f);
+        float offset = (1280f / 800f - 1.25f) * 180f;
+        Assert.Equal(-offset, options.leftScreenObjects[0].position.x, 3);
+        Assert.Equal(offset, options.rightScreenObjects[0].position.x, 3);
+        Click("AcceptOptions");
+        Assert.Equal(-offset, options.leftScreenObjects[0].position.x, 3);
+    }
+
+    [Fact]
+    public void KeysAreIgnoredOutsideABattle()
+    {
+        EngineLoop.Frame(0.02f);
+        Program.Run(main, "press", "Fine Tune");
+        Assert.Equal("<  >", ui.fineTuneText.Text);
+    }
+}
