@@ -20,6 +20,7 @@ public static class Scene
     };
 
     static GameObject main;
+    static Dictionary<FieldInfo, object> firstStatics;
     static Dictionary<string, string> values;
     static readonly Dictionary<string, object> made = new Dictionary<string, object>();
     static readonly Queue<(Component, Transform)> toFill = new Queue<(Component, Transform)>();
@@ -30,6 +31,12 @@ public static class Scene
     public static GameObject Build()
     {
         EngineLoop.Clear();
+        // A new scene starts as a new run does: the game's statics take their first values again.
+        if (firstStatics == null)
+            firstStatics = typeof(UIFunctions).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly).ToDictionary(f => f, f => Copy(f.GetValue(null)));
+        foreach (var first in firstStatics) first.Key.SetValue(null, Copy(first.Value));
         made.Clear();
         values = new Dictionary<string, string>();
         var lines = File.ReadAllLines(DataFile).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).ToList();
@@ -48,7 +55,7 @@ public static class Scene
                 var panel = new GameObject(l.Substring(6)).AddComponent<UIPanel>();
                 panel.gameObject.SetActive(firstPanel == null);
                 firstPanel = firstPanel ?? panel;
-                made["panel"] = panel.transform;
+                made["panel"] = made[panel.name] = panel.transform;
             }
             else if (w[0] == "button")
             {
@@ -86,6 +93,8 @@ public static class Scene
         main.SetActive(true);
         return main;
     }
+
+    static object Copy(object o) { return o is Array a ? a.Clone() : o; }
 
     static Type FindType(string name)
     {

@@ -127,10 +127,21 @@ public class StartTests : IDisposable
     }
 
     [Fact]
-    public void KeysAreIgnoredOutsideABattle()
+    public void KeysAreIgnoredOutsideABattleAndActOnceTheHudIsUp()
     {
         EngineLoop.Frame(0.02f);
         Program.Run(main, "press", "Fine Tune");
         Assert.Equal("<  >", ui.fineTuneText.Text);
+
+        var ship = new GameObject("ship");
+        ship.SetActive(false);
+        GameDataManager.playervesselsonlevel = new[] { ship.AddComponent<Vessel>() };
+        GameDataManager.HUDActive = true;
+        Program.Run(main, "press", "Fine Tune");
+        Assert.Equal("<>", ui.fineTuneText.Text);
+        Assert.Equal(-1140f, ui.factor);
+        Program.Run(main, "press", "Camera Mode");
+        Assert.Equal(1, ui.followIJNButton.StateNum);
+        Assert.False(GameDataManager.followIJN);
     }
 }
