@@ -43,6 +43,7 @@ public class StartTests : IDisposable
         Click("AdjustMusicVolume");
         Assert.Equal(0.3f, ui.music.volume);
         options.optionsButtons[7].SetToggleState(1);
+        options.cetoDetailLevel.SetToggleState(2);
         Click("AcceptOptions");
         Assert.True(File.Exists(Path.Combine(dataPath, "options.dat")));
         Assert.Contains("CampaignSelect: Start New Campaign", Program.Show());
@@ -51,6 +52,7 @@ public class StartTests : IDisposable
         EngineLoop.Frame(0.02f);
         Assert.Equal(0.3f, GameDataManager.currentmusicvolume);
         Assert.True(GameDataManager.windOnShells);
+        Assert.Equal(2f, main.GetComponent<LevelLoadManager>().cetoOceanDetailLevel);
     }
 
     [Fact]
