@@ -1,7 +1,8 @@
 // The engine's part of the game's one scene: it makes the objects the scene held, as Unity would after
 // loading it. One object tagged UIFunctionsObject carries UIFunctions and the managers; every scene reference
 // a public field names gets a blank placeholder named after the field (art is not rebuilt); scene.txt holds
-// the inspector values, the array lengths, the menu panels and the Resources assets.
+// the inspector values, the array lengths, the menu panels and the Resources assets. Ship prefabs are made
+// from the class table, StreamingAssets/database.txt.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -57,6 +58,12 @@ public static class Scene
                 firstPanel = firstPanel ?? panel;
                 made["panel"] = made[panel.name] = panel.transform;
             }
+            else if (w[0] == "screen")
+            {
+                var screen = (GameObject)Shared(l.Substring(7), typeof(GameObject));
+                screen.SetActive(false);
+                made["panel"] = screen.transform;
+            }
             else if (w[0] == "button")
             {
                 var button = new GameObject(w[1]).AddComponent<UIButton>();
@@ -78,6 +85,7 @@ public static class Scene
                 toFill.Enqueue((on.AddComponent(FindType(w[2])), on.transform));
             }
         }
+        ShipPrefabs();
         while (toFill.Count > 0)
         {
             var (c, parent) = toFill.Dequeue();
@@ -92,6 +100,115 @@ public static class Scene
         main.GetComponent<UIPanelManager>().CurrentPanel = firstPanel;
         main.SetActive(true);
         return main;
+    }
+
+    // A ship prefab is art: a placeholder per class of database.txt, with the scripts and parts that the
+    // ship scripts reach, its values from the class's row.
+    static void ShipPrefabs()
+    {
+        string[] header = null;
+        int navy = -1;
+        foreach (string line in File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "database.txt")).Select(l => l.Trim()))
+        {
+            if (line == "[rn]" || line == "[km]") { navy = line == "[rn]" ? 0 : 1; header = null; }
+            else if (navy < 0 || line.Length == 0 || line.StartsWith("#")) continue;
+            else if (header == null) header = line.Split('|');
+            else
+            {
+                var row = header.Zip(line.Split('|')).ToDictionary(p => p.First, p => p.Second);
+                EngineLoop.AddResource("ships/" + row["name"], Ship(row, navy));
+            }
+        }
+    }
+
+    static GameObject Ship(Dictionary<string, string> row, int navy)
+    {
+        var ship = new GameObject(row["name"]) { layer = 13 };
+        Transform t = ship.transform;
+        var vessel = ship.AddComponent<Vessel>();
+        var data = ship.AddComponent<ShipData>();
+        var damage = ship.AddComponent<DamageSystem>();
+        ship.AddComponent<AudioSource>();
+        var box = ship.AddComponent<BoxCollider>();
+        float length = float.Parse(row["length"], CultureInfo.InvariantCulture) / 300.52f, beam = float.Parse(row["beam"], CultureInfo.InvariantCulture) / 300.52f;
+        box.size = new Vector3(beam, 0.05f, length);
+        foreach (var cell in row)
+        {
+            FieldInfo f = typeof(ShipData).GetField(cell.Key);
+            if (f != null && f.FieldType != typeof(string[])) f.SetValue(data, Convert.ChangeType(cell.Value, f.FieldType, CultureInfo.InvariantCulture));
+        }
+        data.parentVessel = damage.parentVessel = vessel;
+        data.hasGuns = int.Parse(row["mainGunsNumber"]) > 0;
+        data.isAircraftCarrier = row["shipDesignation"] == "CV";
+        data.isEscortCarrier = row["shipDesignation"] == "CVE";
+        data.instanceOfFlag = -1;
+        vessel.whichNavy = navy;
+        vessel.shipData = data;
+        vessel.damagesystem = damage;
+        vessel.vesselRigidbody = ship.AddComponent<Rigidbody>();
+        vessel.hasGuns = data.hasGuns;
+        vessel.hasSecondaryGuns = int.Parse(row["secGunsNumber"]) > 0;
+        vessel.hasTorpedoes = int.Parse(row["torpedoNumber"]) > 0;
+        vessel.isSubmarine = data.isSubmarine;
+        vessel.hasAirWings = data.isCarrier;
+        string[] compartments = { "11", "12", "21", "22", "31", "32", "41", "42", "51", "52" };
+        vessel.bouyancyCompartments = compartments.Select((name, i) =>
+        {
+            var c = Part<Compartment>(name, t, new Vector3((i % 2 - 0.5f) * beam / 2, 0, (2 - i / 2) * length / 5));
+            c.activeVessel = vessel;
+            return c;
+        }).ToArray();
+        vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, 0.02f, length / 2)), Part<Transform>("BA", t, new Vector3(0, 0.02f, -length / 2)),
+            Part<Transform>("BP", t, new Vector3(-beam / 2, 0.02f, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, 0.02f, 0)) };
+        vessel.wakeBends = new[] { Part<Bend>("wakeBend0", t, Vector3.zero), Part<Bend>("wakeBend1", t, Vector3.zero) };
+        if (vessel.hasGuns) vessel.gunSource = Guns(row["mainGunsNames"].Split(';'), int.Parse(row["mainGunsNumber"]), row["mainGunsCalibre"], false, t);
+        if (vessel.hasSecondaryGuns) vessel.secondaryGunSource = Guns(new[] { "P", "S" }, int.Parse(row["secGunsNumber"]), row["secGunsCalibre"], true, t);
+        if (vessel.hasTorpedoes)
+        {
+            var torpedoes = Part<TorpedoSource>("torpedoes", t, Vector3.zero);
+            string[] launchers = row["torpedoNames"].Split(';');
+            torpedoes.torpedoLaunchers = launchers.Select((name, i) => Part<Transform>("launcher" + i, torpedoes.transform, new Vector3((i % 2 - 0.5f) * beam / 2, 0.01f, 0))).ToArray();
+            torpedoes.numberOfTubes = launchers.Select(_ => int.Parse(row["torpedoNumber"]) / launchers.Length).ToArray();
+            torpedoes.numberOfLoadedTubes = new int[launchers.Length];
+            torpedoes.torpedoReloadStatus = new int[launchers.Length];
+            torpedoes.turnsToReload = launchers.Select(_ => 3).ToArray();
+            vessel.torpedoSource = torpedoes;
+        }
+        if (vessel.isSubmarine)
+        {
+            vessel.submarineFunctions = Part<SubmarineFunctions>("submarine", t, Vector3.zero);
+            vessel.submarineFunctions.parentVessel = vessel;
+        }
+        if (vessel.hasAirWings) vessel.airwingsource = Part<AirwingSource>("airwing", t, Vector3.zero);
+        foreach (MonoBehaviour c in ship.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == typeof(UIFunctions).Assembly))
+            toFill.Enqueue((c, c.transform));
+        return ship;
+    }
+
+    static T Part<T>(string name, Transform parent, Vector3 position) where T : Component
+    {
+        var part = new GameObject(name);
+        part.transform.parent = parent;
+        part.transform.localPosition = position;
+        return typeof(T) == typeof(Transform) ? (T)(Component)part.transform : part.AddComponent<T>();
+    }
+
+    static GunSource Guns(string[] mounts, int barrels, string calibre, bool secondary, Transform ship)
+    {
+        var guns = Part<GunSource>(secondary ? "secondaryGuns" : "mainGuns", ship, Vector3.zero);
+        guns.isSecondary = secondary;
+        guns.gunCalibre = float.Parse(calibre, CultureInfo.InvariantCulture);
+        guns.gunMounts = mounts.Select((name, i) => Part<Transform>(name, guns.transform, new Vector3(0, 0.01f, (0.5f - (i + 0.5f) / mounts.Length) * 0.3f))).ToArray();
+        guns.gunBarrels = guns.gunMounts.Select(m => Part<Transform>("barrel", m, Vector3.zero)).ToArray();
+        guns.muzzleFlashes = guns.gunBarrels.Select(b => Part<Transform>("muzzle", b, Vector3.forward * 0.01f)).ToArray();
+        guns.rangeFinders = secondary ? new Transform[0] : new[] { Part<Transform>("rf0", guns.transform, Vector3.up * 0.02f) };
+        guns.numberOfBarrels = mounts.Select(_ => Math.Max(1, barrels / mounts.Length)).ToArray();
+        guns.numberOfLoadedBarrels = (int[])guns.numberOfBarrels.Clone();
+        guns.gunsReloadStatus = new int[mounts.Length];
+        guns.turnsToReload = mounts.Select(_ => 1).ToArray();
+        guns.barrelDistance = mounts.Select(_ => 0.002f).ToArray();
+        guns.trainAngles = mounts.Select(_ => new Vector3(-150, 150, 0)).ToArray();
+        return guns;
     }
 
     static object Copy(object o) { return o is Array a ? a.Clone() : o; }
@@ -111,8 +228,8 @@ public static class Scene
             string key = f.DeclaringType.Name + "." + f.Name;
             Type t = f.FieldType;
             if (values.TryGetValue(key, out string v))
-                f.SetValue(c, v.StartsWith("@") ? Shared(v.Substring(1), t) : v == "new" ? Placeholder(t, f.Name, parent) : Parse(v, t, f.Name, parent));
-            else if (f.GetValue(c) is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(t.GetElementType()))
+                f.SetValue(c, v.StartsWith("@") ? Shared(v.Substring(1), t) : v == "new" ? Placeholder(t, f.Name, parent) : v.StartsWith("prefab") ? Prefab(f.Name, v) : Parse(v, t, f.Name, parent));
+            else if (f.GetValue(c) is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(t.GetElementType()) && t.GetElementType().Assembly != typeof(UIFunctions).Assembly)
             {
                 for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Placeholder(t.GetElementType(), f.Name + i, parent), i);
             }
@@ -122,6 +239,15 @@ public static class Scene
             else if (managers.Contains(t)) f.SetValue(c, main.GetComponent(t));
             else if (t.IsSubclassOf(typeof(UnityEngine.Object)) && t.Assembly != typeof(UIFunctions).Assembly) f.SetValue(c, Placeholder(t, f.Name, parent));
         }
+    }
+
+    // An asset the scene hands a script: an object with these scripts and their parts, out of the scene.
+    static GameObject Prefab(string name, string v)
+    {
+        var asset = new GameObject(name);
+        foreach (string script in v.Split(' ').Skip(1))
+            toFill.Enqueue((asset.AddComponent(FindType(script)), asset.transform));
+        return EngineLoop.MakeAsset(asset);
     }
 
     // The object the scene holds under that name, seen as a t (a component is added where the object lacks it).
@@ -144,6 +270,7 @@ public static class Scene
             go.transform.parent = parent;
             Component c = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform : go.AddComponent(t);
             if (c is UIPanel) go.SetActive(false);
+            if (c is Renderer r) r.sharedMaterial = new Material { name = name };
             if (c != null && t.Assembly == typeof(UIFunctions).Assembly) toFill.Enqueue((c, parent));
             o = (object)c ?? go;
         }
@@ -171,6 +298,11 @@ public static class Scene
         }
         if (t == typeof(string)) return v;
         if (t == typeof(SpriteText)) { var text = (SpriteText)Placeholder(t, name, parent); text.Text = v; return text; }
+        if (t == typeof(Color32))
+        {
+            byte[] p = v.Split(' ').Select(byte.Parse).ToArray();
+            return new Color32(p[0], p[1], p[2], p[3]);
+        }
         if (t == typeof(Color))
         {
             float[] p = v.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();

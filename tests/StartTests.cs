@@ -27,7 +27,7 @@ public class StartTests : IDisposable
     public void BootShowsTheMainMenuWithDefaultOptions()
     {
         EngineLoop.Frame(0.02f);
-        Assert.Equal(new[] { "CampaignSelect: Start New Campaign", "ChainSelect: Mission Chains", "BringInOptionsMenu: Options / Help", "QuitApp: Quit" }, Program.Show());
+        Assert.Equal(new[] { "CampaignSelect: Start New Campaign", "ChainSelect: Mission Chains", "MissionSelect: Single Battle", "BringInOptionsMenu: Options / Help", "QuitApp: Quit" }, Program.Show());
         Assert.Equal(0.75f, GameDataManager.currentmusicvolume);
         Assert.True(ui.music.isPlaying);
         Assert.False(OptionsManager.optionsPanel.activeSelf);

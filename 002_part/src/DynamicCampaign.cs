@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using Random = UnityEngine.Random;
 
 /// <summary>
 /// The dynamic campaign: both navies' rosters (40 slots, -1 empty), renown and experience, the
@@ -31,7 +35,7 @@ public class DynamicCampaign : MonoBehaviour
 	public int[] playerTorpedoAmmo = new int[40];
 	public int[] playerShipClassesSunk = new int[0];
 	public int[] playerShipInstancesSunk = new int[0];
-	public float[] playerChainScores = new float[40];
+	public float[] playerChainScores = new float[50];
 
 	// Enemy roster
 	public int[] enemyShipClasses = new int[40];
@@ -89,38 +93,312 @@ public class DynamicCampaign : MonoBehaviour
 	public Color colorOrange;
 	public Color colorRed;
 
+	// Campaign set-up: renown, home port and starting fleet of each navy, and each navy's forces
+	// and their zones when it is the enemy.
+	public int startRenown;
+	public int[] homeZones = new int[2];
+	public int[] rnStartFleet = new int[0];
+	public int[] kmStartFleet = new int[0];
+	public int[] rnForceClasses = new int[0];
+	public int[] kmForceClasses = new int[0];
+	public int[] rnForceZones = new int[0];
+	public int[] kmForceZones = new int[0];
+	public string[] zoneNames = new string[0];
+	public int[] portZones = new int[0];
+	public int[] playerShipIndexOrder = new int[0];
+	public int[] enemyShipIndexOrder = new int[0];
+	public SpriteText campaignDate;
+	public SpriteText zoneInfo;
+	public UIScrollList fleetList;
+	public UIScrollList combatList;
+	public GameObject shipRosterPrefab;
+
+	static readonly string[] monthNames = { "September", "October", "November", "December", "January", "February", "March", "April", "May", "June", "July", "August" };
+
+	/// <summary>
+	/// Turn 1 is 1 September 1939, and a month has 8 turns four days apart: turn 217 is
+	/// 1 December 1941.
+	/// </summary>
 	public string DateCalculator(int turn)
 	{
-		return string.Empty;
+		int month = (turn - 1) / 8;
+		int day = (turn - 1) % 8 * 4 + 1;
+		return day + " " + monthNames[month % 12] + " " + (1939 + (month + 8) / 12);
 	}
 
 	public int GetNumberInGroup(int[] group)
 	{
-		return 0;
+		int count = 0;
+		foreach (int shipClass in group)
+		{
+			if (shipClass != -1)
+				count++;
+		}
+		return count;
 	}
 
 	public int GetNextFreeFleetSlot(bool player)
 	{
-		return -1;
+		return Array.IndexOf(player ? playerShipClasses : enemyShipClasses, -1);
 	}
 
+	/// <summary>
+	/// Orders the roster of the navy's side by class, then instance, skipping empty slots.
+	/// </summary>
 	public void GenerateShipIndexOrder(int navy)
 	{
+		bool player = navy == GameDataManager.playerNavy;
+		int[] classes = player ? playerShipClasses : enemyShipClasses;
+		int[] instances = player ? playerShipInstances : enemyShipInstances;
+		int[] order = Enumerable.Range(0, classes.Length).Where(i => classes[i] != -1).ToArray();
+		Array.Sort(order, (a, b) => classes[a] != classes[b] ? classes[a].CompareTo(classes[b]) : instances[a].CompareTo(instances[b]));
+		if (player)
+			playerShipIndexOrder = order;
+		else
+			enemyShipIndexOrder = order;
 	}
 
+	/// <summary>
+	/// Marks the instances of the shipyard's class that are in the fleet or sunk, and picks the
+	/// first free one on the current page of fifty.
+	/// </summary>
 	public void PopulateShipClassInstances()
 	{
+		int shipClass = GameDataManager.ActiveShip;
+		uifunctions.classInstanceStatus = new int[150];
+		for (int i = 0; i < playerShipClasses.Length; i++)
+		{
+			if (playerShipClasses[i] == shipClass)
+				uifunctions.classInstanceStatus[playerShipInstances[i]] = 1;
+		}
+		for (int i = 0; i < playerShipClassesSunk.Length; i++)
+		{
+			if (playerShipClassesSunk[i] == shipClass)
+				uifunctions.classInstanceStatus[playerShipInstancesSunk[i]] = 2;
+		}
+		int instances = Table()[shipClass].instancesInClass.Length;
+		currentShipInstance = 0;
+		for (int i = 0; i < 50 && 50 * nextFifty + i < instances; i++)
+		{
+			if (uifunctions.classInstanceStatus[50 * nextFifty + i] == 0)
+			{
+				currentShipInstance = i;
+				return;
+			}
+		}
 	}
 
+	DatabaseShipData[] Table()
+	{
+		return GameDataManager.playerNavy == 0 ? uifunctions.database.rnDatabaseShipData : uifunctions.database.kmDatabaseShipData;
+	}
+
+	DatabaseShipData[] EnemyTable()
+	{
+		return GameDataManager.playerNavy == 0 ? uifunctions.database.kmDatabaseShipData : uifunctions.database.rnDatabaseShipData;
+	}
+
+	string ZoneName(int zone)
+	{
+		return zone >= 0 && zone < zoneNames.Length ? zoneNames[zone] : "Sunk";
+	}
+
+	/// <summary>
+	/// Lists the player's ships in the fleet manager (class, name, damage and location) under the
+	/// renown left.
+	/// </summary>
 	public void SetFleetManagerData()
 	{
+		uifunctions.renownDisplay.Text = "Renown " + string.Format("{0:#,0}", currentRenown);
+		GenerateShipIndexOrder(GameDataManager.playerNavy);
+		fleetList.ClearList(true);
+		activeRosterObjects = new ShipRosterObject[playerShipIndexOrder.Length];
+		var port = new List<ShipRosterObject>();
+		var patrol = new List<ShipRosterObject>();
+		for (int i = 0; i < playerShipIndexOrder.Length; i++)
+		{
+			int slot = playerShipIndexOrder[i];
+			DatabaseShipData row = Table()[playerShipClasses[slot]];
+			int damage = uifunctions.database.GetRosterShipDamage(slot, "player")[29];
+			ShipRosterObject rosterobj = RosterRow(row, playerShipInstances[slot], slot, fleetList);
+			rosterobj.shipDamage.Text = damage == 0 ? "Ready" : damage + "% damage";
+			rosterobj.shipLocation.Text = ZoneName(playerShipLocations[slot]);
+			bool inPort = Array.IndexOf(portZones, playerShipLocations[slot]) >= 0;
+			rosterobj.portIcon.SetActive(inPort);
+			(inPort ? port : patrol).Add(rosterobj);
+			activeRosterObjects[i] = rosterobj;
+		}
+		activePortRosterObjects = port.ToArray();
+		activePatrolRosterObjects = patrol.ToArray();
 	}
 
+	ShipRosterObject RosterRow(DatabaseShipData row, int instance, int slot, UIScrollList list)
+	{
+		ShipRosterObject rosterobj = ((GameObject)Instantiate(shipRosterPrefab)).GetComponent<ShipRosterObject>();
+		rosterobj.shipClass.Text = row.shipDesignation;
+		rosterobj.shipName.Text = row.instancesInClass[instance % row.instancesInClass.Length];
+		rosterobj.shipIndex = slot;
+		list.AddItem(rosterobj.gameObject);
+		return rosterobj;
+	}
+
+	/// <summary>
+	/// Refreshes the campaign screen: date, renown, the fleet, and the encounter the player's zone
+	/// offers (the enemy ships there not yet fought this turn, warships before submarines).
+	/// </summary>
 	public void SetFilter()
 	{
+		campaignDate.Text = DateCalculator(campaignTurn);
+		SetFleetManagerData();
+		combatList.ClearList(true);
+		var encounter = new List<ShipRosterObject>();
+		bool warships = enemyWarshipsInZone[currentZone] != 0 && encounterInZonesDone[currentZone] != 1;
+		for (int slot = 0; slot < enemyShipClasses.Length; slot++)
+		{
+			if (enemyShipClasses[slot] == -1 || enemyShipLocations[slot] != currentZone || encounterInZonesDone[currentZone] != 0 && !warships)
+				continue;
+			DatabaseShipData row = EnemyTable()[enemyShipClasses[slot]];
+			if (row.isSubmarine == warships)
+				continue;
+			ShipRosterObject rosterobj = RosterRow(row, enemyShipInstances[slot], slot, combatList);
+			rosterobj.shipLocation.Text = ZoneName(currentZone);
+			encounter.Add(rosterobj);
+		}
+		activeCombatRosterObjects = encounter.ToArray();
+		combatBox.SetActive(encounter.Count > 0);
+		zoneInfo.Text = ZoneName(currentZone) + (encounter.Count > 0 ? "\nEnemy contact: " + encounter.Count + " ships" : "\nNo contact");
 	}
 
+	/// <summary>
+	/// A week's quarter passes: the enemy moves, damaged ships in port are repaired, the zone's
+	/// encounters are offered again, the port backdrop takes the new weather, and the campaign is
+	/// saved.
+	/// </summary>
 	public void NextTurn()
 	{
+		campaignTurn++;
+		for (int slot = 0; slot < enemyShipClasses.Length; slot++)
+		{
+			if (enemyShipClasses[slot] != -1 && Random.value < 0.5f)
+				enemyShipLocations[slot] = (enemyShipLocations[slot] + (Random.value < 0.5f ? 1 : zoneNames.Length - 1)) % zoneNames.Length;
+		}
+		CountZones();
+		for (int slot = 0; slot < playerShipClasses.Length; slot++)
+		{
+			if (playerShipClasses[slot] == -1 || Array.IndexOf(portZones, playerShipLocations[slot]) < 0)
+				continue;
+			int[] damage = uifunctions.database.GetRosterShipDamage(slot, "player");
+			for (int i = 0; i < damage.Length; i++)
+			{
+				if (damage[i] > 0)
+					damage[i] = Mathf.Max(0, damage[i] - 10);
+				else if (damage[i] < 0)
+					damage[i] = 0;
+			}
+			playerShipStatus[slot] = 0;
+			playerDamageStatus[slot] = string.Empty;
+		}
+		encounterInZonesDone = new int[40];
+		if (Array.IndexOf(portZones, currentZone) >= 0)
+			portbackdrop.SetupPortBackground(Random.Range(0, 8));
+		SetFilter();
+		uifunctions.database.dynamiccampaigndata.Save();
+	}
+
+	void CountZones()
+	{
+		playerWarshipsInZone = new int[40];
+		playerSubmarinesInZone = new int[40];
+		enemyWarshipsInZone = new int[40];
+		enemySubmarinesInZone = new int[40];
+		for (int slot = 0; slot < 40; slot++)
+		{
+			if (playerShipClasses[slot] != -1 && playerShipLocations[slot] >= 0)
+				(Table()[playerShipClasses[slot]].isSubmarine ? playerSubmarinesInZone : playerWarshipsInZone)[playerShipLocations[slot]]++;
+			if (enemyShipClasses[slot] != -1 && enemyShipLocations[slot] >= 0)
+				(EnemyTable()[enemyShipClasses[slot]].isSubmarine ? enemySubmarinesInZone : enemyWarshipsInZone)[enemyShipLocations[slot]]++;
+		}
+	}
+
+	void NewCampaignAllies()
+	{
+		NewCampaign(0);
+	}
+
+	void NewCampaignAxis()
+	{
+		NewCampaign(1);
+	}
+
+	/// <summary>
+	/// A new campaign in September 1939: the navy's starting fleet in its home port, the other
+	/// navy's forces in their zones.
+	/// </summary>
+	void NewCampaign(int navy)
+	{
+		GameDataManager.playerNavy = navy;
+		campaignTurn = 1;
+		currentRenown = startRenown;
+		currentZone = homeZones[navy];
+		int[] fleet = navy == 0 ? rnStartFleet : kmStartFleet;
+		int[] forces = navy == 0 ? kmForceClasses : rnForceClasses;
+		int[] forceZones = navy == 0 ? kmForceZones : rnForceZones;
+		foreach (int[] roster in new[] { playerShipClasses, playerShipInstances, playerShipLocations, enemyShipClasses, enemyShipInstances, enemyShipLocations, enemyInFormationWith })
+			Array.Fill(roster, -1);
+		playerShipClassesSunk = new int[0];
+		playerShipInstancesSunk = new int[0];
+		enemyShipClassesSunk = new int[0];
+		enemyShipInstancesSunk = new int[0];
+		foreach (int[] damage in uifunctions.database.playerRosterDamage)
+			Array.Clear(damage);
+		foreach (int[] damage in uifunctions.database.enemyRosterDamage)
+			Array.Clear(damage);
+		for (int i = 0; i < fleet.Length; i++)
+		{
+			DatabaseShipData row = Table()[fleet[i]];
+			playerShipClasses[i] = fleet[i];
+			playerShipInstances[i] = fleet.Take(i).Count(c => c == fleet[i]);
+			playerShipLocations[i] = currentZone;
+			playerShipRepairTime[i] = -campaignTurn;
+			playerXP[i] = 0f;
+			playerPrimaryAmmo[i] = row.primaryAmmo;
+			playerSecondaryAmmo[i] = row.secondaryAmmo;
+			playerTorpedoAmmo[i] = row.torpedoAmmo;
+		}
+		for (int i = 0; i < forces.Length; i++)
+		{
+			DatabaseShipData row = EnemyTable()[forces[i]];
+			enemyShipClasses[i] = forces[i];
+			enemyShipInstances[i] = forces.Take(i).Count(c => c == forces[i]);
+			enemyShipLocations[i] = forceZones[i];
+			enemyPrimaryAmmo[i] = row.primaryAmmo;
+			enemySecondaryAmmo[i] = row.secondaryAmmo;
+			enemyTorpedoAmmo[i] = row.torpedoAmmo;
+		}
+		encounterInZonesDone = new int[40];
+		CountZones();
+		OpenCampaign();
+		uifunctions.database.dynamiccampaigndata.Save();
+	}
+
+	/// <summary>
+	/// Goes on with the saved campaign.
+	/// </summary>
+	void ContinueCampaign()
+	{
+		if (uifunctions.database.dynamiccampaigndata.ApplyCampaign())
+			OpenCampaign();
+	}
+
+	void OpenCampaign()
+	{
+		uifunctions.campaignSelectScreen.SetActive(false);
+		campaignZones.SetActive(true);
+		fleetManager.SetActive(true);
+		filterBar.SetActive(true);
+		zoneInfoToolbar.SetActive(true);
+		if (Array.IndexOf(portZones, currentZone) >= 0)
+			portbackdrop.SetupPortBackground(Random.Range(0, 8));
+		SetFilter();
 	}
 }

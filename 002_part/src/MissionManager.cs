@@ -1,7 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Single missions, training and mission chains: the mission rows, the chosen mission and the
+/// Single missions and the chain of fifty missions: the mission rows read from
+/// StreamingAssets/missions.txt (missionID 100 on are the chain), the chosen mission and the
 /// fleet a chain is fought with.
 /// </summary>
 public class MissionManager : MonoBehaviour
@@ -9,9 +15,11 @@ public class MissionManager : MonoBehaviour
 	public static bool noAI;
 	public static int chainPlaying;
 
+	public UIFunctions uifunctions;
 	public MissionRosterObject[] missionrosterobjects = new MissionRosterObject[0];
+	public MissionRosterObject[] chainrosterobjects = new MissionRosterObject[0];
 	public int currentMission;
-	public int[] chainZoneTonnage = new int[40];
+	public int[] chainZoneTonnage = new int[50];
 	public UIStateToggleBtn aidisabledButton;
 	public GameObject missionGUI;
 	public GameObject trainingGUI;
@@ -19,24 +27,221 @@ public class MissionManager : MonoBehaviour
 	public GameObject tutorialPages;
 	public PackedSprite missionHighlightStars;
 	public SpriteText chainRenownText;
+	public SpriteText missionBriefing;
+	public GameObject missionRosterPrefab;
+	public UIScrollList missionList;
+	public UIScrollList chainList;
+	public UIScrollList chainFleetList;
 
-	public void AddShip()
+	void Awake()
 	{
+		var missions = new List<MissionRosterObject>();
+		var chain = new List<MissionRosterObject>();
+		string[] header = null;
+		foreach (string line in File.ReadAllLines(Application.streamingAssetsPath + "/missions.txt"))
+		{
+			if (line.Trim().Length == 0 || line.StartsWith("#"))
+				continue;
+			if (header == null)
+			{
+				header = line.Split('|');
+				continue;
+			}
+			string[] cells = line.Split('|');
+			MissionRosterObject mission = ((GameObject)Instantiate(missionRosterPrefab)).GetComponent<MissionRosterObject>();
+			for (int i = 0; i < header.Length; i++)
+			{
+				FieldInfo field = typeof(MissionRosterObject).GetField(header[i]);
+				if (field.FieldType == typeof(SpriteText))
+					((SpriteText)field.GetValue(mission)).Text = cells[i];
+				else
+					field.SetValue(mission, Database.Parse(cells[i], field.FieldType));
+			}
+			(mission.missionID < 100 ? missions : chain).Add(mission);
+			mission.missionNumber.Text = ((mission.missionID % 100) + 1).ToString();
+			(mission.missionID < 100 ? missionList : chainList).AddItem(mission.gameObject);
+		}
+		missionrosterobjects = missions.ToArray();
+		chainrosterobjects = chain.ToArray();
 	}
 
+	DatabaseShipData[] Table(int navy)
+	{
+		return navy == 0 ? uifunctions.database.rnDatabaseShipData : uifunctions.database.kmDatabaseShipData;
+	}
+
+	/// <summary>
+	/// Opens the single battles: the missions listed and the first one chosen.
+	/// </summary>
+	void MissionSelect()
+	{
+		GameDataManager.missionMode = true;
+		GameDataManager.chainMode = false;
+		uifunctions.panelManager.DismissImmediate();
+		missionGUI.SetActive(true);
+		currentMission = 0;
+		ShowMission();
+	}
+
+	/// <summary>
+	/// Plays the missions, or the chain, on the Royal Navy's side.
+	/// </summary>
+	void PlayAllies()
+	{
+		PlaySide(0);
+	}
+
+	void PlayAxis()
+	{
+		PlaySide(1);
+	}
+
+	void PlaySide(int navy)
+	{
+		GameDataManager.playerNavy = navy;
+		if (GameDataManager.chainMode)
+		{
+			DynamicCampaign campaign = uifunctions.dynamiccampaign;
+			if (!uifunctions.database.dynamiccampaigndata.ApplyChain(navy))
+			{
+				Array.Fill(campaign.playerShipClasses, -1);
+				Array.Fill(campaign.playerShipInstances, -1);
+				campaign.playerXP = new float[40];
+				campaign.playerChainScores = new float[50];
+				campaign.currentRenown = campaign.startRenown;
+			}
+			for (int i = 0; i < chainrosterobjects.Length; i++)
+			{
+				MissionRosterObject mission = chainrosterobjects[i];
+				chainZoneTonnage[i] = Ships(mission, 1 - navy).Sum(ship => Table(1 - navy)[ship.Key].displacement);
+			}
+			uifunctions.chainSelectScreen.SetActive(false);
+			chainGUI.SetActive(true);
+			chainRenownText.Text = "Renown " + string.Format("{0:#,0}", campaign.currentRenown);
+			if (navy == 0)
+				PopulateCombatChainRNShips();
+			else
+				PopulateCombatChainKMShips();
+			SetChainStars();
+		}
+		ShowMission();
+	}
+
+	void NextMission()
+	{
+		StepMission(1);
+	}
+
+	void PrevMission()
+	{
+		StepMission(-1);
+	}
+
+	void StepMission(int step)
+	{
+		if (GameDataManager.chainMode)
+			chainPlaying = (chainPlaying + step + chainrosterobjects.Length) % chainrosterobjects.Length;
+		else
+			currentMission = (currentMission + step + missionrosterobjects.Length) % missionrosterobjects.Length;
+		ShowMission();
+	}
+
+	public MissionRosterObject Chosen()
+	{
+		return GameDataManager.chainMode ? chainrosterobjects[chainPlaying] : missionrosterobjects[currentMission];
+	}
+
+	// Class and instance of each ship a navy has in the mission.
+	static IEnumerable<KeyValuePair<int, int>> Ships(MissionRosterObject mission, int navy)
+	{
+		int[] classes = navy == 0 ? mission.rnShipClasses : mission.kmShipClasses;
+		int[] instances = navy == 0 ? mission.rnShipInstances : mission.kmShipInstances;
+		return classes.Select((shipClass, i) => new KeyValuePair<int, int>(shipClass, instances[i]));
+	}
+
+	string ShipNames(IEnumerable<KeyValuePair<int, int>> ships, int navy)
+	{
+		return string.Join(", ", ships.Select(ship => Table(navy)[ship.Key].shipDesignation + " " + Table(navy)[ship.Key].instancesInClass[ship.Value % Table(navy)[ship.Key].instancesInClass.Length]));
+	}
+
+	void ShowMission()
+	{
+		MissionRosterObject mission = Chosen();
+		missionHighlightStars.transform.position = mission.transform.position;
+		int navy = GameDataManager.playerNavy;
+		missionBriefing.Text = mission.missionName.Text + "\n" + mission.date + "\n" + mission.briefing + "\nEnemy: " + ShipNames(Ships(mission, 1 - navy), 1 - navy);
+		if (!GameDataManager.chainMode)
+			missionBriefing.Text += "\nYour ships: " + ShipNames(Ships(mission, navy), navy);
+	}
+
+	/// <summary>
+	/// Adds the shipyard's class to the player's side of the chosen mission.
+	/// </summary>
+	public void AddShip()
+	{
+		MissionRosterObject mission = missionrosterobjects[currentMission];
+		int shipClass = GameDataManager.ActiveShip;
+		if (GameDataManager.playerNavy == 0)
+		{
+			mission.rnShipInstances = mission.rnShipInstances.Append(mission.rnShipClasses.Count(c => c == shipClass)).ToArray();
+			mission.rnShipClasses = mission.rnShipClasses.Append(shipClass).ToArray();
+			mission.rnSlots = mission.rnSlots.Append(mission.rnSlots.Length).ToArray();
+		}
+		else
+		{
+			mission.kmShipInstances = mission.kmShipInstances.Append(mission.kmShipClasses.Count(c => c == shipClass)).ToArray();
+			mission.kmShipClasses = mission.kmShipClasses.Append(shipClass).ToArray();
+			mission.kmSlots = mission.kmSlots.Append(mission.kmSlots.Length).ToArray();
+		}
+	}
+
+	/// <summary>
+	/// Back from the shipyard to the mission or chain screen.
+	/// </summary>
 	public void LeaveMissionShipyard()
 	{
+		uifunctions.LeaveShipyard();
+		(GameDataManager.chainMode ? chainGUI : missionGUI).SetActive(true);
+		ShowMission();
 	}
 
 	public void PopulateCombatChainRNShips()
 	{
+		PopulateChainFleet(0);
 	}
 
 	public void PopulateCombatChainKMShips()
 	{
+		PopulateChainFleet(1);
 	}
 
+	void PopulateChainFleet(int navy)
+	{
+		DynamicCampaign campaign = uifunctions.dynamiccampaign;
+		chainFleetList.ClearList(true);
+		campaign.GenerateShipIndexOrder(navy);
+		foreach (int slot in campaign.playerShipIndexOrder)
+		{
+			DatabaseShipData row = Table(navy)[campaign.playerShipClasses[slot]];
+			ShipRosterObject rosterobj = ((GameObject)Instantiate(campaign.shipRosterPrefab)).GetComponent<ShipRosterObject>();
+			rosterobj.shipClass.Text = row.shipDesignation;
+			rosterobj.shipName.Text = row.instancesInClass[campaign.playerShipInstances[slot] % row.instancesInClass.Length];
+			rosterobj.shipDamage.Text = string.Format("{0:#,0}", campaign.playerXP[slot]) + " XP";
+			rosterobj.shipIndex = slot;
+			chainFleetList.AddItem(rosterobj.gameObject);
+		}
+	}
+
+	/// <summary>
+	/// Each chain mission shows a star for every third of its enemy tonnage the best score sank.
+	/// </summary>
 	public void SetChainStars()
 	{
+		for (int i = 0; i < chainrosterobjects.Length; i++)
+		{
+			float share = uifunctions.dynamiccampaign.playerChainScores[i] / chainZoneTonnage[i];
+			int stars = share >= 1f ? 3 : share >= 0.66f ? 2 : share >= 0.33f ? 1 : 0;
+			chainrosterobjects[i].stars.Text = new string('*', stars);
+		}
 	}
 }

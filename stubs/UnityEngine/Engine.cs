@@ -186,6 +186,8 @@ namespace UnityEngine
                 return p;
             }
         }
+        // The data files shipped beside the program.
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static void OpenURL(string url) { EngineLoop.log.WriteLine("OpenURL: " + url); }
         public static void Quit() { EngineLoop.quitRequested = true; }
     }

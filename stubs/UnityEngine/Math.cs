@@ -221,6 +221,7 @@ namespace UnityEngine
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Clamp01(float f) { return Math.Clamp(f, 0f, 1f); }
+        public static int Max(int a, int b) { return Math.Max(a, b); }
         public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
     }
 
