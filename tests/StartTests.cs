@@ -4,29 +4,13 @@ using UnityEngine;
 using Xunit;
 
 // The jobs of the start and the main menu, through the scene the start builds.
-public class StartTests : IDisposable
+public class StartTests : SceneTest
 {
-    readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid());
-    readonly GameObject main;
-    readonly UIFunctions ui;
-    readonly OptionsManager options;
-
-    public StartTests()
-    {
-        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
-        main = Scene.Build();
-        ui = main.GetComponent<UIFunctions>();
-        options = main.GetComponent<OptionsManager>();
-    }
-
-    public void Dispose() { Directory.Delete(dataPath, true); }
-
-    void Click(string method) { Program.Run(main, "click", method); }
+    OptionsManager options { get { return main.GetComponent<OptionsManager>(); } }
 
     [Fact]
     public void BootShowsTheMainMenuWithDefaultOptions()
     {
-        EngineLoop.Frame(0.02f);
         Assert.Equal(new[] { "CampaignSelect: Start New Campaign", "ChainSelect: Mission Chains", "MissionSelect: Single Battle", "BringInOptionsMenu: Options / Help", "QuitApp: Quit" }, Program.Show());
         Assert.Equal(0.75f, GameDataManager.currentmusicvolume);
         Assert.True(ui.music.isPlaying);
@@ -36,7 +20,6 @@ public class StartTests : IDisposable
     [Fact]
     public void AcceptedOptionsAreSavedAndLoadedByTheNextStart()
     {
-        EngineLoop.Frame(0.02f);
         Click("BringInOptionsMenu");
         Assert.True(OptionsManager.optionsPanel.activeSelf);
         options.musicSlider.Value = 0.3f;
@@ -48,8 +31,7 @@ public class StartTests : IDisposable
         Assert.True(File.Exists(Path.Combine(dataPath, "options.dat")));
         Assert.Contains("CampaignSelect: Start New Campaign", Program.Show());
 
-        Scene.Build();
-        EngineLoop.Frame(0.02f);
+        Restart();
         Assert.Equal(0.3f, GameDataManager.currentmusicvolume);
         Assert.True(GameDataManager.windOnShells);
         Assert.Equal(2f, main.GetComponent<LevelLoadManager>().cetoOceanDetailLevel);
@@ -58,7 +40,6 @@ public class StartTests : IDisposable
     [Fact]
     public void CancelledOptionsKeepTheSavedValues()
     {
-        EngineLoop.Frame(0.02f);
         Click("BringInOptionsMenu");
         options.musicSlider.Value = 0f;
         Click("AdjustMusicVolume");
@@ -72,7 +53,6 @@ public class StartTests : IDisposable
     [Fact]
     public void HelpPagesOpenAndCloseAndCreditsScroll()
     {
-        EngineLoop.Frame(0.02f);
         Click("BringInOptionsMenu");
         Click("BringInHelp");
         Assert.True(options.helpMenu.activeSelf);
@@ -80,7 +60,6 @@ public class StartTests : IDisposable
         Assert.Equal("help_gunnery(Clone)", options.currentHelp.name);
         Assert.True(options.helpTemplate.activeSelf);
         Click("CloseHelpTemplate");
-        EngineLoop.Frame(0.02f);
         Assert.Null(GameObject.Find("help_gunnery(Clone)"));
         Assert.True(options.helpMenu.activeSelf);
 
@@ -97,7 +76,6 @@ public class StartTests : IDisposable
     [Fact]
     public void QuitEndsTheRunAndQuitCleansTheSharedMaterials()
     {
-        EngineLoop.Frame(0.02f);
         Assert.NotNull(ui.atlanticMap.GetTexture("_MainTex"));
         ui.hudmaterial.color = Color.red;
         Click("QuitApp");
@@ -120,7 +98,6 @@ public class StartTests : IDisposable
     [Fact]
     public void HudSizeMovesTheScreenEdgesOutwardOnce()
     {
-        EngineLoop.Frame(0.02f);
         float offset = (1280f / 800f - 1.25f) * 180f;
         Assert.Equal(-offset, options.leftScreenObjects[0].position.x, 3);
         Assert.Equal(offset, options.rightScreenObjects[0].position.x, 3);
@@ -131,7 +108,6 @@ public class StartTests : IDisposable
     [Fact]
     public void KeysAreIgnoredOutsideABattleAndActOnceTheHudIsUp()
     {
-        EngineLoop.Frame(0.02f);
         Program.Run(main, "press", "Fine Tune");
         Assert.Equal("<  >", ui.fineTuneText.Text);
 
