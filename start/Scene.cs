@@ -285,6 +285,7 @@ public static class Scene
         if (t.IsArray)
         {
             Type e = t.GetElementType();
+            if (v.StartsWith("[") && !typeof(UnityEngine.Object).IsAssignableFrom(e)) return Array.CreateInstance(e, int.Parse(v.Trim('[', ']')));
             if (typeof(UnityEngine.Object).IsAssignableFrom(e))
             {
                 Array refs = Array.CreateInstance(e, int.Parse(v.Trim('[', ']')));

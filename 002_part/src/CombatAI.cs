@@ -21,9 +21,13 @@ public class CombatAI : MonoBehaviour
 	public float globalERudderAngle;
 	public int turnsSinceLastFormationZig;
 
+	/// <summary>
+	/// The enemy ship's move or action, ending in exactly one finish.
+	/// </summary>
 	public IEnumerator EnemyResponse(Vessel vessel, float delay, int index)
 	{
 		yield return new WaitForSeconds(delay);
+		GameDataManager.ActionDone = true;
 	}
 
 	public int ClosestPlayerVessel(Vessel from, string mode)

@@ -1,3 +1,6 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -28,6 +31,8 @@ public class LevelLoadManager : MonoBehaviour
 	public UIFunctions uifunctions;
 	public GameObject environmentPrefab;
 	public GameObject oceanPrefab;
+	public int battleTurns;
+	public float shipSpacing;
 
 	/// <summary>
 	/// The 3D backdrop behind the menus and the shipyard: environment, ocean, main camera, and a
@@ -58,8 +63,157 @@ public class LevelLoadManager : MonoBehaviour
 		SetupPanCamera();
 	}
 
+	/// <summary>
+	/// The underwater look (fog) on or off as the camera goes below or above the surface.
+	/// </summary>
 	public void EnvironmentSwitch(bool on)
 	{
+		ManualCameraZoom.underwater = on;
+		RenderSettings.fog = on;
+	}
+
+	void Update()
+	{
+		GameDataManager.xclock = waveclockx.value;
+		GameDataManager.yclock = waveclocky.value;
+	}
+
+	/// <summary>
+	/// Starts the battle of the chosen mission or chain mission, or of the encounter in the
+	/// campaign's zone: both navies' ships in formation, the time of day, weather and wind, and
+	/// the first turn on the next frame.
+	/// </summary>
+	void LoadBattle()
+	{
+		MissionManager missions = uifunctions.missionmanager;
+		DynamicCampaign campaign = uifunctions.dynamiccampaign;
+		int navy = GameDataManager.playerNavy;
+		// Class, instance and roster slot of each ship of a side.
+		List<int[]> player;
+		List<int[]> enemy;
+		MissionRosterObject mission = null;
+		if (GameDataManager.missionMode || GameDataManager.chainMode)
+		{
+			mission = missions.Chosen();
+			enemy = Side(mission, 1 - navy);
+			player = GameDataManager.chainMode
+				? Enumerable.Range(0, 40).Where(i => campaign.playerShipClasses[i] != -1).Select(i => new[] { campaign.playerShipClasses[i], campaign.playerShipInstances[i], i }).ToList()
+				: Side(mission, navy);
+		}
+		else
+		{
+			player = Enumerable.Range(0, 40).Where(i => campaign.playerShipClasses[i] != -1 && campaign.playerShipLocations[i] == campaign.currentZone)
+				.Select(i => new[] { campaign.playerShipClasses[i], campaign.playerShipInstances[i], i }).ToList();
+			enemy = campaign.activeCombatRosterObjects.Select(r => new[] { campaign.enemyShipClasses[r.shipIndex], campaign.enemyShipInstances[r.shipIndex], r.shipIndex }).ToList();
+		}
+		if (player.Count == 0 || enemy.Count == 0)
+			return;
+		string timeofday = mission != null ? mission.timeofday : new[] { "day", "dusk", "night", "dawn" }[Random.Range(0, 4)];
+		int weather = mission != null ? mission.environment : Random.Range(0, 8);
+		float distance = mission != null ? mission.distance : Random.Range(40f, 60f);
+		float bearing = mission != null ? mission.globalSpawnRotation : Random.Range(0f, 360f);
+		Vector2 headings = mission != null ? mission.localSpawnRotation : new Vector2(Random.Range(0f, 360f), Random.Range(0f, 360f));
+
+		uifunctions.ClearStartBackgroundRender();
+		uifunctions.panelManager.DismissImmediate();
+		foreach (GameObject screen in new[] { missions.missionGUI, missions.chainGUI, missions.missionBriefing.gameObject, campaign.campaignZones, campaign.fleetManager, campaign.combatBox, campaign.filterBar, campaign.zoneInfoToolbar })
+			screen.SetActive(false);
+		uifunctions.HUDholder.SetActive(true);
+		uifunctions.MainCamera.SetActive(true);
+		uifunctions.MainCamera.GetComponent<AudioListener>().enabled = true;
+		if (environmentObject == null)
+			environmentObject = (GameObject)Instantiate(environmentPrefab);
+		if (oceanObjectInstance == null)
+			oceanObjectInstance = (GameObject)Instantiate(oceanPrefab);
+
+		GameDataManager.isNight = timeofday == "night";
+		Environment.whiteLevel = GameDataManager.isNight ? new Color(0.35f, 0.35f, 0.4f) : timeofday == "day" ? Color.white : new Color(0.7f, 0.65f, 0.6f);
+		visualRange = (GameDataManager.isNight ? 30f : timeofday == "day" ? 100f : 60f) * (1f - weather * 0.06f);
+		isStorm = weather == 5 || weather == 7;
+		GameDataManager.smokeAngle = Random.Range(0f, 360f);
+		GameDataManager.windX = Mathf.Sin(GameDataManager.smokeAngle * Mathf.Deg2Rad) * weather * 0.001f;
+		GameDataManager.windY = Mathf.Cos(GameDataManager.smokeAngle * Mathf.Deg2Rad) * weather * 0.001f;
+		RenderSettings.fog = weather > 3;
+
+		Vector3 enemyCentre = Quaternion.Euler(0f, bearing, 0f) * Vector3.forward * distance;
+		GameDataManager.playervesselsonlevel = Fleet(player, navy, new Vector3(0f, 1000f, 0f), headings.x, true);
+		GameDataManager.enemyvesselsonlevel = Fleet(enemy, 1 - navy, new Vector3(enemyCentre.x, 1000f, enemyCentre.z), headings.y, false);
+		GameDataManager.enemyshipsonlevel = GameDataManager.enemyvesselsonlevel.Select(v => v.gameObject).ToArray();
+		GameDataManager.playerNumberofShips = player.Count;
+		GameDataManager.enemyNumberofShips = enemy.Count;
+		tacticalmap.allVesselsList = GameDataManager.playervesselsonlevel.Concat(GameDataManager.enemyvesselsonlevel).ToArray();
+		for (int i = 0; i < tacticalmap.allVesselsList.Length; i++)
+			tacticalmap.allVesselsList[i].shipData.allVesselListIndex = i;
+
+		GameDataManager.playersunk = GameDataManager.enemysunk = 0;
+		GameDataManager.playerinair = GameDataManager.enemyinair = 0;
+		GameDataManager.activePlayerSlot = 0;
+		GameDataManager.turnNumber = battleTurns;
+		GameDataManager.startRender = false;
+		GameDataManager.PlayersTurn = false;
+		GameDataManager.ActionDone = false;
+		GameDataManager.CurrentAction = -1;
+		GameDataManager.HUDActive = true;
+		GameDataManager gamedata = uifunctions.gamedatamanager;
+		gamedata.totalplayertonnagesunk = gamedata.totalplayermerchanttonnagesunk = gamedata.totalenemytonnagesunk = gamedata.totalenemymerchanttonnagesunk = 0;
+		CombatAI combatai = uifunctions.combatai;
+		combatai.enemyVessels = GameDataManager.enemyvesselsonlevel;
+		combatai.engaged = false;
+		combatai.disengage = false;
+		combatai.globalSpeed = GameDataManager.enemyvesselsonlevel.Min(v => v.shipData.speed) * 0.75f;
+		combatai.shipsMoving = combatai.torpsDone = combatai.totalTorpsinWater = combatai.turnsSinceLastFormationZig = 0;
+		combatai.enemytorpchecked = combatai.playertorpchecked = false;
+		combatai.starshells = new StarShell[0];
+		combatai.globalCRudderAngle = combatai.globalERudderAngle = -100f;
+		uifunctions.aircraftmanager.alliesAirStrikes = mission != null ? mission.alliedairstrikes : 0;
+		uifunctions.aircraftmanager.axisAirStrikes = mission != null ? mission.axisairstrikes : 0;
+		waveclockx.Start();
+		waveclocky.Start();
+		windmeterobject.Start();
+		if (uifunctions.gamedatamanager.optionsSettings[14])
+			uifunctions.SwitchMusicTrack(GameDataManager.isNight ? 4 : 3);
+		// The side without the initiative waits: its ships count as having acted.
+		if (mission != null && mission.initiative == 1)
+		{
+			foreach (Vessel vessel in GameDataManager.playervesselsonlevel)
+				vessel.takenaction = 2;
+		}
+		StartCoroutine(FirstTurn());
+	}
+
+	static List<int[]> Side(MissionRosterObject mission, int navy)
+	{
+		int[] classes = navy == 0 ? mission.rnShipClasses : mission.kmShipClasses;
+		int[] instances = navy == 0 ? mission.rnShipInstances : mission.kmShipInstances;
+		return classes.Select((shipClass, i) => new[] { shipClass, instances[i], i }).ToList();
+	}
+
+	// The ships of one side in line abreast about centre, all on the heading given.
+	Vessel[] Fleet(List<int[]> ships, int navy, Vector3 centre, float heading, bool player)
+	{
+		DatabaseShipData[] table = navy == 0 ? uifunctions.database.rnDatabaseShipData : uifunctions.database.kmDatabaseShipData;
+		Quaternion rotation = Quaternion.Euler(0f, heading, 0f);
+		var fleet = new Vessel[ships.Count];
+		for (int i = 0; i < ships.Count; i++)
+		{
+			Vector3 position = centre + rotation * Vector3.right * (i - (ships.Count - 1) / 2f) * shipSpacing;
+			GameObject ship = (GameObject)Instantiate(Resources.Load("ships/" + table[ships[i][0]].name), position, rotation);
+			Vessel vessel = ship.GetComponent<Vessel>();
+			uifunctions.database.InitialiseClassInstance(vessel.shipData, navy, table[ships[i][0]].shipclass, ships[i][1]);
+			vessel.shipID = ships[i][0];
+			vessel.playercontrolled = player;
+			vessel.shipData.rosterIndex = ships[i][2];
+			vessel.shipData.vesselListIndex = i;
+			fleet[i] = vessel;
+		}
+		return fleet;
+	}
+
+	// The ships start in the frame after they are made; the first turn waits for them.
+	IEnumerator FirstTurn()
+	{
+		yield return null;
+		uifunctions.CompleteAction();
 	}
 
 	/// <summary>

@@ -1,7 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The orbit camera: it circles target at distance, x degrees round and y degrees up.
+/// The orbit camera on the main camera: it circles target at distance (never nearer than
+/// minDistance), x degrees round and y degrees up; with binoculars it looks out from cameraMount.
+/// The view's rotation follows drags scaled by sensitivity.
 /// </summary>
 public class ManualCameraZoom : MonoBehaviour
 {
@@ -18,7 +20,25 @@ public class ManualCameraZoom : MonoBehaviour
 	public static bool underwater;
 	public static bool followingAircraft;
 
+	void Awake()
+	{
+		GameDataManager.manualcamerazoom = this;
+		maincameratransform = transform;
+	}
+
 	public void LateUpdate()
 	{
+		Quaternion view = Quaternion.Euler(y, x, 0f);
+		if (binoculars && cameraMount != null)
+		{
+			transform.position = cameraMount.position;
+			transform.rotation = view;
+		}
+		else if (target != null)
+		{
+			transform.rotation = view;
+			transform.position = target.position - view * Vector3.forward * Mathf.Max(distance, minDistance);
+		}
+		underwater = transform.position.y < 1000f;
 	}
 }

@@ -167,6 +167,7 @@ public class MissionManager : MonoBehaviour
 	void ShowMission()
 	{
 		MissionRosterObject mission = Chosen();
+		missionBriefing.gameObject.SetActive(true);
 		missionHighlightStars.transform.position = mission.transform.position;
 		int navy = GameDataManager.playerNavy;
 		missionBriefing.Text = mission.missionName.Text + "\n" + mission.date + "\n" + mission.briefing + "\nEnemy: " + ShipNames(Ships(mission, 1 - navy), 1 - navy);

@@ -382,6 +382,7 @@ public partial class UIFunctions : MonoBehaviour
 			vessel.shipData.turnsSinceLastZig++;
 		}
 		combatai.playertorpchecked = false;
+		GameDataManager.turnNumber--;
 	}
 
 	void SetFleetAction (int navy, int actionNumber, bool status)
