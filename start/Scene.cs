@@ -271,7 +271,7 @@ public static class Scene
             Component c = t == typeof(GameObject) ? null : t == typeof(Transform) ? go.transform : go.AddComponent(t);
             if (c is UIPanel) go.SetActive(false);
             if (c is Renderer r) r.sharedMaterial = new Material { name = name };
-            if (c != null && t.Assembly == typeof(UIFunctions).Assembly) toFill.Enqueue((c, parent));
+            if (c != null && t.Assembly == typeof(UIFunctions).Assembly) toFill.Enqueue((c, go.transform));
             o = (object)c ?? go;
         }
         else o = Activator.CreateInstance(t);

@@ -118,6 +118,7 @@ public class LevelLoadManager : MonoBehaviour
 		uifunctions.panelManager.DismissImmediate();
 		foreach (GameObject screen in new[] { missions.missionGUI, missions.chainGUI, missions.missionBriefing.gameObject, campaign.campaignZones, campaign.fleetManager, campaign.combatBox, campaign.filterBar, campaign.zoneInfoToolbar })
 			screen.SetActive(false);
+		uifunctions.HUDCamera.SetActive(true);
 		uifunctions.HUDholder.SetActive(true);
 		uifunctions.MainCamera.SetActive(true);
 		uifunctions.MainCamera.GetComponent<AudioListener>().enabled = true;
@@ -125,6 +126,9 @@ public class LevelLoadManager : MonoBehaviour
 			environmentObject = (GameObject)Instantiate(environmentPrefab);
 		if (oceanObjectInstance == null)
 			oceanObjectInstance = (GameObject)Instantiate(oceanPrefab);
+		// The level's object pool; CleanupLevel destroys it with the level.
+		if (FindObjectOfType(typeof(ObjectPoolManager)) == null)
+			new GameObject("ObjectPoolManager").AddComponent<ObjectPoolManager>();
 
 		GameDataManager.isNight = timeofday == "night";
 		Environment.whiteLevel = GameDataManager.isNight ? new Color(0.35f, 0.35f, 0.4f) : timeofday == "day" ? Color.white : new Color(0.7f, 0.65f, 0.6f);
@@ -200,6 +204,7 @@ public class LevelLoadManager : MonoBehaviour
 			GameObject ship = (GameObject)Instantiate(Resources.Load("ships/" + table[ships[i][0]].name), position, rotation);
 			Vessel vessel = ship.GetComponent<Vessel>();
 			uifunctions.database.InitialiseClassInstance(vessel.shipData, navy, table[ships[i][0]].shipclass, ships[i][1]);
+			ship.name = vessel.shipData.shipname;
 			vessel.shipID = ships[i][0];
 			vessel.playercontrolled = player;
 			vessel.shipData.rosterIndex = ships[i][2];

@@ -11,12 +11,17 @@ public class ObjectPoolManager : MonoBehaviour
 	Dictionary<GameObject, ObjectPool> pools = new Dictionary<GameObject, ObjectPool>();
 	Dictionary<GameObject, ObjectPool> pooled = new Dictionary<GameObject, ObjectPool>();
 
+	void Awake()
+	{
+		instance = this;
+	}
+
 	static ObjectPoolManager Instance
 	{
 		get
 		{
 			if (instance == null)
-				instance = new GameObject("ObjectPoolManager").AddComponent<ObjectPoolManager>();
+				new GameObject("ObjectPoolManager").AddComponent<ObjectPoolManager>();
 			return instance;
 		}
 	}

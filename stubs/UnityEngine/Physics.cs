@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics (Rigidbody, Collider, BoxCollider, SphereCollider, Physics, RaycastHit):
 // Unity cannot be had here. A simple integrator moves rigidbodies at the fixed step, oriented boxes and spheres
-// overlap for real, OnTriggerEnter is sent to both sides when a trigger pair first touches, and rays hit them.
+// overlap for real, OnTriggerEnter is sent to both sides when a trigger pair first touches, and rays hit them
+// (not the colliders they start in, as in Unity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,7 +64,7 @@ namespace UnityEngine
                 if (tmin > tmax) return false;
             }
             t = tmin;
-            return true;
+            return tmin > 0;
         }
     }
 
@@ -82,7 +83,7 @@ namespace UnityEngine
             Vector3 c = transform.TransformPoint(center), m = o - c;
             float b = Vector3.Dot(m, d), q = Vector3.Dot(m, m) - radius * radius, disc = b * b - q;
             t = 0;
-            if (q > 0 && b > 0 || disc < 0) return false;
+            if (q <= 0 || b > 0 || disc < 0) return false;
             t = Math.Max(0, -b - (float)Math.Sqrt(disc));
             return true;
         }
