@@ -129,6 +129,7 @@ public static class Scene
         var data = ship.AddComponent<ShipData>();
         var damage = ship.AddComponent<DamageSystem>();
         ship.AddComponent<AudioSource>();
+        ship.AddComponent<SetCameraTarget>();
         var box = ship.AddComponent<BoxCollider>();
         float length = float.Parse(row["length"], CultureInfo.InvariantCulture) / 300.52f, beam = float.Parse(row["beam"], CultureInfo.InvariantCulture) / 300.52f;
         box.size = new Vector3(beam, 0.05f, length);
@@ -160,6 +161,7 @@ public static class Scene
         }).ToArray();
         vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, 0.02f, length / 2)), Part<Transform>("BA", t, new Vector3(0, 0.02f, -length / 2)),
             Part<Transform>("BP", t, new Vector3(-beam / 2, 0.02f, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, 0.02f, 0)) };
+        Part<BoxCollider>("Select Handle", t, Vector3.zero).size = box.size;
         vessel.wakeBends = new[] { Part<Bend>("wakeBend0", t, Vector3.zero), Part<Bend>("wakeBend1", t, Vector3.zero) };
         if (vessel.hasGuns) vessel.gunSource = Guns(row["mainGunsNames"].Split(';'), int.Parse(row["mainGunsNumber"]), row["mainGunsCalibre"], false, t);
         if (vessel.hasSecondaryGuns) vessel.secondaryGunSource = Guns(new[] { "P", "S" }, int.Parse(row["secGunsNumber"]), row["secGunsCalibre"], true, t);
@@ -224,8 +226,8 @@ public static class Scene
     {
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
         {
-            if (f.DeclaringType.Assembly != typeof(UIFunctions).Assembly) continue;
             string key = f.DeclaringType.Name + "." + f.Name;
+            if (f.DeclaringType.Assembly != typeof(UIFunctions).Assembly && !values.ContainsKey(key)) continue;
             Type t = f.FieldType;
             if (values.TryGetValue(key, out string v))
                 f.SetValue(c, v.StartsWith("@") ? Shared(v.Substring(1), t) : v == "new" ? Placeholder(t, f.Name, parent) : v.StartsWith("prefab") ? Prefab(f.Name, v) : Parse(v, t, f.Name, parent));

@@ -31,6 +31,7 @@ public class LevelLoadManager : MonoBehaviour
 	public UIFunctions uifunctions;
 	public GameObject environmentPrefab;
 	public GameObject oceanPrefab;
+	public GameObject landPrefab;
 	public int battleTurns;
 	public float shipSpacing;
 
@@ -140,6 +141,10 @@ public class LevelLoadManager : MonoBehaviour
 		RenderSettings.fog = weather > 3;
 
 		Vector3 enemyCentre = Quaternion.Euler(0f, bearing, 0f) * Vector3.forward * distance;
+		// Battles in a port's zone are fought off its coast, which lies beside the player's fleet.
+		int zone = mission != null ? mission.missionZone : campaign.currentZone;
+		if (campaign.portZones.Contains(zone))
+			Instantiate(landPrefab, Quaternion.Euler(0f, headings.x, 0f) * Vector3.right * 8f + Vector3.up * 1000f, Quaternion.Euler(0f, headings.x, 0f)).name = "Land";
 		GameDataManager.playervesselsonlevel = Fleet(player, navy, new Vector3(0f, 1000f, 0f), headings.x, true);
 		GameDataManager.enemyvesselsonlevel = Fleet(enemy, 1 - navy, new Vector3(enemyCentre.x, 1000f, enemyCentre.z), headings.y, false);
 		GameDataManager.enemyshipsonlevel = GameDataManager.enemyvesselsonlevel.Select(v => v.gameObject).ToArray();

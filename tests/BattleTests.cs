@@ -1,0 +1,237 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// A battle from the start: loading, the turn loop of both sides, movement, targeting, camera, quitting.
+public class BattleTests : SceneTest
+{
+    Vessel Active { get { return GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot]; } }
+
+    void Wait(float seconds) { EngineLoop.Run(seconds); }
+
+    // Starts single mission `mission` (0 is the training battle: two destroyers against two torpedo boats).
+    void StartMission(int mission)
+    {
+        Click("MissionSelect");
+        for (int i = 0; i < mission; i++) Click("NextMission");
+        Click("LoadBattle");
+        Wait(0.1f);
+    }
+
+    // No action in both phases: the move and the weapon.
+    void PassTurn()
+    {
+        for (int phase = 0; phase < 2; phase++)
+        {
+            Click("CancelTurn");
+            Wait(2f);
+        }
+    }
+
+    void Move()
+    {
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+    }
+
+    [Fact]
+    public void ABattleStartsWithTheHudOnTheFirstPlayerShip()
+    {
+        StartMission(0);
+        Assert.True(GameDataManager.HUDActive);
+        Assert.True(GameDataManager.PlayersTurn);
+        Assert.Equal(2, GameDataManager.playerNumberofShips);
+        Assert.Equal(2, GameDataManager.enemyNumberofShips);
+        Assert.Contains("currentShipName: DD Acasta\n26.3kn", Program.Show());
+        Assert.Equal(new[] { "Acasta", "Achates", "T1", "T2" }, ui.levelloadmanager.tacticalmap.allVesselsList.Select(v => v.name));
+        Assert.Equal(3, ui.levelloadmanager.tacticalmap.allVesselsList[3].shipData.allVesselListIndex);
+        Assert.Equal(40f, Vector3.Distance(GameDataManager.playervesselsonlevel[0].transform.position, GameDataManager.enemyvesselsonlevel[0].transform.position), 0);
+    }
+
+    [Fact]
+    public void AMoveSailsTheShipOnItsRudderAndTelegraphAndAFleetMoveSailsThemAll()
+    {
+        StartMission(0);
+        Vector3 start = Active.transform.position;
+        Program.Run(main, "set", "RudderSlider 0.75");
+        Click("SolutionUpdate");
+        Assert.Equal(15f, Active.RudderAngle);
+        Click("IncreaseTelegraph");
+        Assert.Equal(5, Active.Telegraphvalue);
+        Move();
+        Vessel first = GameDataManager.playervesselsonlevel[0];
+        Assert.InRange(Vector3.Distance(start, first.transform.position), 2f, 4f);
+        Assert.InRange(first.transform.eulerAngles.y, 5f, 90f);
+        Assert.Equal(1, first.takenaction);
+
+        Click("CancelTurn");
+        Wait(2f);
+        Vector3 second = Active.transform.position;
+        ui.allMove.SetToggleState(1);
+        Move();
+        Assert.NotEqual(second, GameDataManager.playervesselsonlevel[1].transform.position);
+        Assert.Equal(2, GameDataManager.playervesselsonlevel[1].takenaction);
+    }
+
+    [Fact]
+    public void ASubmarineDivesAStepAndRisesAStep()
+    {
+        Click("MissionSelect");
+        for (int i = 0; i < 8; i++) Click("NextMission");
+        Click("PlayAxis");
+        Click("LoadBattle");
+        Wait(30f);
+        Vessel boat = Active;
+        Assert.Equal(1, boat.submarineFunctions.currentDepth);
+        Click("NextMoveAction");
+        Click("NextMoveAction");
+        Assert.Equal("Dive", ui.moveActionButton.Text);
+        Move();
+        Assert.Equal(2, boat.submarineFunctions.currentDepth);
+        Assert.Equal(999.7f, boat.transform.position.y, 3);
+        PassTurn();
+        for (int ship = 1; ship < 3; ship++) PassTurn();
+        Wait(30f);
+        Assert.Same(boat, Active);
+        Click("NextMoveAction");
+        Assert.Equal("Surface", ui.moveActionButton.Text);
+        Move();
+        Assert.Equal(1, boat.submarineFunctions.currentDepth);
+        Assert.Equal(999.9f, boat.transform.position.y, 3);
+    }
+
+    [Fact]
+    public void WeaponsAreChosenAndTargetsRead()
+    {
+        StartMission(0);
+        Move();
+        Assert.Equal(0, GameDataManager.CurrentAction);
+        Click("NextAction");
+        Assert.Equal(1, GameDataManager.CurrentAction);
+        Assert.Equal("4.7\" Guns Rapid Fire", ui.ActionDisplayBar[0].Text);
+        Program.Run(main, "press", "Set Target");
+        Assert.StartsWith("TB T", ui.targetInfo.Text);
+        Program.Run(main, "click", "T1 CameraShipSelection");
+        Assert.Equal("T1", ui.currentTarget.name);
+    }
+
+    [Fact]
+    public void PassedTurnsGoToTheEnemyAndARoundLowersTheTurnCount()
+    {
+        StartMission(0);
+        for (int ship = 0; ship < 2; ship++)
+        {
+            PassTurn();
+            Assert.Equal(2, GameDataManager.playervesselsonlevel[ship].takenaction);
+        }
+        Assert.False(GameDataManager.PlayersTurn);
+        Wait(12f);
+        Assert.True(GameDataManager.PlayersTurn);
+        Assert.Equal(19, GameDataManager.turnNumber);
+        Assert.Equal(0, GameDataManager.activePlayerSlot);
+        Assert.All(GameDataManager.enemyvesselsonlevel, v => Assert.Equal(0, v.takenaction));
+    }
+
+    [Fact]
+    public void TheLastTurnEndsTheBattleWithTheReport()
+    {
+        ui.levelloadmanager.battleTurns = 1;
+        StartMission(0);
+        PassTurn();
+        PassTurn();
+        Wait(14f);
+        Assert.Equal("DONE", ui.completeActionText.Text);
+        Assert.Equal(-6, GameDataManager.turnNumber);
+        Click("CompleteAction");
+        Assert.True(GameDataManager.startRender);
+        Assert.Equal("DD Acasta\n", ui.actionReportRosterObjects[0].shipClassNameAllies.Text);
+        Assert.Equal("TB T2\n", ui.actionReportRosterObjects[1].shipClassNameAxis.Text);
+        Assert.Equal("0", ui.earnedPoints.Text);
+    }
+
+    [Fact]
+    public void TheCameraFollowsZoomsAndShowsTheMap()
+    {
+        StartMission(0);
+        Move();
+        Program.Run(main, "press", "Set Target");
+        Program.Run(main, "press", "Binoculars");
+        Assert.True(ManualCameraZoom.binoculars);
+        Program.Run(main, "press", "Binocular Zoom");
+        Assert.Equal(7.5f, ui.MainCamera.GetComponent<Camera>().fieldOfView);
+        Click("LookAtTarget");
+        Click("CancelZoom");
+        Assert.False(ManualCameraZoom.binoculars);
+        Click("LookAtTarget");
+        Assert.Same(Active.lastTarget.transform, ManualCameraZoom.target);
+        Click("BackToPlayerShip");
+        Assert.Same(Active.transform, ManualCameraZoom.target);
+        Program.Run(main, "click", "T2 SetCamera");
+        Assert.Equal("T2", ManualCameraZoom.target.name);
+        Wait(0.1f);
+        Assert.InRange(Vector3.Distance(ui.MainCamera.transform.position, ManualCameraZoom.target.position), 1f, 10f);
+
+        ui.followIJNButton.SetToggleState(1);
+        Click("FollowIJN");
+        Assert.False(GameDataManager.followIJN);
+        Program.Run(main, "press", "Map");
+        Assert.True(TacticalMap.tacMapEnabled);
+        Assert.Equal(4, ui.levelloadmanager.tacticalmap.mapContact.Count(c => c.activeSelf));
+        Program.Run(main, "press", "Map");
+        Assert.False(TacticalMap.tacMapEnabled);
+    }
+
+    [Fact]
+    public void QuittingAsksFirstThenReportsAndCleansUpBackToTheMissions()
+    {
+        StartMission(0);
+        Click("QuitLevel");
+        Assert.True(ui.dialogueBox.gameObject.activeSelf);
+        Assert.False(ui.HUDholder.activeSelf);
+        Click("QuitLevelNo");
+        Assert.True(ui.HUDholder.activeSelf);
+        Click("QuitLevel");
+        Click("QuitLevelYes");
+        Assert.Equal("Score", ui.earnedText.Text);
+        Click("CleanupLevel");
+        Assert.False(GameDataManager.HUDActive);
+        Assert.True(ui.missionmanager.missionGUI.activeSelf);
+        Assert.DoesNotContain(EngineLoop.Scene, g => g.GetComponent<Vessel>() != null);
+    }
+
+    [Fact]
+    public void ACampaignEncounterIsFoughtAndItsCleanUpSavesAndTurns()
+    {
+        Click("CampaignSelect");
+        Click("NewCampaignAllies");
+        DynamicCampaign campaign = ui.dynamiccampaign;
+        campaign.enemyShipLocations[0] = campaign.currentZone;
+        campaign.enemyWarshipsInZone[campaign.currentZone] = 0;
+        campaign.enemySubmarinesInZone[campaign.currentZone] = 1;
+        campaign.SetFilter();
+        Assert.True(campaign.combatBox.activeSelf);
+        Click("LoadBattle");
+        Wait(0.1f);
+        Assert.Equal(3, GameDataManager.playerNumberofShips);
+        Assert.Equal("U-96", GameDataManager.enemyvesselsonlevel[0].name);
+        Click("WithdrawAll");
+        Click("CleanupLevel");
+        Assert.Equal(2, campaign.campaignTurn);
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dataPath, "campaign.dat")));
+    }
+
+    [Fact]
+    public void AShipThatRunsOntoLandSinks()
+    {
+        StartMission(2);
+        GameObject land = GameObject.Find("Land");
+        Assert.NotNull(land);
+        Active.transform.position = land.transform.position - land.transform.right * 3.2f;
+        Active.transform.rotation = land.transform.rotation * Quaternion.Euler(0, 90, 0);
+        Program.Run(main, "set", "RudderSlider 0.5");
+        Click("SolutionUpdate");
+        Move();
+        Assert.True(GameDataManager.playervesselsonlevel[0].isSinking);
+        Assert.Equal(1, GameDataManager.playersunk);
+    }
+}
