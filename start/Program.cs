@@ -42,7 +42,18 @@ public static class Program
                 float value = float.Parse(args[args.Length - 1], CultureInfo.InvariantCulture);
                 GameObject control = EngineLoop.Scene.First(g => g.activeInHierarchy && g.name == name);
                 if (control.GetComponent<UIStateToggleBtn>() != null) control.GetComponent<UIStateToggleBtn>().SetToggleState((int)value);
-                else control.GetComponent<UISlider>().Value = value;
+                else if (control.GetComponent<UISlider>() != null) control.GetComponent<UISlider>().Value = value;
+                else
+                {
+                    // A drag box: held VALUE away from its rest for a frame, then let go.
+                    UIButton box = control.GetComponent<UIButton>();
+                    box.transform.localPosition = new Vector3(0, value, 0);
+                    box.IsDragging = true;
+                    EngineLoop.Frame(Time.fixedDeltaTime);
+                    box.IsDragging = false;
+                    box.transform.localPosition = Vector3.zero;
+                    EngineLoop.Frame(Time.fixedDeltaTime);
+                }
                 break;
             case "wait":
                 EngineLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture));

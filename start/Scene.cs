@@ -86,6 +86,7 @@ public static class Scene
             }
         }
         ShipPrefabs();
+        Munitions();
         while (toFill.Count > 0)
         {
             var (c, parent) = toFill.Dequeue();
@@ -159,22 +160,27 @@ public static class Scene
             c.activeVessel = vessel;
             return c;
         }).ToArray();
-        vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, 0.02f, length / 2)), Part<Transform>("BA", t, new Vector3(0, 0.02f, -length / 2)),
-            Part<Transform>("BP", t, new Vector3(-beam / 2, 0.02f, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, 0.02f, 0)) };
+        vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, 0.3f, length / 2)), Part<Transform>("BA", t, new Vector3(0, 0.3f, -length / 2)),
+            Part<Transform>("BP", t, new Vector3(-beam / 2, 0.3f, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, 0.3f, 0)) };
+        vessel.vesselRigidbody.drag = 2f;
+        damage.fires = Enumerable.Range(0, 3).Select(i => Part<ParticleSystem>("fire" + i, t, new Vector3(0, 0.02f, (1 - i) * length / 3))).ToArray();
+        damage.hullDimensions = new Vector4(0.05f, -0.02f, length / 2, -length / 2);
         Part<BoxCollider>("Select Handle", t, Vector3.zero).size = box.size;
         vessel.wakeBends = new[] { Part<Bend>("wakeBend0", t, Vector3.zero), Part<Bend>("wakeBend1", t, Vector3.zero) };
         if (vessel.hasGuns) vessel.gunSource = Guns(row["mainGunsNames"].Split(';'), int.Parse(row["mainGunsNumber"]), row["mainGunsCalibre"], false, t);
         if (vessel.hasSecondaryGuns) vessel.secondaryGunSource = Guns(new[] { "P", "S" }, int.Parse(row["secGunsNumber"]), row["secGunsCalibre"], true, t);
+        var torpedoes = Part<TorpedoSource>("torpedoes", t, Vector3.zero);
+        vessel.torpedoSource = torpedoes;
         if (vessel.hasTorpedoes)
         {
-            var torpedoes = Part<TorpedoSource>("torpedoes", t, Vector3.zero);
             string[] launchers = row["torpedoNames"].Split(';');
             torpedoes.torpedoLaunchers = launchers.Select((name, i) => Part<Transform>("launcher" + i, torpedoes.transform, new Vector3((i % 2 - 0.5f) * beam / 2, 0.01f, 0))).ToArray();
             torpedoes.numberOfTubes = launchers.Select(_ => int.Parse(row["torpedoNumber"]) / launchers.Length).ToArray();
             torpedoes.numberOfLoadedTubes = new int[launchers.Length];
             torpedoes.torpedoReloadStatus = new int[launchers.Length];
             torpedoes.turnsToReload = launchers.Select(_ => 3).ToArray();
-            vessel.torpedoSource = torpedoes;
+            torpedoes.torpedoSpeed = 40f;
+            torpedoes.torpedoRange = 9000f;
         }
         if (vessel.isSubmarine)
         {
@@ -185,6 +191,82 @@ public static class Scene
         foreach (MonoBehaviour c in ship.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == typeof(UIFunctions).Assembly))
             toFill.Enqueue((c, c.transform));
         return ship;
+    }
+
+    // Munitions are art too: shells, torpedoes and depth-charge patterns of both navies, each with its blast.
+    // The scene data hands them to the scripts by name (@usn_projectile, …).
+    static void Munitions()
+    {
+        foreach (var (name, navy) in new[] { ("usn_projectile", 0), ("ijn_projectile", 1) })
+        {
+            Projectile shell = Munition(name, navy, 1, 0.1f);
+            made[name] = EngineLoop.MakeAsset(shell.gameObject);
+        }
+        foreach (var (name, navy) in new[] { ("usn_torpedo", 0), ("ijn_torpedo", 1) })
+        {
+            Projectile torpedo = Munition(name, navy, 0, 1f);
+            torpedo.projectileCalibre = 21f;
+            torpedo.projectileDamageModifier = 1f;
+            made[name] = EngineLoop.MakeAsset(torpedo.gameObject);
+        }
+        foreach (var (name, navy, kind, count) in new[] { ("usn_depthcharges", 0, "DC", 6), ("usn_hedgehog", 0, "HH", 24), ("usn_squid", 0, "SQ", 6), ("ijn_depthcharges", 1, "DC", 6) })
+        {
+            var pattern = new GameObject(name).AddComponent<Projectile_DepthCharge>();
+            pattern.isArray = true;
+            pattern.whichNavy = navy;
+            pattern.isDC = kind == "DC";
+            pattern.isHH = kind == "HH";
+            pattern.isSQ = kind == "SQ";
+            pattern.sinkSpeed = 0.1f;
+            pattern.chargeObjects = Enumerable.Range(0, count).Select(i =>
+            {
+                var charge = Part<Projectile_DepthCharge>("depthcharge" + (i % 2 + 1), pattern.transform, Vector3.zero);
+                charge.whichNavy = navy;
+                charge.blastzone = Blast(charge.transform);
+                charge.blastzone.depthCharge = charge;
+                toFill.Enqueue((charge, charge.transform));
+                return charge;
+            }).ToArray();
+            toFill.Enqueue((pattern, pattern.transform));
+            made[name] = EngineLoop.MakeAsset(pattern.gameObject);
+        }
+        // A smoke screen: the smoke, and a wall on layer 19 that sight lines stop at.
+        var smoke = new GameObject("smokescreen").AddComponent<ParticleSystem>();
+        var wall = Part<BoxCollider>("smokewall", smoke.transform, Vector3.zero);
+        wall.gameObject.layer = 19;
+        wall.size = new Vector3(0.3f, 0.2f, 1.5f);
+        made["smokescreen"] = EngineLoop.MakeAsset(smoke.gameObject);
+    }
+
+    static Projectile Munition(string name, int navy, int weaponType, float mass)
+    {
+        var munition = new GameObject(name).AddComponent<Projectile>();
+        munition.weaponType = weaponType;
+        munition.whichNavy = navy;
+        var body = munition.gameObject.AddComponent<Rigidbody>();
+        body.mass = mass;
+        body.useGravity = false;
+        munition.projectilebody = body;
+        munition.projectileaudio = munition.gameObject.AddComponent<AudioSource>();
+        munition.shellbox = munition.gameObject.AddComponent<BoxCollider>();
+        munition.shellbox.size = Vector3.one * 0.01f;
+        munition.shellbox.isTrigger = true;
+        var tag = munition.gameObject.AddComponent<Projectile_Collider>();
+        tag.isShell = weaponType == 1;
+        tag.isTorpedo = weaponType == 0;
+        munition.blastzone = tag.blastzone = Blast(munition.transform);
+        munition.blastzone.projectile = munition;
+        toFill.Enqueue((munition, munition.transform));
+        return munition;
+    }
+
+    static Blastzone Blast(Transform munition)
+    {
+        var blast = Part<Blastzone>("blastzone", munition, Vector3.zero);
+        blast.collisionvolume = blast.gameObject.AddComponent<SphereCollider>();
+        blast.collisionvolume.isTrigger = true;
+        blast.collisionvolume.radius = 0.01f;
+        return blast;
     }
 
     static T Part<T>(string name, Transform parent, Vector3 position) where T : Component
@@ -209,7 +291,12 @@ public static class Scene
         guns.gunsReloadStatus = new int[mounts.Length];
         guns.turnsToReload = mounts.Select(_ => 1).ToArray();
         guns.barrelDistance = mounts.Select(_ => 0.002f).ToArray();
-        guns.trainAngles = mounts.Select(_ => new Vector3(-150, 150, 0)).ToArray();
+        // Mounts forward of amidships bear anywhere but astern, those aft anywhere but ahead.
+        guns.trainAngles = mounts.Select((_, i) => mounts.Length > 1 && i >= mounts.Length / 2 ? new Vector3(-30, 30, 180) : new Vector3(-150, 150, 0)).ToArray();
+        // Muzzle velocity and reach grow with calibre; the shells fall at 1.6 units a second squared.
+        guns.fireForce = 6f + guns.gunCalibre * 0.4f;
+        guns.maxRange = guns.fireForce * guns.fireForce / 1.6f;
+        guns.elevationRange = new Vector2(-5f, 40f);
         return guns;
     }
 
@@ -230,7 +317,7 @@ public static class Scene
             if (f.DeclaringType.Assembly != typeof(UIFunctions).Assembly && !values.ContainsKey(key)) continue;
             Type t = f.FieldType;
             if (values.TryGetValue(key, out string v))
-                f.SetValue(c, v.StartsWith("@") ? Shared(v.Substring(1), t) : v == "new" ? Placeholder(t, f.Name, parent) : v.StartsWith("prefab") ? Prefab(f.Name, v) : Parse(v, t, f.Name, parent));
+                f.SetValue(c, v == "none" ? null : v.StartsWith("@") && !t.IsArray ? Shared(v.Substring(1), t) : v == "new" ? Placeholder(t, f.Name, parent) : v.StartsWith("prefab") ? Prefab(f.Name, v) : Parse(v, t, f.Name, parent));
             else if (f.GetValue(c) is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(t.GetElementType()) && t.GetElementType().Assembly != typeof(UIFunctions).Assembly)
             {
                 for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Placeholder(t.GetElementType(), f.Name + i, parent), i);
@@ -288,6 +375,13 @@ public static class Scene
         {
             Type e = t.GetElementType();
             if (v.StartsWith("[") && !typeof(UnityEngine.Object).IsAssignableFrom(e)) return Array.CreateInstance(e, int.Parse(v.Trim('[', ']')));
+            if (v.StartsWith("@"))
+            {
+                string[] names = v.Split(';');
+                Array shared = Array.CreateInstance(e, names.Length);
+                for (int i = 0; i < names.Length; i++) shared.SetValue(Shared(names[i].Trim().Substring(1), e), i);
+                return shared;
+            }
             if (typeof(UnityEngine.Object).IsAssignableFrom(e))
             {
                 Array refs = Array.CreateInstance(e, int.Parse(v.Trim('[', ']')));

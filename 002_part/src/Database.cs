@@ -23,6 +23,8 @@ public class Database : MonoBehaviour
 	public GameObject[] muzzleFlashes = new GameObject[0];
 	public ParticleSystem[] shipFires = new ParticleSystem[0];
 	public ParticleSystem[] shipSmokeScreen = new ParticleSystem[0];
+	public GameObject[] impactEffects = new GameObject[0];
+	public GameObject[] secondaryEffects = new GameObject[0];
 
 	// Damage carried between battles, 30 values a roster slot (see Vessel.Start for the layout).
 	public int[][] playerRosterDamage = new int[40][];
@@ -165,11 +167,19 @@ public class Database : MonoBehaviour
 		shipData.parentVessel.damagesystem.DamageInit();
 	}
 
+	/// <summary>
+	/// The explosion of a munition, small under 8", medium under 12", large above.
+	/// </summary>
 	public void CreateImpactEffect(float calibre, Vector3 position)
 	{
+		ObjectPoolManager.CreatePooled(impactEffects[calibre < 8f ? 0 : calibre < 12f ? 1 : 2], position, Quaternion.identity);
 	}
 
+	/// <summary>
+	/// A blast aboard a ship: a large one for a magazine, a wreck or a sinking.
+	/// </summary>
 	public void CreateSecondaryEffect(Vector3 position, string designation, bool large)
 	{
+		ObjectPoolManager.CreatePooled(secondaryEffects[large ? 1 : 0], position, Quaternion.identity);
 	}
 }

@@ -34,11 +34,26 @@ public class TorpedoSource : MonoBehaviour
 	public Projectile[] torpedoesInWater = new Projectile[200];
 	public bool[] torpedoSlotsUsed = new bool[200];
 
+	/// <summary>
+	/// Fills each launcher's tubes from the torpedoes on board.
+	/// </summary>
 	public void InitialLoadTubes()
 	{
+		for (int i = 0; i < numberOfTubes.Length; i++)
+		{
+			numberOfLoadedTubes[i] = Mathf.Min(numberOfTubes[i], currentTorpsOnBoard);
+			currentTorpsOnBoard -= numberOfLoadedTubes[i];
+			torpedoReloadStatus[i] = 0;
+		}
 	}
 
+	/// <summary>
+	/// Clears the marked spread, ready for the next one.
+	/// </summary>
 	public void ResetTorpedoTubes()
 	{
+		torpedoNumber = 0;
+		System.Array.Clear(torpedoSubTarget, 0, torpedoSubTarget.Length);
+		alreadychecked = false;
 	}
 }

@@ -45,6 +45,7 @@ namespace UnityEngine
             objects.Clear(); coroutines.Clear(); pendingDestroy.Clear(); resources.Clear(); buttonsDown.Clear(); started.Clear();
             fixedAccumulator = 0; Time.time = 0; quitRequested = false;
             Physics.contacts.Clear();
+            Physics.lastPositions.Clear();
         }
 
         static MethodInfo Find(Type t, string name)

@@ -118,15 +118,25 @@ namespace UnityEngine
             return (a.Closest(p) - p).magnitude < 1e-2f;
         }
 
+        internal static readonly Dictionary<Rigidbody, Vector3> lastPositions = new Dictionary<Rigidbody, Vector3>();
+
         internal static void Step(float dt)
         {
+            var moved = new Dictionary<Rigidbody, Vector3>();
             foreach (GameObject g in EngineLoop.objects.ToList())
                 if (g.activeInHierarchy)
-                    foreach (Rigidbody r in g.components.OfType<Rigidbody>().Where(r => !r.isKinematic && !r.destroyed))
+                    foreach (Rigidbody r in g.components.OfType<Rigidbody>().Where(r => !r.destroyed))
                     {
-                        if (r.useGravity) r.velocity += gravity * dt;
-                        r.transform.position += r.velocity * dt;
+                        if (!r.isKinematic)
+                        {
+                            if (r.useGravity) r.velocity += gravity * dt;
+                            r.velocity *= Math.Max(0f, 1f - r.drag * dt);
+                            r.transform.position += r.velocity * dt;
+                        }
+                        moved[r] = lastPositions.TryGetValue(r, out Vector3 last) ? last : r.transform.position;
                     }
+            lastPositions.Clear();
+            foreach (Rigidbody r in moved.Keys) lastPositions[r] = r.transform.position;
             List<Collider> all = All();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
@@ -134,14 +144,46 @@ namespace UnityEngine
                 {
                     Collider a = all[i], b = all[j];
                     if (!(a.isTrigger || b.isTrigger) || a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-                    if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody || !Touch(a, b)) continue;
+                    if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody || !Swept(a, b, moved)) continue;
                     now.Add((a, b));
                     if (contacts.Contains((a, b))) continue;
-                    a.gameObject.SendMessage("OnTriggerEnter", b, SendMessageOptions.DontRequireReceiver);
-                    if (b.Live) b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
+                    Trigger(a, b);
+                    if (b.Live) Trigger(b, a);
                 }
             contacts.Clear();
             contacts.UnionWith(now);
+        }
+
+        // Fast bodies are tested along the way they came this step, so a shell cannot pass through a hull unseen.
+        static bool Swept(Collider a, Collider b, Dictionary<Rigidbody, Vector3> moved)
+        {
+            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+            Vector3 da = ra != null && moved.ContainsKey(ra) ? ra.transform.position - moved[ra] : Vector3.zero;
+            Vector3 db = rb != null && moved.ContainsKey(rb) ? rb.transform.position - moved[rb] : Vector3.zero;
+            float size = Math.Max(0.005f, Math.Min(a.Radius, b.Radius));
+            int steps = Math.Min(50, 1 + (int)(Math.Max(da.magnitude, db.magnitude) / size));
+            if (steps == 1) return Touch(a, b);
+            Vector3 pa = ra?.transform.position ?? Vector3.zero, pb = rb?.transform.position ?? Vector3.zero;
+            bool touching = false;
+            for (int s = 1; s <= steps && !touching; s++)
+            {
+                float back = 1f - (float)s / steps;
+                if (ra != null) ra.transform.position = pa - da * back;
+                if (rb != null) rb.transform.position = pb - db * back;
+                touching = Touch(a, b);
+            }
+            if (ra != null) ra.transform.position = pa;
+            if (rb != null) rb.transform.position = pb;
+            return touching;
+        }
+
+        // The collider's own object hears of the contact, and so does its rigidbody's object, as in Unity.
+        static void Trigger(Collider self, Collider other)
+        {
+            self.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+            Rigidbody body = self.attachedRigidbody;
+            if (body != null && body.gameObject != self.gameObject && self.Live)
+                body.gameObject.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
