@@ -174,7 +174,8 @@ public static class Scene
         if (vessel.hasTorpedoes)
         {
             string[] launchers = row["torpedoNames"].Split(';');
-            torpedoes.torpedoLaunchers = launchers.Select((name, i) => Part<Transform>("launcher" + i, torpedoes.transform, new Vector3((i % 2 - 0.5f) * beam / 2, 0.01f, 0))).ToArray();
+            // Submarines fire from bow ("torpf") and stern ("torpr") tubes, surface ships from mounts that train to either beam ("torpd").
+            torpedoes.torpedoLaunchers = launchers.Select((name, i) => Part<Transform>(vessel.isSubmarine ? (i == 0 ? "torpf" : "torpr") : "torpd", torpedoes.transform, new Vector3((i % 2 - 0.5f) * beam / 2, 0.01f, 0))).ToArray();
             torpedoes.numberOfTubes = launchers.Select(_ => int.Parse(row["torpedoNumber"]) / launchers.Length).ToArray();
             torpedoes.numberOfLoadedTubes = new int[launchers.Length];
             torpedoes.torpedoReloadStatus = new int[launchers.Length];

@@ -54,4 +54,219 @@ public class WeaponTests : SceneTest
         Assert.Contains(target.bouyancyCompartments, c => c.compartmentCurrentDamage > 0f);
         Assert.InRange(Active.gunSource.shotHistory[1].y, 35f, 45f);
     }
+
+    [Fact]
+    public void AMarkedTorpedoRunsAndFloodsItsTarget()
+    {
+        StartMission(0);
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        target.transform.position = Active.transform.position + Active.transform.right * 6f;
+        HoldStill();
+        Click("NextAction");
+        Click("NextAction");
+        Assert.Equal(5, GameDataManager.CurrentAction);
+        Aim(target, Active.gunSource.fireForce);
+        int tubes = Active.torpedoSource.numberOfLoadedTubes.Sum();
+        Press("Mark Torpedo");
+        Assert.Equal(1, Active.torpedoSource.torpedoNumber);
+        Click("TorpedoesAway");
+        Wait(10f);
+        Assert.Equal(tubes - 1, Active.torpedoSource.numberOfLoadedTubes.Sum());
+        Assert.True(target.vesselTotalDamage > 0f);
+        Assert.Contains(target.bouyancyCompartments, c => c.floodingAmount > 0f);
+    }
+
+    [Fact]
+    public void DepthChargesDroppedOverASubmergedBoatDamageIt()
+    {
+        StartMission(8);
+        Wait(30f);
+        Assert.Equal("Flower", Active.shipData.shipclass);
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
+        Assert.True(boat.submerged);
+        HoldStill();
+        boat.transform.position = new Vector3(Active.transform.position.x, boat.transform.position.y, Active.transform.position.z);
+        Press("Anti-Submarine");
+        Assert.Equal(10, GameDataManager.CurrentAction);
+        Press("FIRE/Do Action");
+        Wait(15f);
+        Assert.True(boat.vesselTotalDamage > 0f);
+    }
+
+    [Fact]
+    public void SonarFindsANearBoatAndHedgehogWaitsForItsDate()
+    {
+        StartMission(8);
+        Vessel boat = GameDataManager.enemyvesselsonlevel[2];
+        boat.transform.position = GameDataManager.playervesselsonlevel[0].transform.position + new Vector3(0, -0.1f, 10f);
+        Wait(30f);
+        Assert.StartsWith("Sonar: Contact Bearing", ui.sonarReadout.Text);
+        Assert.True(boat.detected);
+        Assert.False(Active.capableactions[11]);
+    }
+
+    [Fact]
+    public void SmokeHidesAShipFromTheSightsAndIsLaidAndStopped()
+    {
+        StartMission(0);
+        Click("NextMoveAction");
+        Assert.Equal("Smoke", ui.moveActionButton.Text);
+        Press("FIRE/Do Action");
+        Wait(6f);
+        Vessel layer = GameDataManager.playervesselsonlevel[0];
+        Assert.True(layer.damagesystem.isSmoking);
+        Assert.True(layer.damagesystem.smokeScreenCollider.enabled);
+        Assert.Equal(19, layer.damagesystem.smokeScreenCollider.gameObject.layer);
+
+        Assert.Equal(2, layer.takenaction);
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        ui.VesselSetSmoke(target, true);
+        HoldStill();
+        Aim(target, Active.gunSource.fireForce);
+        Press("Set Target");
+        Assert.Equal("Smoke", ui.targetInfo.Text);
+        ui.VesselSetSmoke(target, false);
+        Assert.False(target.damagesystem.isSmoking);
+    }
+
+    [Fact]
+    public void AStarShellAtNightLightsTheShipsBelowIt()
+    {
+        StartMission(10);
+        Assert.True(GameDataManager.isNight);
+        HoldStill();
+        Assert.True(Active.capableactions[4]);
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        target.transform.position = Active.transform.position + Active.transform.forward * 20f;
+        GameDataManager.CurrentAction = 4;
+        Aim(target, Active.secondaryGunSource.fireForce);
+        Press("FIRE/Do Action");
+        Wait(15f);
+        Assert.Single(ui.combatai.starshells);
+        Assert.Equal(3, target.shipData.isIlluminated);
+    }
+
+    [Fact]
+    public void FloodingSinksAShipOnceAndTheBattleIsWon()
+    {
+        StartMission(0);
+        foreach (Vessel enemy in GameDataManager.enemyvesselsonlevel)
+        {
+            foreach (Compartment compartment in enemy.bouyancyCompartments.Take(4))
+                compartment.compartmentCurrentDamage = 1f;
+            enemy.WakeVessel(20f);
+        }
+        Wait(20f);
+        Assert.All(GameDataManager.enemyvesselsonlevel, v => Assert.True(v.isSinking));
+        Assert.Equal(2, GameDataManager.enemysunk);
+        Wait(60f);
+        Assert.All(GameDataManager.enemyvesselsonlevel, v => Assert.False(v.gameObject.activeSelf));
+        Click("CancelTurn");
+        Wait(4f);
+        Assert.Equal("DONE", ui.completeActionText.Text);
+        Click("CompleteAction");
+        Assert.Equal("Sunk", ui.actionReportRosterObjects[0].statusPointsAxis.Text.Split('\n')[0]);
+        Assert.Equal(string.Format("{0:#,0}", 2 * 840), ui.earnedPoints.Text);
+    }
+
+    [Fact]
+    public void ABlastDamagesOnceAndALossIsCountedOnce()
+    {
+        StartMission(0);
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        Blastzone blast = ((GameObject)Object.Instantiate(ui.alliesProjectile, target.transform.position + Vector3.up, Quaternion.identity)).GetComponent<Projectile>().blastzone;
+        Wait(0.02f);
+        blast.projectile.projectileCalibre = 12f;
+        blast.projectile.projectileDamageModifier = 1f;
+        blast.transform.position = target.transform.position;
+        blast.hitVessel = target;
+        blast.expand = true;
+        Wait(0.1f);
+        float damage = target.vesselTotalDamage;
+        Assert.True(damage > 0f);
+        Wait(1f);
+        Assert.Equal(damage, target.vesselTotalDamage);
+
+        target.bouyancyCompartments[0].SinkShip(target, false);
+        target.bouyancyCompartments[3].SinkShip(target, true);
+        Assert.Equal(1, GameDataManager.enemysunk);
+        Assert.Equal(2, target.takenaction);
+    }
+
+    [Fact]
+    public void FloodingFollowsTheDamageTaken()
+    {
+        StartMission(0);
+        Compartment compartment = GameDataManager.enemyvesselsonlevel[1].bouyancyCompartments[4];
+        compartment.compartmentCurrentDamage = 0.5f;
+        Wait(2f);
+        Assert.InRange(compartment.floodingAmount, 0.1f, 0.3f);
+        Wait(10f);
+        Assert.Equal(0.5f, compartment.floodingAmount, 3);
+    }
+
+    [Fact]
+    public void DamagedSystemsAreRepairedTurnByTurnAndListedInTheDamageRoster()
+    {
+        StartMission(0);
+        Vessel ship = GameDataManager.playervesselsonlevel[1];
+        ship.damagesystem.damageArrayValues[0] = 2;
+        ship.damagesystem.damageArrayValues[12] = -10;
+        Click("CancelTurn");
+        Wait(2f);
+        Click("CancelTurn");
+        Wait(2f);
+        Assert.Equal(1, ship.damagesystem.damageArrayValues[0]);
+        GameDataManager.startRender = false;
+        ui.PopulateShipInfoData(ship.shipData);
+        Assert.Contains(ui.activeDamageObjects, r => r.systemName.Text == "Engines" && r.damageToggle.color == ui.dynamiccampaign.colorYellow);
+        Assert.Contains(ui.activeDamageObjects, r => r.systemName.Text == "A Turret" && r.damageToggle.color == ui.dynamiccampaign.colorRed);
+        bool shown = ui.damageRoster.gameObject.activeSelf;
+        Click("DisplayDamageRoster");
+        Assert.NotEqual(shown, ui.damageRoster.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ShipsAreScuttledOneOrAllAndAShipCanLeaveCombat()
+    {
+        StartMission(0);
+        Click("ScuttleIndividualShip");
+        Vessel scuttled = GameDataManager.playervesselsonlevel[0];
+        Assert.True(scuttled.isSinking && scuttled.shipData.scuttled);
+        Assert.Equal(1, GameDataManager.playersunk);
+        Wait(4f);
+        Assert.Equal(1, GameDataManager.activePlayerSlot);
+        Click("DisengageShip");
+        Assert.True(GameDataManager.playervesselsonlevel[1].shipData.disengaged);
+        Assert.False(GameDataManager.playervesselsonlevel[1].gameObject.activeSelf);
+        Assert.Equal(2, GameDataManager.playersunk);
+    }
+
+    [Fact]
+    public void ASquidPatternAheadOfTheShipDamagesTheBoatBelow()
+    {
+        Click("ChainSelect");
+        Click("PlayAllies");
+        Click("ShipyardInit");
+        for (int i = 0; i < 9; i++) Click("NextShip");
+        Assert.StartsWith("Loch Class", ui.shipclass.Text);
+        Click("BuyShipConfirm");
+        Click("BuyShip");
+        for (int i = 0; i < 5; i++) Click("NextMission");
+        Click("LoadBattle");
+        Wait(0.1f);
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
+        Assert.True(boat.submerged);
+        Wait(12f);
+        Assert.True(Active.capableactions[12]);
+        Assert.False(Active.capableactions[11]);
+        HoldStill();
+        Vector3 ahead = Active.transform.position + Active.transform.forward * 3.6f;
+        boat.transform.position = new Vector3(ahead.x, boat.transform.position.y, ahead.z);
+        GameDataManager.CurrentAction = 12;
+        Click("SwitchToSpecial");
+        Press("FIRE/Do Action");
+        Wait(15f);
+        Assert.True(boat.vesselTotalDamage > 0f);
+    }
 }
