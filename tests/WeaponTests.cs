@@ -44,15 +44,31 @@ public class WeaponTests : SceneTest
     {
         StartMission(0);
         HoldStill();
+        Vessel firer = Active;
         Vessel target = GameDataManager.enemyvesselsonlevel[0];
-        Aim(target, Active.gunSource.fireForce);
-        int loaded = Active.gunSource.numberOfLoadedBarrels.Sum();
+        Aim(target, firer.gunSource.fireForce);
+        Press("Set Target");
+        int loaded = firer.gunSource.numberOfLoadedBarrels.Sum();
         Press("FIRE/Do Action");
-        Assert.True(Active.gunSource.numberOfLoadedBarrels.Sum() < loaded);
+        Assert.True(firer.gunSource.numberOfLoadedBarrels.Sum() < loaded);
         Wait(15f);
         Assert.True(target.vesselTotalDamage > 0f);
         Assert.Contains(target.bouyancyCompartments, c => c.compartmentCurrentDamage > 0f);
-        Assert.InRange(Active.gunSource.shotHistory[1].y, 35f, 45f);
+        Assert.InRange(firer.gunSource.shotHistory[1].y, 35f, 45f);
+        Assert.NotSame(firer, Active);
+
+        // The next turn the guns are loaded again from the magazine, and the splash history reads
+        // the fall of shot on the target still tracked.
+        int ammunition = firer.gunSource.ammoShells;
+        for (int i = 0; i < 2; i++) { Click("CancelTurn"); Wait(2f); }
+        Wait(12f);
+        Assert.Same(firer, Active);
+        HoldStill();
+        Assert.Equal(loaded, firer.gunSource.numberOfLoadedBarrels.Sum());
+        Assert.True(firer.gunSource.ammoShells < ammunition);
+        Press("Set Target");
+        Press("Splash History");
+        Assert.Contains(ui.splashReadout, r => r.gameObject.activeSelf && r.Text != "");
     }
 
     [Fact]

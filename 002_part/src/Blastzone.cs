@@ -3,7 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The blast of a munition. Touching a ship other than the firer's sets the munition off; once
 /// expand is set the collision volume grows to the blast's reach and the blast damages, once
-/// (damagedealt), the ship it hit or, for a charge, every ship within reach. Damage grows with
+/// (damagedealt), the ship it hit or, for a charge, every ship within reach; then a shell or bomb
+/// is done. Damage grows with
 /// the square of the calibre, shrinks with the target's size, and floods the compartment it
 /// strikes in full below the waterline and in half above it.
 /// </summary>
@@ -75,6 +76,12 @@ public class Blastzone : MonoBehaviour
 		float reach = calibre * 0.01f;
 		if (collisionvolume.radius < reach)
 			collisionvolume.radius = Mathf.Min(reach, collisionvolume.radius + reach * 4f * Time.deltaTime);
+		else if (damagedealt && projectile != null && projectile.weaponType != 0)
+		{
+			// The blast has spent itself; a shell or bomb is done (a torpedo keeps its own timer).
+			projectile.DestroyProjectile();
+			return;
+		}
 		if (damagedealt)
 			return;
 		damagedealt = true;
