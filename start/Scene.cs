@@ -207,7 +207,6 @@ public static class Scene
         {
             Projectile torpedo = Munition(name, navy, 0, 1f);
             torpedo.projectileCalibre = 21f;
-            torpedo.projectileDamageModifier = 1f;
             made[name] = EngineLoop.MakeAsset(torpedo.gameObject);
         }
         foreach (var (name, navy, kind, count) in new[] { ("usn_depthcharges", 0, "DC", 6), ("usn_hedgehog", 0, "HH", 24), ("usn_squid", 0, "SQ", 6), ("ijn_depthcharges", 1, "DC", 6) })
@@ -244,6 +243,7 @@ public static class Scene
         var munition = new GameObject(name).AddComponent<Projectile>();
         munition.weaponType = weaponType;
         munition.whichNavy = navy;
+        munition.projectileDamageModifier = 1f;
         var body = munition.gameObject.AddComponent<Rigidbody>();
         body.mass = mass;
         body.useGravity = false;

@@ -193,7 +193,6 @@ public class WeaponTests : SceneTest
         Blastzone blast = ((GameObject)Object.Instantiate(ui.alliesProjectile, target.transform.position + Vector3.up, Quaternion.identity)).GetComponent<Projectile>().blastzone;
         Wait(0.02f);
         blast.projectile.projectileCalibre = 12f;
-        blast.projectile.projectileDamageModifier = 1f;
         blast.transform.position = target.transform.position;
         blast.hitVessel = target;
         blast.expand = true;
@@ -284,5 +283,24 @@ public class WeaponTests : SceneTest
         Press("FIRE/Do Action");
         Wait(15f);
         Assert.True(boat.vesselTotalDamage > 0f);
+    }
+
+    [Fact]
+    public void AHeavyBlastAboveTheWaterlineStartsAFireThatBurnsOut()
+    {
+        StartMission(0);
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        Blastzone blast = ((GameObject)Object.Instantiate(ui.alliesProjectile, target.transform.position + Vector3.up, Quaternion.identity)).GetComponent<Projectile>().blastzone;
+        Wait(0.02f);
+        blast.projectile.projectileCalibre = 40f;
+        blast.transform.position = target.transform.position + Vector3.up * 0.05f;
+        blast.hitVessel = target;
+        blast.expand = true;
+        Wait(0.1f);
+        Assert.True(target.damagesystem.isBurning);
+        Assert.True(target.vesselTotalSuperstructureDamage > 0f);
+        for (int turn = 0; turn < 40 && target.damagesystem.isBurning; turn++)
+            target.damagesystem.CheckFireStatus();
+        Assert.False(target.damagesystem.isBurning);
     }
 }
