@@ -188,7 +188,14 @@ public static class Scene
             vessel.submarineFunctions = Part<SubmarineFunctions>("submarine", t, Vector3.zero);
             vessel.submarineFunctions.parentVessel = vessel;
         }
-        if (vessel.hasAirWings) vessel.airwingsource = Part<AirwingSource>("airwing", t, Vector3.zero);
+        if (vessel.hasAirWings)
+        {
+            vessel.airwingsource = Part<AirwingSource>("airwing", t, Vector3.zero);
+            vessel.airwingsource.wingSize = Math.Max(1, int.Parse(row["numberofAircraft"]) / 12);
+            Array.Fill(vessel.airwingsource.wing1Loadouts, true);
+        }
+        data.hasAAA = true;
+        data.antiAircraftValues.x = 2 + int.Parse(row["secGunsNumber"]) / 2f + int.Parse(row["mainGunsNumber"]) / 4f;
         foreach (MonoBehaviour c in ship.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == typeof(UIFunctions).Assembly))
             toFill.Enqueue((c, c.transform));
         return ship;
@@ -230,6 +237,35 @@ public static class Scene
             toFill.Enqueue((pattern, pattern.transform));
             made[name] = EngineLoop.MakeAsset(pattern.gameObject);
         }
+        // Aircraft ordnance: bombs burst where they fall, an aerial torpedo turns into a torpedo in the water.
+        var aerialWater = Munition("usn_aerial_water_torpedo", 0, 0, 1f);
+        aerialWater.projectileCalibre = 21f;
+        aerialWater.isLandBased = true;
+        aerialWater.torpedoTotalRunTime = 20f;
+        aerialWater.torpedoSpeed = 40f;
+        made[aerialWater.name] = EngineLoop.MakeAsset(aerialWater.gameObject);
+        foreach (var (name, weaponType, calibre) in new[] { ("usn_bomb", 4, 10f), ("usn_aerial_torpedo", 3, 21f), ("usn_heavy_bomb", 4, 16f), ("usn_ap_bomb", 4, 14f), ("usn_rockets", 4, 5f) })
+        {
+            Projectile ordnance = Munition(name, 0, weaponType, 0.1f);
+            ordnance.projectileCalibre = calibre;
+            ordnance.Torpedo = aerialWater.gameObject;
+            made[name] = EngineLoop.MakeAsset(ordnance.gameObject);
+        }
+        foreach (var (name, navy) in new[] { ("usn_aircraft bomb", 0), ("ijn_aircraft bomb", 1) })
+        {
+            var aircraft = new GameObject(name).AddComponent<Aircraft>();
+            aircraft.whichNavy = navy;
+            aircraft.startcameradist = 3f;
+            aircraft.gameObject.AddComponent<Rigidbody>().useGravity = false;
+            aircraft.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.03f;
+            toFill.Enqueue((aircraft, aircraft.transform));
+            made[name] = EngineLoop.MakeAsset(aircraft.gameObject);
+        }
+        var launched = new GameObject("launched_aircraft").AddComponent<LaunchAircraft>();
+        launched.gameObject.AddComponent<Rigidbody>();
+        launched.catapultHeight = 0.02f;
+        made[launched.name] = EngineLoop.MakeAsset(launched.gameObject);
+
         // A smoke screen: the smoke, and a wall on layer 19 that sight lines stop at.
         var smoke = new GameObject("smokescreen").AddComponent<ParticleSystem>();
         var wall = Part<BoxCollider>("smokewall", smoke.transform, Vector3.zero);

@@ -1,13 +1,17 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// The air strikes of a battle: each navy's land-based strikes and aerial torpedo pools, and the
-/// carrier wing names and loadouts that the aircraft panel shows.
+/// The air strikes of a battle: each navy's land-based strikes, the strike aircraft and the
+/// ordnance they carry, the aerial torpedoes in the water, and the carrier wing names and
+/// loadouts that the aircraft panel shows.
 /// </summary>
 public class AircraftManager : MonoBehaviour
 {
+	public UIFunctions uifunctions;
 	public string[] airWingNames = new string[0];
 	public string[] ordnanceNames = new string[0];
+	public GameObject[] ordnance = new GameObject[0];
 	public SpriteText airstrikeWingName;
 	public SpriteText airStrikeLoadoutName;
 	public SpriteText airstrikeNumbers;
@@ -31,41 +35,131 @@ public class AircraftManager : MonoBehaviour
 	public int alliesTorpNumberDone;
 	public int axisTorpNumberDone;
 
+	static readonly string[] statusNames = { "Hangar", "On Deck", "Airborne", "Refuelling" };
+
 	public GameObject GetAircraftLaunched(Vessel vessel)
 	{
-		return null;
+		return vessel.whichNavy == 0 ? alliesStrikeAircraft : axisStrikeAircraft;
 	}
 
+	/// <summary>
+	/// The first airborne wing with aircraft left becomes the strike; -1 when there is none.
+	/// </summary>
 	public int GetFirstAirstrike(AirwingSource airwing)
 	{
+		for (int i = 0; i < airwing.airWingStatus.Length; i++)
+		{
+			if (airwing.airWingStatus[i] == 2 && airwing.airStrikesAvailable[i] > 0)
+			{
+				airwing.currentStrike = i;
+				return i;
+			}
+		}
 		return -1;
 	}
 
 	public void GetFirstReadyAirwing(AirwingSource airwing)
 	{
+		FirstWing(airwing, 0);
 	}
 
 	public void GetFirstRecoverAirwing(AirwingSource airwing)
 	{
+		FirstWing(airwing, 2);
+	}
+
+	void FirstWing(AirwingSource airwing, int status)
+	{
+		int wing = System.Array.IndexOf(airwing.airWingStatus, status);
+		if (wing >= 0)
+			airwing.currentWing = wing;
+	}
+
+	AirwingSource ActiveAirwing()
+	{
+		return GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot].airwingsource;
 	}
 
 	public void GetNextWing()
 	{
+		AirwingSource airwing = ActiveAirwing();
+		airwing.currentWing = (airwing.currentWing + 1) % airwing.airWingStatus.Length;
+		SetAirWingText(airwing, airwing.currentWing);
 	}
 
+	/// <summary>
+	/// The next ordnance the current wing may carry.
+	/// </summary>
 	public void GetNextLoadout()
 	{
+		AirwingSource airwing = ActiveAirwing();
+		do
+			airwing.currentLoadout = (airwing.currentLoadout + 1) % ordnanceNames.Length;
+		while (airwing.currentWing == 1 && !airwing.wing1Loadouts[airwing.currentLoadout]);
+		SetAirWingText(airwing, airwing.currentWing);
 	}
 
+	/// <summary>
+	/// The wing's name and where it is, its loadout (the one chosen while it waits in the hangar),
+	/// and the strikes it has left.
+	/// </summary>
 	public void SetAirWingText(AirwingSource airwing, int wing)
 	{
+		int status = airwing.airWingStatus[wing];
+		airstrikeWingName.Text = airWingNames[wing] + " Wing: " + statusNames[status];
+		airStrikeLoadoutName.Text = ordnanceNames[status == 0 ? airwing.currentLoadout : airwing.airWingLoadout[wing]];
+		airstrikeNumbers.Text = airwing.airStrikesAvailable[wing].ToString();
 	}
 
+	/// <summary>
+	/// Offers the carrier actions its wings allow: ready (15), launch (16), recover (17), cancel
+	/// (18) and strike (13).
+	/// </summary>
 	public void CheckAirWingActions()
 	{
+		Vessel carrier = GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot];
+		AirwingSource airwing = carrier.airwingsource;
+		bool deckClear = airwing.wingOnDeck == -1;
+		carrier.capableactions[15] = deckClear && airwing.airWingStatus.Contains(0);
+		carrier.capableactions[16] = !deckClear;
+		carrier.capableactions[17] = deckClear && airwing.airWingStatus.Contains(2);
+		carrier.capableactions[18] = !deckClear;
+		carrier.capableactions[13] = airwing.airWingStatus.Where((status, i) => status == 2 && airwing.airStrikesAvailable[i] > 0).Any();
+		GameDataManager.updateactions = true;
 	}
 
+	/// <summary>
+	/// An aerial torpedo in the water joins its navy's pool, where the torpedo phases run it.
+	/// </summary>
+	public void AddAerialTorpedo(Projectile torpedo)
+	{
+		if (torpedo.whichNavy == 0)
+		{
+			torpedo.torpedoID = alliesTorpNumber++;
+			alliesAerialTorps = alliesAerialTorps.Append(torpedo).ToArray();
+			alliesAerialTorpsUsed = alliesAerialTorpsUsed.Append(false).ToArray();
+		}
+		else
+		{
+			torpedo.torpedoID = axisTorpNumber++;
+			axisAerialTorps = axisAerialTorps.Append(torpedo).ToArray();
+			axisAerialTorpsUsed = axisAerialTorpsUsed.Append(false).ToArray();
+		}
+	}
+
+	/// <summary>
+	/// The battle's aircraft and aerial torpedoes are gone.
+	/// </summary>
 	public void CleanupAircraft()
 	{
+		foreach (Aircraft aircraft in FindObjectsOfType(typeof(Aircraft)))
+			ObjectPoolManager.DestroyPooled(aircraft.gameObject);
+		alliesAerialTorps = new Projectile[0];
+		axisAerialTorps = new Projectile[0];
+		alliesAerialTorpsUsed = new bool[0];
+		axisAerialTorpsUsed = new bool[0];
+		alliesTorpNumber = axisTorpNumber = 0;
+		GameDataManager.playerinair = GameDataManager.enemyinair = 0;
+		currentAirStrikeAircraft = null;
 	}
 }

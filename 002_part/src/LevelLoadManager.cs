@@ -176,6 +176,8 @@ public class LevelLoadManager : MonoBehaviour
 		combatai.globalCRudderAngle = combatai.globalERudderAngle = -100f;
 		uifunctions.aircraftmanager.alliesAirStrikes = mission != null ? mission.alliedairstrikes : 0;
 		uifunctions.aircraftmanager.axisAirStrikes = mission != null ? mission.axisairstrikes : 0;
+		uifunctions.aircraftmanager.alliesStrikeLoadout = mission != null ? mission.alliedloadout : 0;
+		uifunctions.aircraftmanager.axisStrikeLoadout = mission != null ? mission.axisloadout : 0;
 		waveclockx.Start();
 		waveclocky.Start();
 		windmeterobject.Start();

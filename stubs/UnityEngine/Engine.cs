@@ -82,7 +82,16 @@ namespace UnityEngine
                         if (c is Behaviour b && b.enabled && !b.destroyed) yield return b;
         }
 
-        static void Broadcast(string name) { foreach (Behaviour b in Live()) if (b.gameObject.activeInHierarchy && b.enabled) Message(b, name); }
+        // A script made during the frame starts before its first update, as in Unity.
+        static void Broadcast(string name)
+        {
+            foreach (Behaviour b in Live())
+                if (b.gameObject.activeInHierarchy && b.enabled)
+                {
+                    if (b is MonoBehaviour && started.Add(b)) Message(b, "Start");
+                    Message(b, name);
+                }
+        }
 
         // One frame: Start for new scripts, FixedUpdate and physics at the fixed step, Update, coroutines, LateUpdate.
         public static void Frame(float dt)

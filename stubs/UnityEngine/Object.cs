@@ -85,6 +85,10 @@ namespace UnityEngine
         public static void Destroy(Object obj, float t) { if (!Gone(obj)) EngineLoop.pendingDestroy.Add((obj, Time.time + t)); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            return EngineLoop.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+        }
         public static Object FindObjectOfType(Type type)
         {
             foreach (GameObject go in EngineLoop.objects)

@@ -1,0 +1,147 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Carrier air wings and land-based air strikes in the Bismarck battle (mission 6: Ark Royal is the fourth ship,
+// and one land-based torpedo strike is offered).
+public class AircraftTests : SceneTest
+{
+    Vessel Active { get { return GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot]; } }
+
+    void Wait(float seconds) { EngineLoop.Run(seconds); }
+
+    // Bismarck's anti-aircraft fire is silenced, so no strike is lost by chance.
+    void StartBismarck()
+    {
+        Click("MissionSelect");
+        for (int i = 0; i < 6; i++) Click("NextMission");
+        Click("LoadBattle");
+        Wait(0.1f);
+        GameDataManager.enemyvesselsonlevel[0].shipData.antiAircraftValues = Vector3.zero;
+    }
+
+    // Passes whole turns until the ship in slot `slot` is in its move phase.
+    void TurnOf(int slot)
+    {
+        for (int i = 0; i < 40 && !(GameDataManager.PlayersTurn && GameDataManager.activePlayerSlot == slot && Active.takenaction == 0); i++)
+        {
+            if (GameDataManager.PlayersTurn) Click("CancelTurn");
+            Wait(2f);
+        }
+        Assert.Equal(slot, GameDataManager.activePlayerSlot);
+    }
+
+    void Act(int action)
+    {
+        GameDataManager.CurrentAction = action;
+        ui.SwitchHUD(action);
+        Program.Run(main, "press", "FIRE/Do Action");
+    }
+
+    [Fact]
+    public void ACarrierReadiesLaunchesStrikesWithAndRecoversAWing()
+    {
+        StartBismarck();
+        TurnOf(3);
+        AirwingSource wings = Active.airwingsource;
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+        GameDataManager.CurrentAction = 15;
+        ui.SwitchHUD(15);
+        Assert.Equal("Fighter Wing: Hangar", ui.aircraftmanager.airstrikeWingName.Text);
+        Click("NextLoadout");
+        Assert.Equal("Torpedo", ui.aircraftmanager.airStrikeLoadoutName.Text);
+        Act(15);
+        Assert.Equal(1, wings.airWingStatus[0]);
+        Assert.Equal(0, wings.wingOnDeck);
+        Assert.True(wings.airWingObjects[0].activeSelf);
+
+        TurnOf(3);
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+        Act(16);
+        Assert.Equal(2, wings.airWingStatus[0]);
+        Assert.Equal(wings.wingSize, wings.airStrikesAvailable[0]);
+        Assert.True(Active.capableactions[13]);
+        Wait(7f);
+        Assert.False(wings.airWingObjects[0].activeSelf);
+
+        TurnOf(3);
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+        Act(13);
+        Assert.Equal(wings.wingSize - 1, wings.airStrikesAvailable[0]);
+        Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
+        Assert.Equal(Active, strike.takeoffVessel);
+        Wait(1f);
+        Assert.Equal(3, strike.projectile.weaponType);
+        Wait(25f);
+        Assert.True(strike.bombsAway);
+
+        TurnOf(3);
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+        Act(17);
+        Assert.Equal(0, wings.airWingStatus[0]);
+    }
+
+    [Fact]
+    public void AReadiedWingCanBeStoodDown()
+    {
+        StartBismarck();
+        TurnOf(3);
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+        Act(15);
+        TurnOf(3);
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+        Act(18);
+        Assert.Equal(-1, Active.airwingsource.wingOnDeck);
+        Assert.Equal(0, Active.airwingsource.airWingStatus[0]);
+        Assert.False(Active.airwingsource.airWingObjects[0].activeSelf);
+    }
+
+    [Fact]
+    public void ALandBasedTorpedoStrikeHitsTheShipItIsAimedAt()
+    {
+        StartBismarck();
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        Program.Run(main, "click", "Bismarck SetCamera");
+        Program.Run(main, "press", "Aircraft");
+        Assert.Equal(14, GameDataManager.CurrentAction);
+        // The strike comes in from 5 units off the target's bow, heading for it.
+        ui.ElevationSliderAircraft.Value = 1f;
+        ui.HeadingSliderAircraft.Value = Mathf.Repeat(target.transform.eulerAngles.y / 360f + 0.5f, 1f);
+        Click("SolutionUpdate");
+        Program.Run(main, "press", "FIRE/Do Action");
+        Assert.Equal(0, ui.aircraftmanager.alliesAirStrikes);
+        Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
+        Wait(2f);
+        Click("DropBomb");
+        Assert.True(strike.bombsAway);
+        Wait(8f);
+        Assert.Equal(1, ui.aircraftmanager.alliesTorpNumber);
+        Assert.True(target.vesselTotalDamage > 0f);
+    }
+
+    [Fact]
+    public void AStrikeShotDownGoesIntoTheSea()
+    {
+        StartBismarck();
+        Program.Run(main, "press", "FIRE/Do Action");
+        Wait(6f);
+        Program.Run(main, "click", "Bismarck SetCamera");
+        Program.Run(main, "press", "Aircraft");
+        Program.Run(main, "press", "FIRE/Do Action");
+        Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
+        Wait(0.1f);
+        strike.KillAircraft();
+        Assert.True(strike.goingDown);
+        Wait(10f);
+        Assert.False(strike.gameObject.activeSelf);
+        Assert.Equal(0, GameDataManager.playerinair);
+    }
+}
