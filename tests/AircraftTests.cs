@@ -10,11 +10,12 @@ public class AircraftTests : SceneTest
 
     void Wait(float seconds) { EngineLoop.Run(seconds); }
 
-    // Bismarck's anti-aircraft fire is silenced, so no strike is lost by chance.
+    // The enemy stands still and Bismarck's anti-aircraft fire is silenced, so no strike is lost by chance.
     void StartBismarck()
     {
         Click("MissionSelect");
         for (int i = 0; i < 6; i++) Click("NextMission");
+        MissionManager.noAI = true;
         Click("LoadBattle");
         Wait(0.1f);
         GameDataManager.enemyvesselsonlevel[0].shipData.antiAircraftValues = Vector3.zero;

@@ -9,11 +9,13 @@ public class BattleTests : SceneTest
 
     void Wait(float seconds) { EngineLoop.Run(seconds); }
 
-    // Starts single mission `mission` (0 is the training battle: two destroyers against two torpedo boats).
+    // Starts single mission `mission` (0 is the training battle: two destroyers against two torpedo boats),
+    // with the AI off: the enemy's turn passes without its ships acting.
     void StartMission(int mission)
     {
         Click("MissionSelect");
         for (int i = 0; i < mission; i++) Click("NextMission");
+        MissionManager.noAI = true;
         Click("LoadBattle");
         Wait(0.1f);
     }
@@ -137,6 +139,7 @@ public class BattleTests : SceneTest
     {
         ui.levelloadmanager.battleTurns = 1;
         StartMission(0);
+        MissionManager.noAI = false;
         PassTurn();
         PassTurn();
         Wait(14f);

@@ -10,11 +10,13 @@ public class WeaponTests : SceneTest
     void Wait(float seconds) { EngineLoop.Run(seconds); }
     void Press(string button) { Program.Run(main, "press", button); }
 
+    // The enemy does nothing (the AI is off), so only the player's weapons are at work.
     void StartMission(int mission, bool axis = false)
     {
         Click("MissionSelect");
         for (int i = 0; i < mission; i++) Click("NextMission");
         if (axis) Click("PlayAxis");
+        MissionManager.noAI = true;
         Click("LoadBattle");
         Wait(0.1f);
     }

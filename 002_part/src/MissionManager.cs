@@ -65,6 +65,14 @@ public class MissionManager : MonoBehaviour
 		chainrosterobjects = chain.ToArray();
 	}
 
+	/// <summary>
+	/// The AI switch: with it on, enemy ships do nothing.
+	/// </summary>
+	void ToggleAI()
+	{
+		noAI = aidisabledButton.StateNum == 1;
+	}
+
 	DatabaseShipData[] Table(int navy)
 	{
 		return navy == 0 ? uifunctions.database.rnDatabaseShipData : uifunctions.database.kmDatabaseShipData;

@@ -227,6 +227,8 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+        public static float Clamp(float f, float min, float max) { return Math.Clamp(f, min, max); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
     }

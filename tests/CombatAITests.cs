@@ -1,0 +1,133 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The enemy's turn: it moves, fires and leaves as CombatAI decides, or does nothing with the AI off.
+public class CombatAITests : SceneTest
+{
+    void Wait(float seconds) { EngineLoop.Run(seconds); }
+
+    void StartMission(int mission, bool axis = false)
+    {
+        Click("MissionSelect");
+        for (int i = 0; i < mission; i++) Click("NextMission");
+        if (axis) Click("PlayAxis");
+        Click("LoadBattle");
+        Wait(0.1f);
+    }
+
+    // The player's ships pass their whole turn, and the enemy's round is played out.
+    void EnemyRound()
+    {
+        for (int i = 0; i < 40 && GameDataManager.PlayersTurn; i++)
+        {
+            Click("CancelTurn");
+            Wait(2f);
+        }
+        for (int i = 0; i < 60 && !GameDataManager.PlayersTurn; i++) Wait(1f);
+    }
+
+    [Fact]
+    public void AnEnemyCloseOnTheBeamTurnsAndTorpedoesAPlayerShip()
+    {
+        StartMission(0);
+        Vessel player = GameDataManager.playervesselsonlevel[0];
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
+        boat.transform.position = player.transform.position + player.transform.right * 10f;
+        boat.transform.rotation = player.transform.rotation;
+        GameDataManager.enemyvesselsonlevel[1].transform.position += Vector3.forward * 200f;
+        int tubes = boat.torpedoSource.numberOfLoadedTubes.Sum();
+        EnemyRound();
+        Assert.Equal(tubes - 2, boat.torpedoSource.numberOfLoadedTubes.Sum());
+        Assert.True(ui.combatai.engaged);
+        Assert.Contains(GameDataManager.playervesselsonlevel, v => v.vesselTotalDamage > 0f);
+    }
+
+    [Fact]
+    public void AnEnemyBattleshipInRangeFiresItsGuns()
+    {
+        StartMission(5);
+        Vessel bismarck = GameDataManager.enemyvesselsonlevel[0];
+        int loaded = bismarck.gunSource.numberOfLoadedBarrels.Sum();
+        EnemyRound();
+        Assert.True(bismarck.gunSource.numberOfLoadedBarrels.Sum() < loaded || bismarck.gunSource.ammoShells < bismarck.shipData.primaryAmmo);
+        Assert.True(bismarck.detected);
+    }
+
+    [Fact]
+    public void AConvoyKeepsItsSpeedUntilEngagedAndZigZagsTogether()
+    {
+        StartMission(8, true);
+        Vessel merchant = GameDataManager.enemyvesselsonlevel.First(v => v.shipData.isMerchant);
+        float heading = merchant.transform.eulerAngles.y;
+        Wait(30f);
+        Assert.Equal(heading, merchant.transform.eulerAngles.y, 1);
+        Assert.Equal(ui.combatai.globalSpeed / 10f, merchant.shipSpeed.z, 3);
+        for (int round = 0; round < 3; round++) EnemyRound();
+        // The fourth round's zig turns every merchant the same way.
+        Assert.All(GameDataManager.enemyvesselsonlevel.Where(v => v.shipData.isMerchant), v => Assert.InRange(Mathf.Repeat(v.transform.eulerAngles.y - heading + 180f, 360f) - 180f, -45f, -0.5f));
+    }
+
+    [Fact]
+    public void ABadlyDamagedEnemyTurnsAwayAndLeavesTheBattle()
+    {
+        StartMission(0);
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
+        boat.vesselTotalDamage = 2f;
+        ui.combatai.leaveDistance = 41f;
+        EnemyRound();
+        Assert.True(boat.shipData.disengage);
+        for (int round = 0; round < 5 && !boat.shipData.disengaged; round++) EnemyRound();
+        Assert.True(boat.shipData.disengaged);
+        Assert.False(boat.gameObject.activeSelf);
+        Assert.Equal(1, GameDataManager.enemysunk);
+    }
+
+    [Fact]
+    public void WithTheAIOffTheEnemyDoesNothingAndTheTurnPasses()
+    {
+        Click("MissionSelect");
+        ui.missionmanager.aidisabledButton.SetToggleState(1);
+        Click("ToggleAI");
+        Assert.True(MissionManager.noAI);
+        Click("LoadBattle");
+        Wait(0.1f);
+        Vector3 place = GameDataManager.enemyvesselsonlevel[0].transform.position;
+        EnemyRound();
+        Assert.True(GameDataManager.PlayersTurn);
+        Assert.Equal(19, GameDataManager.turnNumber);
+        Assert.Equal(place, GameDataManager.enemyvesselsonlevel[0].transform.position);
+    }
+
+    [Fact]
+    public void TheClosestPlayerShipIsTheNearestStillFighting()
+    {
+        StartMission(0);
+        Vessel enemy = GameDataManager.enemyvesselsonlevel[0];
+        Vessel[] players = GameDataManager.playervesselsonlevel;
+        players[1].transform.position = enemy.transform.position + Vector3.right * 2f;
+        Assert.Equal(1, ui.combatai.ClosestPlayerVessel(enemy, "A"));
+        players[1].isSinking = true;
+        Assert.Equal(0, ui.combatai.ClosestPlayerVessel(enemy, "A"));
+        Assert.Equal(0, ui.combatai.ClosestPlayerVessel(enemy, "S"));
+    }
+
+    [Fact]
+    public void TheEnemyCanSinkTheLastPlayerShipAndTheBattleIsLost()
+    {
+        StartMission(0);
+        Vessel[] players = GameDataManager.playervesselsonlevel;
+        players[1].bouyancyCompartments[0].SinkShip(players[1], false);
+        Vessel last = players[0];
+        last.vesselTotalDamage = 2.9f;
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
+        boat.transform.position = last.transform.position + last.transform.right * 10f;
+        boat.transform.rotation = last.transform.rotation;
+        GameDataManager.enemyvesselsonlevel[1].transform.position += Vector3.forward * 200f;
+        EnemyRound();
+        Wait(10f);
+        Assert.True(last.isSinking);
+        Assert.Equal(2, GameDataManager.playersunk);
+        Assert.Equal("DONE", ui.completeActionText.Text);
+    }
+}
