@@ -305,4 +305,27 @@ public class WeaponTests : SceneTest
             target.damagesystem.CheckFireStatus();
         Assert.False(target.damagesystem.isBurning);
     }
+
+    [Fact]
+    public void ATorpedoMarkedOnASubmergedBoatRunsDeepEnoughToHitIt()
+    {
+        StartMission(8);
+        Wait(20f);
+        for (int i = 0; i < 4; i++) { Click("CancelTurn"); Wait(2f); }
+        Assert.Equal("V and W", Active.shipData.shipclass);
+        HoldStill();
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
+        boat.transform.position = Active.transform.position + Active.transform.right * 5f + new Vector3(0, -0.1f, 0);
+        Active.lastTarget = boat;
+        Press("Torpedoes");
+        Assert.Equal(5, GameDataManager.CurrentAction);
+        Aim(boat, Active.gunSource.fireForce);
+        Press("Mark Torpedo");
+        Click("TorpedoesAway");
+        Wait(1f);
+        Projectile torpedo = Active.torpedoSource.torpedoesInWater[0];
+        Assert.Equal(999.89f, torpedo.runDepth, 3);
+        Wait(8f);
+        Assert.True(boat.vesselTotalDamage > 0f);
+    }
 }

@@ -591,7 +591,7 @@ public partial class UIFunctions : MonoBehaviour
 		activeVessel.torpedoSource.torpedoNumber++;
 		if (activeVessel.lastTarget != null) {
 			if (activeVessel.lastTarget.submerged) {
-				activeVessel.torpedoSource.torpedoSubTarget [activeVessel.torpedoSource.torpedoNumber] = true;
+				activeVessel.torpedoSource.torpedoSubTarget [activeVessel.torpedoSource.torpedoNumber - 1] = true;
 			}
 		}
 	}
@@ -710,7 +710,7 @@ public partial class UIFunctions : MonoBehaviour
 		// For player vessels, the depth passed in is overridden.
 		if (activeVessel.playercontrolled) {
 			torpedo.runDepth = 999.98f;
-			if (activeVessel.torpedoSource.torpedoSubTarget [id]) {
+			if (activeVessel.torpedoSource.torpedoSubTarget [i]) {
 				torpedo.runDepth = 999.89f;
 			}
 		}
