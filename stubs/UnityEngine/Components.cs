@@ -17,9 +17,7 @@ namespace UnityEngine
         public Material(Material source) { if (source != null) foreach (var kv in source.values) values[kv.Key] = kv.Value; name = source?.name; }
         T Get<T>(string key) { return values.TryGetValue(key, out object v) ? (T)v : default(T); }
         public Color color { get { return values.ContainsKey("_Color") ? Get<Color>("_Color") : Color.white; } set { values["_Color"] = value; } }
-        public Texture mainTexture { get { return Get<Texture>("_MainTex"); } set { values["_MainTex"] = value; } }
         public void SetColor(string prop, Color c) { values[prop] = c; }
-        public Color GetColor(string prop) { return Get<Color>(prop); }
         public void SetFloat(string prop, float f) { values[prop] = f; }
         public float GetFloat(string prop) { return Get<float>(prop); }
         public void SetTexture(string prop, Texture t) { values[prop] = t; }
@@ -49,7 +47,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000;
         public float depth;
         public Rect rect = new Rect(0, 0, 1, 1);
     }
@@ -71,13 +68,12 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool isPlaying;
-        public bool isPaused;
         public float emissionRate = 10;
         public float startSpeed = 5;
         public Color startColor = Color.white;
-        public void Play() { isPlaying = true; isPaused = false; foreach (ParticleSystem p in Nested()) { p.isPlaying = true; p.isPaused = false; } }
+        public void Play() { isPlaying = true; foreach (ParticleSystem p in Nested()) p.isPlaying = true; }
         public void Stop() { isPlaying = false; foreach (ParticleSystem p in Nested()) p.isPlaying = false; }
-        public void Pause() { isPlaying = false; isPaused = true; }
+        public void Pause() { isPlaying = false; }
         public void Clear() { }
         // Play and Stop reach the systems below this one, as Unity's do.
         IEnumerable<ParticleSystem> Nested()

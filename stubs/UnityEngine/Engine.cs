@@ -164,7 +164,7 @@ namespace UnityEngine
         public static float time;
     }
 
-    public static class Debug
+    internal static class Debug
     {
         public static void Log(object message) { EngineLoop.log.WriteLine(message); }
         public static void LogError(object message) { EngineLoop.log.WriteLine("Error: " + message); }

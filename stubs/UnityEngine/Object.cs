@@ -257,7 +257,6 @@ namespace UnityEngine
             if (!co.done) EngineLoop.coroutines.Add(co);
             return co;
         }
-        public void StopAllCoroutines() { foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this) c.done = true; }
     }
 
     public class Transform : Component, IEnumerable
@@ -285,7 +284,6 @@ namespace UnityEngine
             value?.children.Add(this);
         }
         public int childCount { get { return children.Count; } }
-        public Transform GetChild(int i) { return children[i]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
         public Vector3 position
@@ -307,7 +305,7 @@ namespace UnityEngine
         static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * p; }
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformPoint(Vector3 p) { return Inverse(rotation) * (p - position); }
+        internal Vector3 InverseTransformPoint(Vector3 p) { return Inverse(rotation) * (p - position); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
         public void Translate(Vector3 t) { Translate(t, Space.Self); }

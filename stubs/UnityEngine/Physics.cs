@@ -27,7 +27,7 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Rigidbody attachedRigidbody
+        internal Rigidbody attachedRigidbody
         {
             get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.gameObject.GetComponent<Rigidbody>(); if (r != null) return r; } return null; }
         }
@@ -40,7 +40,7 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
+        internal Vector3 center;
         public Vector3 size = Vector3.one;
         internal override Vector3 Closest(Vector3 p)
         {
@@ -70,7 +70,7 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
+        internal Vector3 center;
         public float radius = 0.5f;
         internal override Vector3 Closest(Vector3 p)
         {
