@@ -6,18 +6,10 @@ using Xunit;
 // and one land-based torpedo strike is offered).
 public class AircraftTests : SceneTest
 {
-    Vessel Active { get { return GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot]; } }
-
-    void Wait(float seconds) { EngineLoop.Run(seconds); }
-
     // The enemy stands still and Bismarck's anti-aircraft fire is silenced, so no strike is lost by chance.
     void StartBismarck()
     {
-        Click("MissionSelect");
-        for (int i = 0; i < 6; i++) Click("NextMission");
-        MissionManager.noAI = true;
-        Click("LoadBattle");
-        Wait(0.1f);
+        StartMission(6);
         GameDataManager.enemyvesselsonlevel[0].shipData.antiAircraftValues = Vector3.zero;
     }
 
@@ -36,7 +28,7 @@ public class AircraftTests : SceneTest
     {
         GameDataManager.CurrentAction = action;
         ui.SwitchHUD(action);
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
     }
 
     [Fact]
@@ -45,7 +37,7 @@ public class AircraftTests : SceneTest
         StartBismarck();
         TurnOf(3);
         AirwingSource wings = Active.airwingsource;
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
         GameDataManager.CurrentAction = 15;
         ui.SwitchHUD(15);
@@ -58,7 +50,7 @@ public class AircraftTests : SceneTest
         Assert.True(wings.airWingObjects[0].activeSelf);
 
         TurnOf(3);
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
         Act(16);
         Assert.Equal(2, wings.airWingStatus[0]);
@@ -68,7 +60,7 @@ public class AircraftTests : SceneTest
         Assert.False(wings.airWingObjects[0].activeSelf);
 
         TurnOf(3);
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
         Act(13);
         Assert.Equal(wings.wingSize - 1, wings.airStrikesAvailable[0]);
@@ -80,7 +72,7 @@ public class AircraftTests : SceneTest
         Assert.True(strike.bombsAway);
 
         TurnOf(3);
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
         Act(17);
         Assert.Equal(0, wings.airWingStatus[0]);
@@ -91,11 +83,11 @@ public class AircraftTests : SceneTest
     {
         StartBismarck();
         TurnOf(3);
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
         Act(15);
         TurnOf(3);
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
         Act(18);
         Assert.Equal(-1, Active.airwingsource.wingOnDeck);
@@ -107,17 +99,17 @@ public class AircraftTests : SceneTest
     public void ALandBasedTorpedoStrikeHitsTheShipItIsAimedAt()
     {
         StartBismarck();
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
         Vessel target = GameDataManager.enemyvesselsonlevel[0];
         Program.Run(main, "click", "Bismarck SetCamera");
-        Program.Run(main, "press", "Aircraft");
+        Press("Aircraft");
         Assert.Equal(14, GameDataManager.CurrentAction);
         // The strike comes in from 5 units off the target's bow, heading for it.
         ui.ElevationSliderAircraft.Value = 1f;
         ui.HeadingSliderAircraft.Value = Mathf.Repeat(target.transform.eulerAngles.y / 360f + 0.5f, 1f);
         Click("SolutionUpdate");
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Assert.Equal(0, ui.aircraftmanager.alliesAirStrikes);
         Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
         Wait(2f);
@@ -132,11 +124,11 @@ public class AircraftTests : SceneTest
     public void AStrikeShotDownGoesIntoTheSea()
     {
         StartBismarck();
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
         Program.Run(main, "click", "Bismarck SetCamera");
-        Program.Run(main, "press", "Aircraft");
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("Aircraft");
+        Press("FIRE/Do Action");
         Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
         Wait(0.1f);
         strike.KillAircraft();

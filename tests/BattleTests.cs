@@ -5,21 +5,6 @@ using Xunit;
 // A battle from the start: loading, the turn loop of both sides, movement, targeting, camera, quitting.
 public class BattleTests : SceneTest
 {
-    Vessel Active { get { return GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot]; } }
-
-    void Wait(float seconds) { EngineLoop.Run(seconds); }
-
-    // Starts single mission `mission` (0 is the training battle: two destroyers against two torpedo boats),
-    // with the AI off: the enemy's turn passes without its ships acting.
-    void StartMission(int mission)
-    {
-        Click("MissionSelect");
-        for (int i = 0; i < mission; i++) Click("NextMission");
-        MissionManager.noAI = true;
-        Click("LoadBattle");
-        Wait(0.1f);
-    }
-
     // No action in both phases: the move and the weapon.
     void PassTurn()
     {
@@ -32,7 +17,7 @@ public class BattleTests : SceneTest
 
     void Move()
     {
-        Program.Run(main, "press", "FIRE/Do Action");
+        Press("FIRE/Do Action");
         Wait(6f);
     }
 
@@ -111,7 +96,7 @@ public class BattleTests : SceneTest
         Click("NextAction");
         Assert.Equal(1, GameDataManager.CurrentAction);
         Assert.Equal("4.7\" Guns Rapid Fire", ui.ActionDisplayBar[0].Text);
-        Program.Run(main, "press", "Set Target");
+        Press("Set Target");
         Assert.StartsWith("TB T", ui.targetInfo.Text);
         Program.Run(main, "click", "T1 CameraShipSelection");
         Assert.Equal("T1", ui.currentTarget.name);
@@ -157,10 +142,10 @@ public class BattleTests : SceneTest
     {
         StartMission(0);
         Move();
-        Program.Run(main, "press", "Set Target");
-        Program.Run(main, "press", "Binoculars");
+        Press("Set Target");
+        Press("Binoculars");
         Assert.True(ManualCameraZoom.binoculars);
-        Program.Run(main, "press", "Binocular Zoom");
+        Press("Binocular Zoom");
         Assert.Equal(7.5f, ui.MainCamera.GetComponent<Camera>().fieldOfView);
         Click("LookAtTarget");
         Click("CancelZoom");
@@ -177,10 +162,10 @@ public class BattleTests : SceneTest
         ui.followIJNButton.SetToggleState(1);
         Click("FollowIJN");
         Assert.False(GameDataManager.followIJN);
-        Program.Run(main, "press", "Map");
+        Press("Map");
         Assert.True(TacticalMap.tacMapEnabled);
         Assert.Equal(4, ui.levelloadmanager.tacticalmap.mapContact.Count(c => c.activeSelf));
-        Program.Run(main, "press", "Map");
+        Press("Map");
         Assert.False(TacticalMap.tacMapEnabled);
     }
 

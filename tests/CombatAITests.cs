@@ -5,16 +5,6 @@ using Xunit;
 // The enemy's turn: it moves, fires and leaves as CombatAI decides, or does nothing with the AI off.
 public class CombatAITests : SceneTest
 {
-    void Wait(float seconds) { EngineLoop.Run(seconds); }
-
-    void StartMission(int mission, bool axis = false)
-    {
-        Click("MissionSelect");
-        for (int i = 0; i < mission; i++) Click("NextMission");
-        if (axis) Click("PlayAxis");
-        Click("LoadBattle");
-        Wait(0.1f);
-    }
 
     // The player's ships pass their whole turn, and the enemy's round is played out.
     void EnemyRound()
@@ -30,7 +20,7 @@ public class CombatAITests : SceneTest
     [Fact]
     public void AnEnemyCloseOnTheBeamTurnsAndTorpedoesAPlayerShip()
     {
-        StartMission(0);
+        StartMission(0, ai: true);
         Vessel player = GameDataManager.playervesselsonlevel[0];
         Vessel boat = GameDataManager.enemyvesselsonlevel[0];
         boat.transform.position = player.transform.position + player.transform.right * 10f;
@@ -46,7 +36,7 @@ public class CombatAITests : SceneTest
     [Fact]
     public void AnEnemyBattleshipInRangeFiresItsGuns()
     {
-        StartMission(5);
+        StartMission(5, ai: true);
         Vessel bismarck = GameDataManager.enemyvesselsonlevel[0];
         int loaded = bismarck.gunSource.numberOfLoadedBarrels.Sum();
         EnemyRound();
@@ -57,7 +47,7 @@ public class CombatAITests : SceneTest
     [Fact]
     public void AConvoyKeepsItsSpeedUntilEngagedAndZigZagsTogether()
     {
-        StartMission(8, true);
+        StartMission(8, true, true);
         Vessel merchant = GameDataManager.enemyvesselsonlevel.First(v => v.shipData.isMerchant);
         float heading = merchant.transform.eulerAngles.y;
         Wait(30f);
@@ -71,7 +61,7 @@ public class CombatAITests : SceneTest
     [Fact]
     public void ABadlyDamagedEnemyTurnsAwayAndLeavesTheBattle()
     {
-        StartMission(0);
+        StartMission(0, ai: true);
         Vessel boat = GameDataManager.enemyvesselsonlevel[0];
         boat.vesselTotalDamage = 2f;
         ui.combatai.leaveDistance = 41f;
@@ -102,7 +92,7 @@ public class CombatAITests : SceneTest
     [Fact]
     public void TheClosestPlayerShipIsTheNearestStillFighting()
     {
-        StartMission(0);
+        StartMission(0, ai: true);
         Vessel enemy = GameDataManager.enemyvesselsonlevel[0];
         Vessel[] players = GameDataManager.playervesselsonlevel;
         players[1].transform.position = enemy.transform.position + Vector3.right * 2f;
@@ -115,7 +105,7 @@ public class CombatAITests : SceneTest
     [Fact]
     public void TheEnemyCanSinkTheLastPlayerShipAndTheBattleIsLost()
     {
-        StartMission(0);
+        StartMission(0, ai: true);
         Vessel[] players = GameDataManager.playervesselsonlevel;
         players[1].bouyancyCompartments[0].SinkShip(players[1], false);
         Vessel last = players[0];

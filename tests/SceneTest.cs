@@ -24,6 +24,22 @@ public abstract class SceneTest : IDisposable
     }
 
     protected void Click(string method) { Program.Run(main, "click", method); }
+    protected void Press(string button) { Program.Run(main, "press", button); }
+    protected void Wait(float seconds) { EngineLoop.Run(seconds); }
+
+    protected Vessel Active { get { return GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot]; } }
+
+    // Starts single mission `mission` (0 is the training battle: two destroyers against two torpedo boats),
+    // on the Kriegsmarine's side if `axis`; unless `ai`, the enemy's turns pass without its ships acting.
+    protected void StartMission(int mission, bool axis = false, bool ai = false)
+    {
+        Click("MissionSelect");
+        for (int i = 0; i < mission; i++) Click("NextMission");
+        if (axis) Click("PlayAxis");
+        MissionManager.noAI = !ai;
+        Click("LoadBattle");
+        Wait(0.1f);
+    }
 
     public void Dispose() { Directory.Delete(dataPath, true); }
 }

@@ -5,28 +5,24 @@ using Xunit;
 // Guns, torpedoes, depth charges, smoke and star shells in a battle from the start, and the damage they do.
 public class WeaponTests : SceneTest
 {
-    Vessel Active { get { return GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot]; } }
-
-    void Wait(float seconds) { EngineLoop.Run(seconds); }
-    void Press(string button) { Program.Run(main, "press", button); }
-
-    // The enemy does nothing (the AI is off), so only the player's weapons are at work.
-    void StartMission(int mission, bool axis = false)
-    {
-        Click("MissionSelect");
-        for (int i = 0; i < mission; i++) Click("NextMission");
-        if (axis) Click("PlayAxis");
-        MissionManager.noAI = true;
-        Click("LoadBattle");
-        Wait(0.1f);
-    }
-
     // The move phase passed with the ship stopped, so the weapon phase comes next.
     void HoldStill()
     {
         for (int i = 0; i < 3; i++) Click("DecreaseTelegraph");
         Press("FIRE/Do Action");
         Wait(6f);
+    }
+
+    // A shell's blast of this calibre, on the target at `height` above its waterline.
+    Blastzone Blast(Vessel target, float calibre, float height)
+    {
+        Blastzone blast = ((GameObject)Object.Instantiate(ui.alliesProjectile, target.transform.position + Vector3.up, Quaternion.identity)).GetComponent<Projectile>().blastzone;
+        Wait(0.02f);
+        blast.projectile.projectileCalibre = calibre;
+        blast.transform.position = target.transform.position + Vector3.up * height;
+        blast.hitVessel = target;
+        blast.expand = true;
+        return blast;
     }
 
     // Lays the bearing tape on the target and the range tape on the elevation that reaches it.
@@ -192,12 +188,7 @@ public class WeaponTests : SceneTest
     {
         StartMission(0);
         Vessel target = GameDataManager.enemyvesselsonlevel[0];
-        Blastzone blast = ((GameObject)Object.Instantiate(ui.alliesProjectile, target.transform.position + Vector3.up, Quaternion.identity)).GetComponent<Projectile>().blastzone;
-        Wait(0.02f);
-        blast.projectile.projectileCalibre = 12f;
-        blast.transform.position = target.transform.position;
-        blast.hitVessel = target;
-        blast.expand = true;
+        Blast(target, 12f, 0f);
         Wait(0.1f);
         float damage = target.vesselTotalDamage;
         Assert.True(damage > 0f);
@@ -292,12 +283,7 @@ public class WeaponTests : SceneTest
     {
         StartMission(0);
         Vessel target = GameDataManager.enemyvesselsonlevel[0];
-        Blastzone blast = ((GameObject)Object.Instantiate(ui.alliesProjectile, target.transform.position + Vector3.up, Quaternion.identity)).GetComponent<Projectile>().blastzone;
-        Wait(0.02f);
-        blast.projectile.projectileCalibre = 40f;
-        blast.transform.position = target.transform.position + Vector3.up * 0.05f;
-        blast.hitVessel = target;
-        blast.expand = true;
+        Blast(target, 40f, 0.05f);
         Wait(0.1f);
         Assert.True(target.damagesystem.isBurning);
         Assert.True(target.vesselTotalSuperstructureDamage > 0f);
