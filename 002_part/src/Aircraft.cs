@@ -84,14 +84,16 @@ public class Aircraft : MonoBehaviour
 		float dropRange = projectile.weaponType == 3 ? 4f : 0.3f;
 		foreach (Vessel vessel in whichNavy == GameDataManager.playerNavy ? GameDataManager.enemyvesselsonlevel : GameDataManager.playervesselsonlevel)
 		{
+			if (!vessel.gameObject.activeSelf || vessel.isSinking)
+				continue;
 			Vector3 offset = vessel.transform.position - transform.position;
-			if (!bombsAway && vessel.gameObject.activeSelf && !vessel.isSinking && new Vector3(offset.x, 0f, offset.z).magnitude < dropRange)
+			if (!bombsAway && new Vector3(offset.x, 0f, offset.z).magnitude < dropRange)
 			{
 				forcedrop = true;
 				DropOrdnance();
 			}
 			// Within 10 units a ship's anti-aircraft fire has its rating in hundredths a second to hit.
-			if (vessel.gameObject.activeSelf && !vessel.isSinking && Vector3.Distance(vessel.transform.position, transform.position) < 10f
+			if (Vector3.Distance(vessel.transform.position, transform.position) < 10f
 				&& Random.value < vessel.shipData.antiAircraftValues.z * 0.01f * Time.deltaTime)
 			{
 				KillAircraft();

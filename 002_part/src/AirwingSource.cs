@@ -44,9 +44,6 @@ public class AirwingSource : MonoBehaviour
 	public void HideAirwing()
 	{
 		for (int i = 0; i < airWingObjects.Length; i++)
-		{
-			airWingObjects[i].SetActive(false);
-			airWingShadows[i].SetActive(false);
-		}
+			SetAirwing(i, false, false);
 	}
 }

@@ -117,7 +117,7 @@ public class Blastzone : MonoBehaviour
 
 	void Damage(Vessel vessel, float calibre, float weight)
 	{
-		DatabaseShipData[] table = vessel.whichNavy == 0 ? vessel.uifunctions.database.rnDatabaseShipData : vessel.uifunctions.database.kmDatabaseShipData;
+		DatabaseShipData[] table = vessel.uifunctions.database.ShipTable(vessel.whichNavy);
 		float damage = 0.001f * weight * Mathf.Pow(2000f / table[vessel.shipData.classID].displacement, 0.6f);
 		Compartment compartment = Nearest(vessel);
 		bouyancyhit = transform.position.y < 1000.01f;

@@ -32,15 +32,14 @@ public class CombatAI : MonoBehaviour
 	public IEnumerator EnemyResponse(Vessel vessel, float delay, int index)
 	{
 		yield return new WaitForSeconds(delay);
-		int slot = ClosestPlayerVessel(vessel, "A");
-		Vessel target = GameDataManager.playervesselsonlevel[slot];
+		Vessel target = GameDataManager.playervesselsonlevel[ClosestPlayerVessel(vessel, "A")];
 		if (MissionManager.noAI || vessel.isSinking || target.isSinking || target.shipData.disengaged)
 		{
 			Banner(vessel, "No Action");
 			GameDataManager.ActionDone = true;
 		}
 		else if (vessel.takenaction == 1)
-			Move(vessel, target, slot);
+			Move(vessel, target);
 		else
 			Act(vessel, target);
 	}
@@ -82,7 +81,8 @@ public class CombatAI : MonoBehaviour
 		return Mathf.Repeat(Quaternion.LookRotation(new Vector3(to.x, 0f, to.z)).eulerAngles.y - vessel.transform.eulerAngles.y + 180f, 360f) - 180f;
 	}
 
-	void Move(Vessel vessel, Vessel target, int slot)
+	// target is the nearest player ship still in the battle.
+	void Move(Vessel vessel, Vessel target)
 	{
 		ShipData data = vessel.shipData;
 		float distance = Vector3.Distance(vessel.transform.position, target.transform.position);
@@ -93,7 +93,7 @@ public class CombatAI : MonoBehaviour
 			data.disengage = true;
 		if (data.disengage)
 		{
-			if (Distance(vessel) > leaveDistance)
+			if (distance > leaveDistance)
 			{
 				// Out of sight of every player ship: it has left the battle.
 				data.disengaged = true;
@@ -160,18 +160,6 @@ public class CombatAI : MonoBehaviour
 		Banner(vessel, action);
 		shipsMoving = 0;
 		uifunctions.MoveShip(vessel);
-	}
-
-	// Distance to the nearest player ship still in the battle.
-	static float Distance(Vessel vessel)
-	{
-		float distance = float.MaxValue;
-		foreach (Vessel player in GameDataManager.playervesselsonlevel)
-		{
-			if (!player.isSinking && !player.shipData.disengaged)
-				distance = Mathf.Min(distance, Vector3.Distance(player.transform.position, vessel.transform.position));
-		}
-		return distance;
 	}
 
 	// Torpedo boats and submarines close to torpedo range, gunships to most of their guns' reach.

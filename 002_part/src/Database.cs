@@ -119,6 +119,11 @@ public class Database : MonoBehaviour
 		return slots;
 	}
 
+	public DatabaseShipData[] ShipTable(int navy)
+	{
+		return navy == 0 ? rnDatabaseShipData : kmDatabaseShipData;
+	}
+
 	public string GetFullDesignation(string designation)
 	{
 		switch (designation)
@@ -153,7 +158,7 @@ public class Database : MonoBehaviour
 	/// </summary>
 	public void InitialiseClassInstance(ShipData shipData, int whichNavy, string shipclass, int instance)
 	{
-		DatabaseShipData[] table = whichNavy == 0 ? rnDatabaseShipData : kmDatabaseShipData;
+		DatabaseShipData[] table = ShipTable(whichNavy);
 		int classID = Array.FindIndex(table, row => row.shipclass == shipclass);
 		DatabaseShipData row = table[classID];
 		shipData.classID = classID;

@@ -190,12 +190,17 @@ public class DynamicCampaign : MonoBehaviour
 
 	DatabaseShipData[] Table()
 	{
-		return GameDataManager.playerNavy == 0 ? uifunctions.database.rnDatabaseShipData : uifunctions.database.kmDatabaseShipData;
+		return uifunctions.database.ShipTable(GameDataManager.playerNavy);
 	}
 
 	DatabaseShipData[] EnemyTable()
 	{
-		return GameDataManager.playerNavy == 0 ? uifunctions.database.kmDatabaseShipData : uifunctions.database.rnDatabaseShipData;
+		return uifunctions.database.ShipTable(1 - GameDataManager.playerNavy);
+	}
+
+	public bool InPort(int zone)
+	{
+		return Array.IndexOf(portZones, zone) >= 0;
 	}
 
 	string ZoneName(int zone)
@@ -223,7 +228,7 @@ public class DynamicCampaign : MonoBehaviour
 			ShipRosterObject rosterobj = RosterRow(row, playerShipInstances[slot], slot, fleetList);
 			rosterobj.shipDamage.Text = damage == 0 ? "Ready" : damage + "% damage";
 			rosterobj.shipLocation.Text = ZoneName(playerShipLocations[slot]);
-			bool inPort = Array.IndexOf(portZones, playerShipLocations[slot]) >= 0;
+			bool inPort = InPort(playerShipLocations[slot]);
 			rosterobj.portIcon.SetActive(inPort);
 			(inPort ? port : patrol).Add(rosterobj);
 			activeRosterObjects[i] = rosterobj;
@@ -232,7 +237,7 @@ public class DynamicCampaign : MonoBehaviour
 		activePatrolRosterObjects = patrol.ToArray();
 	}
 
-	ShipRosterObject RosterRow(DatabaseShipData row, int instance, int slot, UIScrollList list)
+	public ShipRosterObject RosterRow(DatabaseShipData row, int instance, int slot, UIScrollList list)
 	{
 		ShipRosterObject rosterobj = ((GameObject)Instantiate(shipRosterPrefab)).GetComponent<ShipRosterObject>();
 		rosterobj.shipClass.Text = row.shipDesignation;
@@ -285,7 +290,7 @@ public class DynamicCampaign : MonoBehaviour
 		CountZones();
 		for (int slot = 0; slot < playerShipClasses.Length; slot++)
 		{
-			if (playerShipClasses[slot] == -1 || Array.IndexOf(portZones, playerShipLocations[slot]) < 0)
+			if (playerShipClasses[slot] == -1 || !InPort(playerShipLocations[slot]))
 				continue;
 			int[] damage = uifunctions.database.GetRosterShipDamage(slot, "player");
 			for (int i = 0; i < damage.Length; i++)
@@ -299,7 +304,7 @@ public class DynamicCampaign : MonoBehaviour
 			playerDamageStatus[slot] = string.Empty;
 		}
 		encounterInZonesDone = new int[40];
-		if (Array.IndexOf(portZones, currentZone) >= 0)
+		if (InPort(currentZone))
 			portbackdrop.SetupPortBackground(Random.Range(0, 8));
 		SetFilter();
 		uifunctions.database.dynamiccampaigndata.Save();
@@ -397,7 +402,7 @@ public class DynamicCampaign : MonoBehaviour
 		fleetManager.SetActive(true);
 		filterBar.SetActive(true);
 		zoneInfoToolbar.SetActive(true);
-		if (Array.IndexOf(portZones, currentZone) >= 0)
+		if (InPort(currentZone))
 			portbackdrop.SetupPortBackground(Random.Range(0, 8));
 		SetFilter();
 	}

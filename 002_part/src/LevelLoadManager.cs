@@ -43,16 +43,11 @@ public class LevelLoadManager : MonoBehaviour
 	{
 		GameDataManager.startRender = true;
 		RenderSettings.fog = true;
-		if (environmentObject == null)
-			environmentObject = (GameObject)Instantiate(environmentPrefab);
-		if (oceanObjectInstance == null)
-			oceanObjectInstance = (GameObject)Instantiate(oceanPrefab);
-		uifunctions.MainCamera.SetActive(true);
-		uifunctions.MainCamera.GetComponent<AudioListener>().enabled = true;
+		ShowWorld();
 		if (!shipyard && GameDataManager.enemyshipsonlevel[0] != null)
 			return;
 		int[] renderOrder = GameDataManager.playerNavy == 0 ? uifunctions.database.rnRenderOrder : uifunctions.database.kmRenderOrder;
-		DatabaseShipData[] table = GameDataManager.playerNavy == 0 ? uifunctions.database.rnDatabaseShipData : uifunctions.database.kmDatabaseShipData;
+		DatabaseShipData[] table = uifunctions.database.ShipTable(GameDataManager.playerNavy);
 		enemy0OnLevel[0] = renderOrder[shipyard ? DynamicCampaign.currentShipToRender % renderOrder.Length : 0];
 		GameDataManager.ActiveShip = enemy0OnLevel[0];
 		GameObject ship = (GameObject)Instantiate(Resources.Load("ships/" + table[enemy0OnLevel[0]].name), new Vector3(1f, 1000f, 2f), Quaternion.identity);
@@ -62,6 +57,17 @@ public class LevelLoadManager : MonoBehaviour
 		GameDataManager.playerNumberofShips = 0;
 		uifunctions.database.InitialiseClassInstance(GameDataManager.enemyvesselsonlevel[0].shipData, GameDataManager.enemyvesselsonlevel[0].whichNavy, table[enemy0OnLevel[0]].shipclass, 0);
 		SetupPanCamera();
+	}
+
+	// The environment and ocean, made once, and the main camera that looks at them.
+	void ShowWorld()
+	{
+		if (environmentObject == null)
+			environmentObject = (GameObject)Instantiate(environmentPrefab);
+		if (oceanObjectInstance == null)
+			oceanObjectInstance = (GameObject)Instantiate(oceanPrefab);
+		uifunctions.MainCamera.SetActive(true);
+		uifunctions.MainCamera.GetComponent<AudioListener>().enabled = true;
 	}
 
 	/// <summary>
@@ -97,14 +103,11 @@ public class LevelLoadManager : MonoBehaviour
 		{
 			mission = missions.Chosen();
 			enemy = Side(mission, 1 - navy);
-			player = GameDataManager.chainMode
-				? Enumerable.Range(0, 40).Where(i => campaign.playerShipClasses[i] != -1).Select(i => new[] { campaign.playerShipClasses[i], campaign.playerShipInstances[i], i }).ToList()
-				: Side(mission, navy);
+			player = GameDataManager.chainMode ? Roster(campaign, false) : Side(mission, navy);
 		}
 		else
 		{
-			player = Enumerable.Range(0, 40).Where(i => campaign.playerShipClasses[i] != -1 && campaign.playerShipLocations[i] == campaign.currentZone)
-				.Select(i => new[] { campaign.playerShipClasses[i], campaign.playerShipInstances[i], i }).ToList();
+			player = Roster(campaign, true);
 			enemy = campaign.activeCombatRosterObjects.Select(r => new[] { campaign.enemyShipClasses[r.shipIndex], campaign.enemyShipInstances[r.shipIndex], r.shipIndex }).ToList();
 		}
 		if (player.Count == 0 || enemy.Count == 0)
@@ -121,12 +124,7 @@ public class LevelLoadManager : MonoBehaviour
 			screen.SetActive(false);
 		uifunctions.HUDCamera.SetActive(true);
 		uifunctions.HUDholder.SetActive(true);
-		uifunctions.MainCamera.SetActive(true);
-		uifunctions.MainCamera.GetComponent<AudioListener>().enabled = true;
-		if (environmentObject == null)
-			environmentObject = (GameObject)Instantiate(environmentPrefab);
-		if (oceanObjectInstance == null)
-			oceanObjectInstance = (GameObject)Instantiate(oceanPrefab);
+		ShowWorld();
 		// The level's object pool; CleanupLevel destroys it with the level.
 		if (FindObjectOfType(typeof(ObjectPoolManager)) == null)
 			new GameObject("ObjectPoolManager").AddComponent<ObjectPoolManager>();
@@ -143,7 +141,7 @@ public class LevelLoadManager : MonoBehaviour
 		Vector3 enemyCentre = Quaternion.Euler(0f, bearing, 0f) * Vector3.forward * distance;
 		// Battles in a port's zone are fought off its coast, which lies beside the player's fleet.
 		int zone = mission != null ? mission.missionZone : campaign.currentZone;
-		if (campaign.portZones.Contains(zone))
+		if (campaign.InPort(zone))
 			Instantiate(landPrefab, Quaternion.Euler(0f, headings.x, 0f) * Vector3.right * 8f + Vector3.up * 1000f, Quaternion.Euler(0f, headings.x, 0f)).name = "Land";
 		GameDataManager.playervesselsonlevel = Fleet(player, navy, new Vector3(0f, 1000f, 0f), headings.x, true);
 		GameDataManager.enemyvesselsonlevel = Fleet(enemy, 1 - navy, new Vector3(enemyCentre.x, 1000f, enemyCentre.z), headings.y, false);
@@ -199,10 +197,17 @@ public class LevelLoadManager : MonoBehaviour
 		return classes.Select((shipClass, i) => new[] { shipClass, instances[i], i }).ToList();
 	}
 
+	// The player's roster ships, or those of them in the campaign's zone.
+	static List<int[]> Roster(DynamicCampaign campaign, bool inZone)
+	{
+		return Enumerable.Range(0, 40).Where(i => campaign.playerShipClasses[i] != -1 && (!inZone || campaign.playerShipLocations[i] == campaign.currentZone))
+			.Select(i => new[] { campaign.playerShipClasses[i], campaign.playerShipInstances[i], i }).ToList();
+	}
+
 	// The ships of one side in line abreast about centre, all on the heading given.
 	Vessel[] Fleet(List<int[]> ships, int navy, Vector3 centre, float heading, bool player)
 	{
-		DatabaseShipData[] table = navy == 0 ? uifunctions.database.rnDatabaseShipData : uifunctions.database.kmDatabaseShipData;
+		DatabaseShipData[] table = uifunctions.database.ShipTable(navy);
 		Quaternion rotation = Quaternion.Euler(0f, heading, 0f);
 		var fleet = new Vessel[ships.Count];
 		for (int i = 0; i < ships.Count; i++)

@@ -73,11 +73,6 @@ public class MissionManager : MonoBehaviour
 		noAI = aidisabledButton.StateNum == 1;
 	}
 
-	DatabaseShipData[] Table(int navy)
-	{
-		return navy == 0 ? uifunctions.database.rnDatabaseShipData : uifunctions.database.kmDatabaseShipData;
-	}
-
 	/// <summary>
 	/// Opens the single battles: the missions listed and the first one chosen.
 	/// </summary>
@@ -121,7 +116,7 @@ public class MissionManager : MonoBehaviour
 			for (int i = 0; i < chainrosterobjects.Length; i++)
 			{
 				MissionRosterObject mission = chainrosterobjects[i];
-				chainZoneTonnage[i] = Ships(mission, 1 - navy).Sum(ship => Table(1 - navy)[ship.Key].displacement);
+				chainZoneTonnage[i] = Ships(mission, 1 - navy).Sum(ship => uifunctions.database.ShipTable(1 - navy)[ship.Key].displacement);
 			}
 			uifunctions.chainSelectScreen.SetActive(false);
 			chainGUI.SetActive(true);
@@ -169,7 +164,8 @@ public class MissionManager : MonoBehaviour
 
 	string ShipNames(IEnumerable<KeyValuePair<int, int>> ships, int navy)
 	{
-		return string.Join(", ", ships.Select(ship => Table(navy)[ship.Key].shipDesignation + " " + Table(navy)[ship.Key].instancesInClass[ship.Value % Table(navy)[ship.Key].instancesInClass.Length]));
+		DatabaseShipData[] table = uifunctions.database.ShipTable(navy);
+		return string.Join(", ", ships.Select(ship => table[ship.Key].shipDesignation + " " + table[ship.Key].instancesInClass[ship.Value % table[ship.Key].instancesInClass.Length]));
 	}
 
 	void ShowMission()
@@ -231,13 +227,9 @@ public class MissionManager : MonoBehaviour
 		campaign.GenerateShipIndexOrder(navy);
 		foreach (int slot in campaign.playerShipIndexOrder)
 		{
-			DatabaseShipData row = Table(navy)[campaign.playerShipClasses[slot]];
-			ShipRosterObject rosterobj = ((GameObject)Instantiate(campaign.shipRosterPrefab)).GetComponent<ShipRosterObject>();
-			rosterobj.shipClass.Text = row.shipDesignation;
-			rosterobj.shipName.Text = row.instancesInClass[campaign.playerShipInstances[slot] % row.instancesInClass.Length];
+			DatabaseShipData row = uifunctions.database.ShipTable(navy)[campaign.playerShipClasses[slot]];
+			ShipRosterObject rosterobj = campaign.RosterRow(row, campaign.playerShipInstances[slot], slot, chainFleetList);
 			rosterobj.shipDamage.Text = string.Format("{0:#,0}", campaign.playerXP[slot]) + " XP";
-			rosterobj.shipIndex = slot;
-			chainFleetList.AddItem(rosterobj.gameObject);
 		}
 	}
 

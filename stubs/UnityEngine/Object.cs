@@ -145,12 +145,7 @@ namespace UnityEngine
             components.Add(c);
             return c;
         }
-        public T AddComponent<T>() where T : Component
-        {
-            T c = (T)Add(typeof(T));
-            if (activeInHierarchy) { c.awoken = true; EngineLoop.Message(c, "Awake"); }
-            return c;
-        }
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type t) { Component c = Add(t); if (activeInHierarchy) { c.awoken = true; EngineLoop.Message(c, "Awake"); } return c; }
 
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t && !c.destroyed) return t; return default(T); }

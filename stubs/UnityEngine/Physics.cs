@@ -40,19 +40,18 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        internal Vector3 center;
         public Vector3 size = Vector3.one;
         internal override Vector3 Closest(Vector3 p)
         {
-            Vector3 l = transform.InverseTransformPoint(p) - center;
+            Vector3 l = transform.InverseTransformPoint(p);
             for (int i = 0; i < 3; i++) l[i] = Math.Clamp(l[i], -size[i] / 2, size[i] / 2);
-            return transform.TransformPoint(l + center);
+            return transform.TransformPoint(l);
         }
         internal override float Radius { get { return size.magnitude / 2; } }
         internal override bool RayHit(Vector3 o, Vector3 d, out float t)
         {
-            Vector3 lo = transform.InverseTransformPoint(o) - center;
-            Vector3 ld = transform.InverseTransformPoint(o + d) - center - lo;
+            Vector3 lo = transform.InverseTransformPoint(o);
+            Vector3 ld = transform.InverseTransformPoint(o + d) - lo;
             float tmin = 0, tmax = float.MaxValue;
             t = 0;
             for (int i = 0; i < 3; i++)
@@ -70,17 +69,16 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        internal Vector3 center;
         public float radius = 0.5f;
         internal override Vector3 Closest(Vector3 p)
         {
-            Vector3 c = transform.TransformPoint(center), d = p - c;
+            Vector3 c = transform.position, d = p - c;
             return d.magnitude <= radius ? p : c + d.normalized * radius;
         }
         internal override float Radius { get { return radius; } }
         internal override bool RayHit(Vector3 o, Vector3 d, out float t)
         {
-            Vector3 c = transform.TransformPoint(center), m = o - c;
+            Vector3 c = transform.position, m = o - c;
             float b = Vector3.Dot(m, d), q = Vector3.Dot(m, m) - radius * radius, disc = b * b - q;
             t = 0;
             if (q <= 0 || b > 0 || disc < 0) return false;
