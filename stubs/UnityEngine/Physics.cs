@@ -136,13 +136,15 @@ namespace UnityEngine
             lastPositions.Clear();
             foreach (Rigidbody r in moved.Keys) lastPositions[r] = r.transform.position;
             List<Collider> all = All();
+            Dictionary<Collider, Rigidbody> body = all.ToDictionary(c => c, c => c.attachedRigidbody);
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if (!(a.isTrigger || b.isTrigger) || a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-                    if (a.attachedRigidbody != null && a.attachedRigidbody == b.attachedRigidbody || !Swept(a, b, moved)) continue;
+                    Rigidbody ra = body[a], rb = body[b];
+                    if (!(a.isTrigger || b.isTrigger) || ra == null && rb == null) continue;
+                    if (ra != null && ra == rb || !Swept(a, b, ra, rb, moved)) continue;
                     now.Add((a, b));
                     if (contacts.Contains((a, b))) continue;
                     Trigger(a, b);
@@ -153,9 +155,8 @@ namespace UnityEngine
         }
 
         // Fast bodies are tested along the way they came this step, so a shell cannot pass through a hull unseen.
-        static bool Swept(Collider a, Collider b, Dictionary<Rigidbody, Vector3> moved)
+        static bool Swept(Collider a, Collider b, Rigidbody ra, Rigidbody rb, Dictionary<Rigidbody, Vector3> moved)
         {
-            Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
             Vector3 da = ra != null && moved.ContainsKey(ra) ? ra.transform.position - moved[ra] : Vector3.zero;
             Vector3 db = rb != null && moved.ContainsKey(rb) ? rb.transform.position - moved[rb] : Vector3.zero;
             float size = Math.Max(0.005f, Math.Min(a.Radius, b.Radius));
