@@ -64,11 +64,14 @@ public static class Scene
                 screen.SetActive(false);
                 made["panel"] = screen.transform;
             }
-            else if (w[0] == "button")
+            else if (w[0] == "button" || w[0] == "toggle")
             {
-                var button = new GameObject(w[1]).AddComponent<UIButton>();
+                var button = w[0] == "button" ? new GameObject(w[1]).AddComponent<UIButton>() : new GameObject(w[1]).AddComponent<UIStateToggleBtn>();
                 button.Text = w[2];
+                button.receiver = main;
+                button.method = w[1];
                 button.transform.parent = (Transform)made["panel"];
+                if (w[0] == "toggle") made[w[1]] = button;
             }
             else if (w[0] == "resource")
             {
@@ -97,6 +100,13 @@ public static class Scene
             Transform panel = ((GameObject)Shared(l.Substring(3, l.IndexOf(':') - 3), typeof(GameObject))).transform;
             foreach (string n in l.Substring(l.IndexOf(':') + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
                 ((GameObject)Shared(n, typeof(GameObject))).transform.parent = panel;
+        }
+        foreach (string l in lines.Where(l => l.StartsWith("brings ") || l.StartsWith("hides ")))
+        {
+            string[] w = l.Split(' ', 3);
+            foreach (UIButton button in EngineLoop.Scene.Select(g => g.GetComponent<UIButton>()).Where(b => b != null && b.method == w[1].TrimEnd(':')))
+                if (w[0] == "brings") button.bringsIn = w[2];
+                else button.hides = w[2].Split(' ').Select(n => (GameObject)Shared(n, typeof(GameObject))).ToArray();
         }
         main.GetComponent<UIPanelManager>().CurrentPanel = firstPanel;
         main.SetActive(true);

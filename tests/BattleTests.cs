@@ -184,6 +184,7 @@ public class BattleTests : SceneTest
         Click("CleanupLevel");
         Assert.False(GameDataManager.HUDActive);
         Assert.True(ui.missionmanager.missionGUI.activeSelf);
+        Assert.True(ui.missionmanager.missionBriefing.gameObject.activeInHierarchy);
         Assert.DoesNotContain(EngineLoop.Scene, g => g.GetComponent<Vessel>() != null);
     }
 
@@ -206,6 +207,41 @@ public class BattleTests : SceneTest
         Click("CleanupLevel");
         Assert.Equal(2, campaign.campaignTurn);
         Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dataPath, "campaign.dat")));
+        Assert.True(campaign.campaignZones.activeSelf);
+        Assert.True(campaign.fleetManager.activeSelf);
+        // The submarines fought are not offered again, unless the boat has moved on.
+        bool stayed = campaign.enemyShipLocations[0] == campaign.currentZone;
+        Assert.Equal(stayed ? 2 : 0, campaign.encounterInZonesDone[campaign.currentZone]);
+        Assert.False(campaign.combatBox.activeSelf);
+    }
+
+    [Fact]
+    public void WinningTheChainShowsTheVictoryAndUnlocksTheLionFromTheNextStart()
+    {
+        Click("ChainSelect");
+        Click("PlayAllies");
+        Click("ShipyardInit");
+        Click("BuyShipConfirm");
+        Click("BuyShip");
+        Click("PrevMission");
+        Click("LoadBattle");
+        Wait(0.1f);
+        foreach (Vessel enemy in GameDataManager.enemyvesselsonlevel) enemy.bouyancyCompartments[4].SinkShip(enemy, false);
+        Click("QuitLevel");
+        Click("QuitLevelYes");
+        Click("CleanupLevel");
+        Assert.Equal("Allied Victory", ui.dynamiccampaign.rndEventTitle.Text);
+        Assert.EndsWith("Lion Class Battleship now available in 1) Single Battles and 2) Campaign.", ui.dynamiccampaign.rndEventText.Text);
+        Click("ChainSelect");
+        Assert.False(ui.dynamiccampaign.rndEventPage.activeSelf);
+        Assert.True(ui.chainSelectScreen.activeSelf);
+
+        Restart();
+        Assert.True(GameDataManager.rnChainComplete);
+        Click("MissionSelect");
+        Click("ShipyardInit");
+        for (int i = 0; i < 30 && ui.shipclass.Text != "Lion Class Battleship"; i++) Click("NextShip");
+        Assert.Equal("Lion Class Battleship", ui.shipclass.Text);
     }
 
     [Fact]

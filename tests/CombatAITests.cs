@@ -77,7 +77,6 @@ public class CombatAITests : SceneTest
     public void WithTheAIOffTheEnemyDoesNothingAndTheTurnPasses()
     {
         Click("MissionSelect");
-        ui.missionmanager.aidisabledButton.SetToggleState(1);
         Click("ToggleAI");
         Assert.True(MissionManager.noAI);
         Click("LoadBattle");

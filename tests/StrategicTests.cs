@@ -56,6 +56,11 @@ public class StrategicTests : SceneTest
         Click("ShipyardInit");
         Assert.Equal("V and W Class Destroyer", ui.shipclass.Text);
         Assert.Equal("Buy Ship 7,500 Renown", ui.shipBuyButton.Text);
+        Click("BuyShipConfirm");
+        Assert.Equal("Purchase DD Vansittart\nfor 7,500 Renown?", ui.buyShipConfirm.Text);
+        Click("BuyShip");
+        Assert.Equal("Vansittart", campaign.activeRosterObjects[2].shipName.Text);
+        Assert.Equal("Verdun", ui.shipname.Text);
         BrowseTo("Tribal");
         Assert.Equal("8 x 4.7\" / 4 x 21\" TT\n1,870t   36 kn max   ", ui.shipguns.Text);
         Assert.Equal("4.7\" Shells\nTorpedoes", ui.ammoSummary.Text);
@@ -63,7 +68,7 @@ public class StrategicTests : SceneTest
         Click("BuyShipConfirm");
         Assert.Equal("Purchase DD Afridi\nfor 12,500 Renown?", ui.buyShipConfirm.Text);
         Click("BuyShip");
-        Assert.Equal(37500, campaign.currentRenown);
+        Assert.Equal(30000, campaign.currentRenown);
         Assert.Contains("Afridi", campaign.activeRosterObjects.Select(r => r.shipName.Text));
         Assert.True(campaign.fleetManager.activeSelf);
 
@@ -72,6 +77,7 @@ public class StrategicTests : SceneTest
         Assert.False(GameDataManager.startRender);
         Assert.True(preview == null);
         Assert.False(ui.MainCamera.activeSelf);
+        Assert.False(ui.shipyardRightPanel.activeSelf);
     }
 
     [Fact]
@@ -85,6 +91,7 @@ public class StrategicTests : SceneTest
         Assert.True(campaign.dialogueErrorBox.activeSelf);
         Click("DismissShipyardError");
         Assert.True(campaign.fleetManager.activeSelf);
+        Assert.False(campaign.dialogueErrorBox.activeSelf);
 
         BrowseTo("King George V");
         Click("BuyShipConfirm");
@@ -140,5 +147,39 @@ public class StrategicTests : SceneTest
         Assert.Equal(new[] { 13, 10, 10, 0 }, missions.missionrosterobjects[1].rnShipClasses);
         Assert.EndsWith("Your ships: CA Exeter, CL Ajax, CL Achilles, DD Vanessa", missions.missionBriefing.Text);
         Assert.True(missions.missionGUI.activeSelf);
+        Assert.False(ui.shipyardRightPanel.activeSelf);
+
+        Click("ShipyardInit");
+        BrowseTo("Leander");
+        Click("BuyShipConfirm");
+        Assert.EndsWith("CL Achilles, DD Vanessa, CL Leander", missions.missionBriefing.Text);
+        for (int ships = 5; ships <= 10; ships++) { Click("ShipyardInit"); Click("BuyShipConfirm"); }
+        Assert.Equal(10, missions.missionrosterobjects[1].rnShipClasses.Length);
+        Assert.Equal("Fleet Full", ui.shipyardError.Text);
+        Click("DismissShipyardError");
+        Assert.False(campaign.fleetManager.activeSelf);
+    }
+
+    [Fact]
+    public void TheMainMenuIsReachedBackFromEachScreenAndTheChainLeavesTheCampaignAlone()
+    {
+        NewCampaign();
+        string saved = System.IO.Path.Combine(dataPath, "campaign.dat");
+        byte[] campaignData = System.IO.File.ReadAllBytes(saved);
+        Click("BackToMain");
+        Assert.False(campaign.campaignZones.activeSelf);
+        Assert.False(campaign.fleetManager.activeSelf);
+        Click("ChainSelect");
+        Click("PlayAllies");
+        Assert.DoesNotContain("NextTurn: Next Turn", Program.Show());
+        Click("ShipyardInit");
+        Click("BuyShipConfirm");
+        Click("BuyShip");
+        Assert.Equal(campaignData, System.IO.File.ReadAllBytes(saved));
+        Click("BackToMain");
+        Click("MissionSelect");
+        Click("BackToMain");
+        Assert.False(ui.missionmanager.missionGUI.activeSelf);
+        Assert.Contains("CampaignSelect: Start New Campaign", Program.Show());
     }
 }

@@ -183,9 +183,13 @@ public class DynamicCampaign : MonoBehaviour
 			if (uifunctions.classInstanceStatus[50 * nextFifty + i] == 0)
 			{
 				currentShipInstance = i;
-				return;
+				break;
 			}
 		}
+		// The preview and its panel name the instance that a purchase takes.
+		ShipData shown = GameDataManager.enemyvesselsonlevel[0].shipData;
+		shown.instanceOfClass = 50 * nextFifty + currentShipInstance;
+		shown.shipname = uifunctions.shipname.Text = Table()[shipClass].instancesInClass[shown.instanceOfClass % instances];
 	}
 
 	DatabaseShipData[] Table()
@@ -271,6 +275,8 @@ public class DynamicCampaign : MonoBehaviour
 		}
 		activeCombatRosterObjects = encounter.ToArray();
 		combatBox.SetActive(encounter.Count > 0);
+		campaignZones.SetActive(true);
+		uifunctions.panelManager.BringIn("Fleet Manager");
 		zoneInfo.Text = ZoneName(currentZone) + (encounter.Count > 0 ? "\nEnemy contact: " + encounter.Count + " ships" : "\nNo contact");
 	}
 
@@ -285,7 +291,12 @@ public class DynamicCampaign : MonoBehaviour
 		for (int slot = 0; slot < enemyShipClasses.Length; slot++)
 		{
 			if (enemyShipClasses[slot] != -1 && Random.value < 0.5f)
+			{
+				// The zones a ship leaves and enters offer their encounters again.
+				encounterInZonesDone[enemyShipLocations[slot]] = 0;
 				enemyShipLocations[slot] = (enemyShipLocations[slot] + (Random.value < 0.5f ? 1 : zoneNames.Length - 1)) % zoneNames.Length;
+				encounterInZonesDone[enemyShipLocations[slot]] = 0;
+			}
 		}
 		CountZones();
 		for (int slot = 0; slot < playerShipClasses.Length; slot++)
@@ -303,7 +314,6 @@ public class DynamicCampaign : MonoBehaviour
 			playerShipStatus[slot] = 0;
 			playerDamageStatus[slot] = string.Empty;
 		}
-		encounterInZonesDone = new int[40];
 		if (InPort(currentZone))
 			portbackdrop.SetupPortBackground(Random.Range(0, 8));
 		SetFilter();
@@ -398,8 +408,6 @@ public class DynamicCampaign : MonoBehaviour
 	void OpenCampaign()
 	{
 		uifunctions.campaignSelectScreen.SetActive(false);
-		campaignZones.SetActive(true);
-		fleetManager.SetActive(true);
 		filterBar.SetActive(true);
 		zoneInfoToolbar.SetActive(true);
 		if (InPort(currentZone))

@@ -34,6 +34,7 @@ public class DynamicCampaignData : MonoBehaviour
 			GameDataManager.rnChainComplete = (bool)complete.Get("rnChainComplete");
 			GameDataManager.kmChainComplete = (bool)complete.Get("kmChainComplete");
 		}
+		UnlockChainClasses();
 		campaign = Read("campaign.dat");
 		chains[0] = Read("chain0.dat");
 		chains[1] = Read("chain1.dat");
@@ -45,6 +46,27 @@ public class DynamicCampaignData : MonoBehaviour
 		complete.Set("rnChainComplete", GameDataManager.rnChainComplete);
 		complete.Set("kmChainComplete", GameDataManager.kmChainComplete);
 		Write("complete.dat", complete);
+		UnlockChainClasses();
+	}
+
+	// A navy's chain won makes the class its victory names available: it joins the classes the
+	// shipyard shows in the campaign and the single battles.
+	void UnlockChainClasses()
+	{
+		if (GameDataManager.rnChainComplete)
+			database.rnRenderOrder = Unlock(database.rnRenderOrder, database.rnDatabaseShipData, "Lion");
+		if (GameDataManager.kmChainComplete)
+			database.kmRenderOrder = Unlock(database.kmRenderOrder, database.kmDatabaseShipData, "H-39");
+	}
+
+	static int[] Unlock(int[] renderOrder, DatabaseShipData[] table, string shipclass)
+	{
+		for (int i = 0; i < table.Length; i++)
+		{
+			if (table[i].shipclass == shipclass && Array.IndexOf(renderOrder, i) < 0)
+				return MissionManager.Append(renderOrder, i);
+		}
+		return renderOrder;
 	}
 
 	public void Save()

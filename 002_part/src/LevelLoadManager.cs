@@ -57,6 +57,8 @@ public class LevelLoadManager : MonoBehaviour
 		GameDataManager.playerNumberofShips = 0;
 		uifunctions.database.InitialiseClassInstance(GameDataManager.enemyvesselsonlevel[0].shipData, GameDataManager.enemyvesselsonlevel[0].whichNavy, table[enemy0OnLevel[0]].shipclass, 0);
 		SetupPanCamera();
+		if (shipyard)
+			uifunctions.dynamiccampaign.PopulateShipClassInstances();
 	}
 
 	// The environment and ocean, made once, and the main camera that looks at them.
@@ -120,7 +122,7 @@ public class LevelLoadManager : MonoBehaviour
 
 		uifunctions.ClearStartBackgroundRender();
 		uifunctions.panelManager.DismissImmediate();
-		foreach (GameObject screen in new[] { missions.missionGUI, missions.chainGUI, missions.missionBriefing.gameObject, campaign.campaignZones, campaign.fleetManager, campaign.combatBox, campaign.filterBar, campaign.zoneInfoToolbar })
+		foreach (GameObject screen in new[] { missions.missionGUI, missions.chainGUI, uifunctions.shipyardRightPanel, campaign.campaignZones, campaign.fleetManager, campaign.combatBox, campaign.filterBar, campaign.zoneInfoToolbar })
 			screen.SetActive(false);
 		uifunctions.HUDCamera.SetActive(true);
 		uifunctions.HUDholder.SetActive(true);

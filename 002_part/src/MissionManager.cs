@@ -171,7 +171,8 @@ public class MissionManager : MonoBehaviour
 	void ShowMission()
 	{
 		MissionRosterObject mission = Chosen();
-		missionBriefing.gameObject.SetActive(true);
+		// The briefing is shown on the screen it belongs to, and with it.
+		missionBriefing.transform.parent = (GameDataManager.chainMode ? chainGUI : missionGUI).transform;
 		missionHighlightStars.transform.position = mission.transform.position;
 		int navy = GameDataManager.playerNavy;
 		missionBriefing.Text = mission.missionName.Text + "\n" + mission.date + "\n" + mission.briefing + "\nEnemy: " + ShipNames(Ships(mission, 1 - navy), 1 - navy);
@@ -180,24 +181,48 @@ public class MissionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds the shipyard's class to the player's side of the chosen mission.
+	/// Adds the shipyard's class to the player's side of the chosen mission: the first of its
+	/// instances not there yet, while the side has fewer than the ten ships the report lists.
 	/// </summary>
 	public void AddShip()
 	{
 		MissionRosterObject mission = missionrosterobjects[currentMission];
 		int shipClass = GameDataManager.ActiveShip;
+		int[] classes = GameDataManager.playerNavy == 0 ? mission.rnShipClasses : mission.kmShipClasses;
+		int[] instances = GameDataManager.playerNavy == 0 ? mission.rnShipInstances : mission.kmShipInstances;
+		if (classes.Length >= 10)
+		{
+			uifunctions.shipyardError.Text = "Fleet Full";
+			uifunctions.dynamiccampaign.dialogueErrorBox.SetActive(true);
+			return;
+		}
+		int instance = 0;
+		for (int i = 0; i < classes.Length; i++)
+		{
+			if (classes[i] == shipClass && instances[i] == instance)
+			{
+				instance++;
+				i = -1;
+			}
+		}
 		if (GameDataManager.playerNavy == 0)
 		{
-			mission.rnShipInstances = mission.rnShipInstances.Append(mission.rnShipClasses.Count(c => c == shipClass)).ToArray();
-			mission.rnShipClasses = mission.rnShipClasses.Append(shipClass).ToArray();
-			mission.rnSlots = mission.rnSlots.Append(mission.rnSlots.Length).ToArray();
+			mission.rnShipClasses = Append(classes, shipClass);
+			mission.rnShipInstances = Append(instances, instance);
 		}
 		else
 		{
-			mission.kmShipInstances = mission.kmShipInstances.Append(mission.kmShipClasses.Count(c => c == shipClass)).ToArray();
-			mission.kmShipClasses = mission.kmShipClasses.Append(shipClass).ToArray();
-			mission.kmSlots = mission.kmSlots.Append(mission.kmSlots.Length).ToArray();
+			mission.kmShipClasses = Append(classes, shipClass);
+			mission.kmShipInstances = Append(instances, instance);
 		}
+	}
+
+	public static int[] Append(int[] list, int value)
+	{
+		int[] longer = new int[list.Length + 1];
+		list.CopyTo(longer, 0);
+		longer[list.Length] = value;
+		return longer;
 	}
 
 	/// <summary>
@@ -206,6 +231,7 @@ public class MissionManager : MonoBehaviour
 	public void LeaveMissionShipyard()
 	{
 		uifunctions.LeaveShipyard();
+		uifunctions.shipyardRightPanel.SetActive(false);
 		(GameDataManager.chainMode ? chainGUI : missionGUI).SetActive(true);
 		ShowMission();
 	}

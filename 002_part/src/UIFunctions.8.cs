@@ -404,7 +404,9 @@ public partial class UIFunctions : MonoBehaviour
 	void DismissShipyardError ()
 	{
 		if (!warwon) {
-			panelManager.BringIn ("Fleet Manager");
+			// The Fleet Manager belongs to the campaign.
+			if (!GameDataManager.missionMode && !GameDataManager.chainMode)
+				panelManager.BringIn ("Fleet Manager");
 		} else {
 			warwon = false;
 			CleanupLevel ();

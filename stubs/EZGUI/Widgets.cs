@@ -39,6 +39,18 @@ public class UIButton : SpriteRoot, IUIObject
     public string Text = "";
     public object Data;
     public bool IsDragging;
+    // What a press does: it brings in its panel and hides its objects, if it has them, then sends its method to the receiver.
+    public GameObject receiver;
+    public string method = "";
+    public string bringsIn = "";
+    public GameObject[] hides = new GameObject[0];
+
+    public virtual void Press()
+    {
+        foreach (GameObject g in hides) g.SetActive(false);
+        if (bringsIn != "") ((UIPanelManager)Object.FindObjectOfType(typeof(UIPanelManager))).BringIn(bringsIn);
+        receiver.SendMessage(method, null, SendMessageOptions.RequireReceiver);
+    }
 }
 
 public class UIStateToggleBtn : UIButton
@@ -47,6 +59,11 @@ public class UIStateToggleBtn : UIButton
     public int StateNum;
     public void SetToggleState(int s) { StateNum = s; }
     public void ToggleState() { StateNum = (StateNum + 1) % stateCount; }
+    public override void Press()
+    {
+        ToggleState();
+        base.Press();
+    }
 }
 
 public class UISlider : SpriteRoot, IUIObject
