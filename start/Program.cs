@@ -45,8 +45,11 @@ public static class Program
                 string name = rest.Substring(0, rest.LastIndexOf(' '));
                 float value = float.Parse(args[args.Length - 1], CultureInfo.InvariantCulture);
                 GameObject control = EngineLoop.Scene.First(g => g.activeInHierarchy && g.name == name);
-                if (control.GetComponent<UIStateToggleBtn>() != null) control.GetComponent<UIStateToggleBtn>().SetToggleState((int)value);
-                else if (control.GetComponent<UISlider>() != null) control.GetComponent<UISlider>().Value = value;
+                UIStateToggleBtn toggle = control.GetComponent<UIStateToggleBtn>();
+                if (toggle != null) toggle.SetToggleState((int)value);
+                if (toggle != null && toggle.method != "") toggle.receiver.SendMessage(toggle.method, null, SendMessageOptions.RequireReceiver);
+                if (control.GetComponent<UISlider>() != null) control.GetComponent<UISlider>().Value = value;
+                if (toggle != null || control.GetComponent<UISlider>() != null) EngineLoop.Frame(Time.fixedDeltaTime);
                 else
                 {
                     // A drag box: held VALUE away from its rest for a frame, then let go.
@@ -58,6 +61,15 @@ public static class Program
                     box.transform.localPosition = Vector3.zero;
                     EngineLoop.Frame(Time.fixedDeltaTime);
                 }
+                break;
+            case "drag":
+                EngineLoop.Move("Mouse X", float.Parse(args[0], CultureInfo.InvariantCulture));
+                EngineLoop.Move("Mouse Y", float.Parse(args[1], CultureInfo.InvariantCulture));
+                EngineLoop.Frame(Time.fixedDeltaTime);
+                break;
+            case "scroll":
+                EngineLoop.Move("Mouse ScrollWheel", float.Parse(rest, CultureInfo.InvariantCulture));
+                EngineLoop.Frame(Time.fixedDeltaTime);
                 break;
             case "wait":
                 EngineLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture));

@@ -108,7 +108,19 @@ public static class Scene
                 if (w[0] == "brings") button.bringsIn = w[2];
                 else button.hides = w[2].Split(' ').Select(n => (GameObject)Shared(n, typeof(GameObject))).ToArray();
         }
+        foreach (string l in lines.Where(l => l.StartsWith("widget ")))
+        {
+            GameObject widget = (GameObject)Shared(l.Split(' ')[1], typeof(GameObject));
+            foreach (string[] p in l.Split(' ').Skip(2).Select(p => p.Split('=')))
+            {
+                Component c = widget.GetComponents<Component>().First(c => c.GetType().GetField(p[0]) != null);
+                FieldInfo f = c.GetType().GetField(p[0]);
+                f.SetValue(c, Parse(p[1], f.FieldType, p[0], null));
+                if (p[0] == "method") c.GetType().GetField("receiver").SetValue(c, main);
+            }
+        }
         main.GetComponent<UIPanelManager>().CurrentPanel = firstPanel;
+        EngineLoop.Loaded();
         main.SetActive(true);
         return main;
     }
@@ -143,7 +155,8 @@ public static class Scene
         ship.AddComponent<SetCameraTarget>();
         var box = ship.AddComponent<BoxCollider>();
         float length = float.Parse(row["length"], CultureInfo.InvariantCulture) / 300.52f, beam = float.Parse(row["beam"], CultureInfo.InvariantCulture) / 300.52f;
-        box.size = new Vector3(beam, 0.05f, length);
+        // The hull from its keel to its deck: a sight line at the waterline meets it afloat, flooded or at periscope depth.
+        box.size = new Vector3(beam, 0.25f, length);
         foreach (var cell in row)
         {
             FieldInfo f = typeof(ShipData).GetField(cell.Key);
@@ -170,12 +183,17 @@ public static class Scene
             c.activeVessel = vessel;
             return c;
         }).ToArray();
-        vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, 0.3f, length / 2)), Part<Transform>("BA", t, new Vector3(0, 0.3f, -length / 2)),
-            Part<Transform>("BP", t, new Vector3(-beam / 2, 0.3f, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, 0.3f, 0)) };
+        // The hull markers sit just under the waterline (Vessel.FixedUpdate).
+        vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, -0.01f, length / 2)), Part<Transform>("BA", t, new Vector3(0, -0.01f, -length / 2)),
+            Part<Transform>("BP", t, new Vector3(-beam / 2, -0.01f, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, -0.01f, 0)) };
         vessel.vesselRigidbody.drag = 2f;
         damage.fires = Enumerable.Range(0, 3).Select(i => Part<ParticleSystem>("fire" + i, t, new Vector3(0, 0.02f, (1 - i) * length / 3))).ToArray();
         damage.hullDimensions = new Vector4(0.05f, -0.02f, length / 2, -length / 2);
-        Part<BoxCollider>("Select Handle", t, Vector3.zero).size = box.size;
+        BoxCollider handle = Part<BoxCollider>("Select Handle", t, Vector3.zero);
+        handle.size = box.size;
+        handle.isTrigger = true;
+        // The mast keeps upright and its radar turns.
+        Part<Radar>("radar", Part<HorizontalBillboard>("mast", t, Vector3.up * 0.03f).transform, Vector3.up * 0.01f);
         vessel.wakeBends = new[] { Part<Bend>("wakeBend0", t, Vector3.zero), Part<Bend>("wakeBend1", t, Vector3.zero) };
         if (vessel.hasGuns) vessel.gunSource = Guns(row["mainGunsNames"].Split(';'), int.Parse(row["mainGunsNumber"]), row["mainGunsCalibre"], false, t);
         if (vessel.hasSecondaryGuns) vessel.secondaryGunSource = Guns(new[] { "P", "S" }, int.Parse(row["secGunsNumber"]), row["secGunsCalibre"], true, t);
@@ -364,7 +382,7 @@ public static class Scene
             if (f.DeclaringType.Assembly != typeof(UIFunctions).Assembly && !values.ContainsKey(key)) continue;
             Type t = f.FieldType;
             if (values.TryGetValue(key, out string v))
-                f.SetValue(c, v == "none" ? null : v.StartsWith("@") && !t.IsArray ? Shared(v.Substring(1), t) : v == "new" ? Placeholder(t, f.Name, parent) : v.StartsWith("prefab") ? Prefab(f.Name, v) : Parse(v, t, f.Name, parent));
+                f.SetValue(c, v == "none" ? null : v == "self" ? c.gameObject.GetComponent(t) : v.StartsWith("@") && !t.IsArray ? Shared(v.Substring(1), t) : v == "new" ? Placeholder(t, f.Name, parent) : v.StartsWith("prefab") && !t.IsArray ? Prefab(f.Name, v) : Parse(v, t, f.Name, parent));
             else if (f.GetValue(c) is Array a && a.Length > 0 && typeof(UnityEngine.Object).IsAssignableFrom(t.GetElementType()) && t.GetElementType().Assembly != typeof(UIFunctions).Assembly)
             {
                 for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(Placeholder(t.GetElementType(), f.Name + i, parent), i);
@@ -422,6 +440,7 @@ public static class Scene
         {
             Type e = t.GetElementType();
             if (v.StartsWith("[") && !typeof(UnityEngine.Object).IsAssignableFrom(e)) return Array.CreateInstance(e, int.Parse(v.Trim('[', ']')));
+            if (v.StartsWith("prefab")) return v.Split(';').Select(p => Prefab(name, p.Trim())).ToArray();
             if (v.StartsWith("@"))
             {
                 string[] names = v.Split(';');

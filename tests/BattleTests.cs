@@ -100,6 +100,40 @@ public class BattleTests : SceneTest
         Assert.StartsWith("TB T", ui.targetInfo.Text);
         Program.Run(main, "click", "T1 CameraShipSelection");
         Assert.Equal("T1", ui.currentTarget.name);
+        Press("Binoculars");
+        Program.Run(main, "click", Active.lastTarget.name + " CameraShipSelection");
+        Assert.Contains("shipname: " + Active.lastTarget.name, Program.Show());
+        Assert.Contains("shipclass: Type 35 Class Torpedo Boat", Program.Show());
+    }
+
+    [Fact]
+    public void AShipSteeredIntoAnotherIsBlocked()
+    {
+        StartMission(0);
+        Vessel ship = Active, other = GameDataManager.playervesselsonlevel[1];
+        ship.transform.position = other.transform.position - other.transform.forward * 0.3f;
+        Wait(0.1f);
+        Assert.Same(other, ship.shipData.collidedVessel);
+        Vector3 start = ship.transform.position;
+        Move();
+        Assert.True(Vector3.Distance(start, ship.transform.position) < 0.05f);
+    }
+
+    [Fact]
+    public void ACompressedMoveIsOfferedAgainAndTheWeaponPhaseFollowsANormalMove()
+    {
+        StartMission(0);
+        Program.Run(main, "set", "compressMove 1");
+        Move();
+        Assert.All(GameDataManager.playervesselsonlevel, v => Assert.Equal(2, v.takenaction));
+        Click("CompleteAction");
+        Wait(12f);
+        Assert.True(GameDataManager.PlayersTurn);
+        Assert.True(ui.compressMove.gameObject.activeSelf);
+        Assert.Equal(0, ui.compressMove.StateNum);
+        Move();
+        Assert.Equal(1, Active.takenaction);
+        Assert.NotEqual(-1, GameDataManager.CurrentAction);
     }
 
     [Fact]
@@ -147,6 +181,9 @@ public class BattleTests : SceneTest
         Assert.True(ManualCameraZoom.binoculars);
         Press("Binocular Zoom");
         Assert.Equal(7.5f, ui.MainCamera.GetComponent<Camera>().fieldOfView);
+        Press("Binocular Zoom");
+        Press("Binocular Zoom");
+        Assert.Equal(1.875f, ui.MainCamera.GetComponent<Camera>().fieldOfView);
         Click("LookAtTarget");
         Click("CancelZoom");
         Assert.False(ManualCameraZoom.binoculars);
@@ -159,9 +196,25 @@ public class BattleTests : SceneTest
         Wait(0.1f);
         Assert.InRange(Vector3.Distance(ui.MainCamera.transform.position, ManualCameraZoom.target.position), 1f, 10f);
 
-        ui.followIJNButton.SetToggleState(1);
-        Click("FollowIJN");
+        Press("Camera Mode");
+        Press("Camera Mode");
+        Assert.Equal(2, ui.followIJNButton.StateNum);
         Assert.False(GameDataManager.followIJN);
+
+        // The view turns with a drag, the more the higher the sensitivity.
+        float x = ManualCameraZoom.x;
+        Program.Run(main, "drag", "1 0");
+        float turned = ManualCameraZoom.x - x;
+        Assert.True(turned > 0f);
+        ManualCameraZoom.sensitivity *= 2f;
+        Program.Run(main, "drag", "1 0");
+        Assert.Equal(2f * turned, ManualCameraZoom.x - x - turned, 3);
+
+        // The battle's ocean is tiled under the camera, and its sound plays.
+        Transform ocean = ui.levelloadmanager.oceanObjectInstance.transform;
+        Assert.Same(ocean, ui.MainCamera.GetComponent<OceanTiling>().oceanposition);
+        Assert.True(ocean.gameObject.activeInHierarchy);
+        Assert.True(ui.oceansound.isPlaying);
         Press("Map");
         Assert.True(TacticalMap.tacMapEnabled);
         Assert.Equal(4, ui.levelloadmanager.tacticalmap.mapContact.Count(c => c.activeSelf));

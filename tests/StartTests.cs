@@ -14,6 +14,7 @@ public class StartTests : SceneTest
         Assert.Equal(new[] { "CampaignSelect: Start New Campaign", "ChainSelect: Mission Chains", "MissionSelect: Single Battle", "BringInOptionsMenu: Options / Help", "QuitApp: Quit" }, Program.Show());
         Assert.Equal(0.75f, GameDataManager.currentmusicvolume);
         Assert.True(ui.music.isPlaying);
+        Assert.True(ui.oceansound.isPlaying);
         Assert.False(OptionsManager.optionsPanel.activeSelf);
     }
 
@@ -22,8 +23,7 @@ public class StartTests : SceneTest
     {
         Click("BringInOptionsMenu");
         Assert.True(OptionsManager.optionsPanel.activeSelf);
-        options.musicSlider.Value = 0.3f;
-        Click("AdjustMusicVolume");
+        Program.Run(main, "set", "musicSlider 0.3");
         Assert.Equal(0.3f, ui.music.volume);
         options.optionsButtons[7].SetToggleState(1);
         options.cetoDetailLevel.SetToggleState(2);
@@ -41,8 +41,7 @@ public class StartTests : SceneTest
     public void CancelledOptionsKeepTheSavedValues()
     {
         Click("BringInOptionsMenu");
-        options.musicSlider.Value = 0f;
-        Click("AdjustMusicVolume");
+        Program.Run(main, "set", "musicSlider 0");
         Assert.False(ui.music.isPlaying);
         Click("CancelOptions");
         Assert.Equal(0.75f, ui.music.volume);
@@ -64,6 +63,7 @@ public class StartTests : SceneTest
         Assert.True(options.helpMenu.activeSelf);
 
         Click("HelpCredits");
+        Assert.Equal(0.75f, GameDataManager.currentmusicvolume);
         Transform credits = options.currentHelp.GetComponent<CreditScroll>().creditObject;
         EngineLoop.Run(1f);
         Assert.InRange(credits.localPosition.y, 19f, 21f);

@@ -50,6 +50,8 @@ public class WeaponTests : SceneTest
         Press("FIRE/Do Action");
         Assert.True(firer.gunSource.numberOfLoadedBarrels.Sum() < loaded);
         Wait(15f);
+        // The salvo's flashes, splashes and blasts are back in their pools.
+        Assert.DoesNotContain(EngineLoop.Scene, g => g.activeInHierarchy && g.GetComponent<Gunfire>() != null);
         Assert.True(target.vesselTotalDamage > 0f);
         Assert.Contains(target.bouyancyCompartments, c => c.compartmentCurrentDamage > 0f);
         Assert.InRange(firer.gunSource.shotHistory[1].y, 35f, 45f);
@@ -67,6 +69,20 @@ public class WeaponTests : SceneTest
         Press("Set Target");
         Press("Splash History");
         Assert.Contains(ui.splashReadout, r => r.gameObject.activeSelf && r.Text != "");
+    }
+
+    [Fact]
+    public void ABoatAtPeriscopeDepthIsFoundBySonarInTheSights()
+    {
+        StartMission(8);
+        Wait(30f);
+        HoldStill();
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
+        Assert.Equal(999.9f, boat.transform.position.y, 3);
+        boat.transform.position = Active.transform.position + Active.transform.forward * 10f + Vector3.up * -0.1f;
+        Aim(boat, Active.gunSource.fireForce);
+        Press("Set Target");
+        Assert.StartsWith("SONAR Contact", ui.targetInfo.Text);
     }
 
     [Fact]

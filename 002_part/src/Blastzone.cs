@@ -154,7 +154,5 @@ public class Blastzone : MonoBehaviour
 			damagesystem.DrawDamageDecal(hit);
 			decalApplied = true;
 		}
-		if (vessel.vesselTotalDamage >= 3f)
-			compartment.SinkShip(vessel, true);
 	}
 }

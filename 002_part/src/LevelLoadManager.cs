@@ -61,13 +61,15 @@ public class LevelLoadManager : MonoBehaviour
 			uifunctions.dynamiccampaign.PopulateShipClassInstances();
 	}
 
-	// The environment and ocean, made once, and the main camera that looks at them.
+	// A new environment and ocean in place of any before them (which may be going already), tiled
+	// under the main camera that looks at them.
 	void ShowWorld()
 	{
-		if (environmentObject == null)
-			environmentObject = (GameObject)Instantiate(environmentPrefab);
-		if (oceanObjectInstance == null)
-			oceanObjectInstance = (GameObject)Instantiate(oceanPrefab);
+		Destroy(environmentObject);
+		Destroy(oceanObjectInstance);
+		environmentObject = (GameObject)Instantiate(environmentPrefab);
+		oceanObjectInstance = (GameObject)Instantiate(oceanPrefab);
+		uifunctions.MainCamera.GetComponent<OceanTiling>().oceanposition = oceanObjectInstance.transform;
 		uifunctions.MainCamera.SetActive(true);
 		uifunctions.MainCamera.GetComponent<AudioListener>().enabled = true;
 	}

@@ -28,6 +28,10 @@ public class ManualCameraZoom : MonoBehaviour
 
 	public void LateUpdate()
 	{
+		// A drag turns the view round and up, the wheel brings it nearer, as far as sensitivity says.
+		x += Input.GetAxis("Mouse X") * sensitivity * 10f;
+		y -= Input.GetAxis("Mouse Y") * sensitivity * 10f;
+		distance -= Input.GetAxis("Mouse ScrollWheel") * sensitivity * 10f;
 		Quaternion view = Quaternion.Euler(y, x, 0f);
 		if (binoculars && cameraMount != null)
 		{

@@ -58,6 +58,7 @@ public class OptionsManager : MonoBehaviour
 			GameDataManager.currentvolume = 1f;
 			GameDataManager.currentmusicvolume = 0.75f;
 			GameDataManager.camerasensitivity = 0.5f;
+			ManualCameraZoom.sensitivity = GameDataManager.camerasensitivity;
 			GameDataManager.combatmusic = true;
 			this.uifunctions.gamedatamanager.optionsSettings = new bool[20];
 		}

@@ -60,6 +60,13 @@ public class ShipData : MonoBehaviour
 	//From visuals.
 	public float visualRange;
 
+	// Two ships' handles meeting: each ship records the other, which blocks its way ahead.
+	void OnTriggerEnter(Collider other)
+	{
+		if (other.name == "Select Handle" && other.transform.parent != transform)
+			collidedVessel = other.transform.parent.GetComponent<Vessel>();
+	}
+
 	//check for whether the flag is flying or not
 	void Start()
 	{

@@ -96,6 +96,8 @@ public partial class UIFunctions : MonoBehaviour {
 			
 			allMove.gameObject.SetActive(true);
 			allMove.SetToggleState(0);
+			compressMove.gameObject.SetActive(true);
+			compressMove.SetToggleState(0);
 			
 			if(CanDisengageVessel(currentVessel))
 			{

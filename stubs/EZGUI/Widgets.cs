@@ -68,8 +68,21 @@ public class UIStateToggleBtn : UIButton
 
 public class UISlider : SpriteRoot, IUIObject
 {
-    public float Value;
+    float value;
+    bool changed;
     public bool controlIsEnabled = true;
+    public GameObject receiver;
+    public string method = "";
+
+    // A new value, the player's or the code's, reaches the slider's method at the slider's next update.
+    public float Value { get { return value; } set { this.value = value; changed = true; } }
+
+    void Update()
+    {
+        if (!changed || method == "") return;
+        changed = false;
+        receiver.SendMessage(method, null, SendMessageOptions.RequireReceiver);
+    }
 }
 
 public class UIPanel : MonoBehaviour

@@ -60,9 +60,11 @@ namespace UnityEngine
         public float pitch = 1;
         public bool loop;
         public bool isPlaying;
+        public bool playOnAwake;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip clip) { }
+        void OnEnable() { if (playOnAwake) Play(); }
     }
 
     public class ParticleSystem : Component

@@ -18,6 +18,7 @@ namespace UnityEngine
         internal static List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
         internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
         internal static HashSet<string> buttonsDown = new HashSet<string>();
+        internal static Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly HashSet<Component> started = new HashSet<Component>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static float fixedAccumulator;
@@ -39,10 +40,14 @@ namespace UnityEngine
         }
         public static void AddResource(string path, Object obj) { resources[path] = MakeAsset(obj); }
         public static void Press(string button) { buttonsDown.Add(button); }
+        public static void Move(string axis, float value) { axes[axis] = value; }
+
+        // The scene has loaded: its active objects are enabled.
+        public static void Loaded() { foreach (GameObject g in objects.ToList()) if (g.transform.parent == null) g.Enable(); }
 
         public static void Clear()
         {
-            objects.Clear(); coroutines.Clear(); pendingDestroy.Clear(); resources.Clear(); buttonsDown.Clear(); started.Clear();
+            objects.Clear(); coroutines.Clear(); pendingDestroy.Clear(); resources.Clear(); buttonsDown.Clear(); axes.Clear(); started.Clear();
             fixedAccumulator = 0; Time.time = 0; quitRequested = false;
             Physics.contacts.Clear();
             Physics.lastPositions.Clear();
@@ -113,7 +118,9 @@ namespace UnityEngine
                 if (!co.done && Time.time >= co.wakeAt - 1e-6f) Advance(co);
             coroutines.RemoveAll(c => c.done);
             Broadcast("LateUpdate");
+            Broadcast("OnGUI");
             buttonsDown.Clear();
+            axes.Clear();
             foreach (var d in pendingDestroy.ToList())
                 if (Time.time >= d.at - 1e-6f) { pendingDestroy.Remove(d); Kill(d.obj); }
         }
@@ -174,6 +181,7 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetButtonDown(string buttonName) { return EngineLoop.buttonsDown.Contains(buttonName); }
+        public static float GetAxis(string axisName) { return EngineLoop.axes.TryGetValue(axisName, out float v) ? v : 0f; }
         public static bool anyKeyDown { get { return EngineLoop.buttonsDown.Count > 0; } }
         public static int touchCount { get { return 0; } }
     }

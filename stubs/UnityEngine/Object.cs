@@ -121,7 +121,13 @@ namespace UnityEngine
         public bool activeSelf { get { return selfActive; } }
         public bool activeInHierarchy { get { return selfActive && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
         public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-        public void SetActive(bool value) { selfActive = value; if (value) Awaken(); }
+        public void SetActive(bool value)
+        {
+            bool was = activeInHierarchy;
+            selfActive = value;
+            if (value) Awaken();
+            if (value && !was) Enable();
+        }
         public void SetActiveRecursively(bool value)
         {
             selfActive = value;
@@ -136,6 +142,14 @@ namespace UnityEngine
             foreach (Component c in components.ToList())
                 if (!c.awoken) { c.awoken = true; EngineLoop.Message(c, "Awake"); }
             foreach (Transform c in transform.children.ToList()) c.gameObject.Awaken();
+        }
+
+        // OnEnable, for each component of an object that has come to stand active.
+        internal void Enable()
+        {
+            if (!activeInHierarchy) return;
+            foreach (Component c in components.ToList()) if (!(c is Behaviour b) || b.enabled) EngineLoop.Message(c, "OnEnable");
+            foreach (Transform c in transform.children.ToList()) c.gameObject.Enable();
         }
 
         internal Component Add(Type t)
