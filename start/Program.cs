@@ -29,12 +29,14 @@ public static class Program
         switch (command)
         {
             case "click":
-                // The visible button that carries the method is pressed, with the panel change it makes; else the method is sent.
-                UIButton button = EngineLoop.Scene.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIButton>())
-                    .FirstOrDefault(b => args.Length == 1 && b != null && !b.IsHidden && b.method == args[0]);
+                // The visible button that carries the method (on the object named, or anywhere) is pressed, with the
+                // panel change it makes; else the method is sent.
+                string method = args[args.Length - 1];
                 GameObject target = args.Length > 1 ? EngineLoop.Scene.First(g => g.activeInHierarchy && g.name == string.Join(" ", args.Take(args.Length - 1))) : main;
+                UIButton button = (args.Length > 1 ? target.GetComponentsInChildren<UIButton>() : EngineLoop.Scene.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIButton>()))
+                    .FirstOrDefault(b => b != null && !b.IsHidden && b.method == method);
                 if (button != null) button.Press();
-                else target.SendMessage(args[args.Length - 1], null, SendMessageOptions.RequireReceiver);
+                else target.SendMessage(method, null, SendMessageOptions.RequireReceiver);
                 EngineLoop.Frame(Time.fixedDeltaTime);
                 break;
             case "press":

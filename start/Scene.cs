@@ -108,9 +108,23 @@ public static class Scene
                 if (w[0] == "brings") button.bringsIn = w[2];
                 else button.hides = w[2].Split(' ').Select(n => (GameObject)Shared(n, typeof(GameObject))).ToArray();
         }
+        // The campaign map's zones are buttons that pick the zone.
+        DynamicCampaign campaign = main.GetComponent<DynamicCampaign>();
+        for (int i = 0; i < campaign.zoneNames.Length; i++)
+        {
+            var zone = new GameObject(campaign.zoneNames[i]).AddComponent<UIButton>();
+            zone.Text = campaign.zoneNames[i];
+            zone.Data = i;
+            zone.receiver = main;
+            zone.method = "SelectZone";
+            zone.transform.parent = campaign.campaignZones.transform;
+        }
         foreach (string l in lines.Where(l => l.StartsWith("widget ")))
         {
-            GameObject widget = (GameObject)Shared(l.Split(' ')[1], typeof(GameObject));
+            // NAME, or PREFAB/PART for a part of a prefab.
+            string[] path = l.Split(' ')[1].Split('/');
+            GameObject widget = (GameObject)Shared(path[0], typeof(GameObject));
+            if (path.Length > 1) widget = widget.GetComponentsInChildren<Transform>(true).First(t => t.name == path[1]).gameObject;
             foreach (string[] p in l.Split(' ').Skip(2).Select(p => p.Split('=')))
             {
                 Component c = widget.GetComponents<Component>().First(c => c.GetType().GetField(p[0]) != null);
@@ -401,6 +415,7 @@ public static class Scene
         var asset = new GameObject(name);
         foreach (string script in v.Split(' ').Skip(1))
             toFill.Enqueue((asset.AddComponent(FindType(script)), asset.transform));
+        made[name] = asset;
         return EngineLoop.MakeAsset(asset);
     }
 

@@ -247,6 +247,16 @@ public class BattleTests : SceneTest
         Click("CampaignSelect");
         Click("NewCampaignAllies");
         DynamicCampaign campaign = ui.dynamiccampaign;
+        System.Array.Fill(campaign.enemyShipClasses, -1, 1, 39);
+        // Two ships sail from port to the zone picked on the map.
+        Program.Run(main, "click", "Skagerrak SelectZone");
+        Assert.True(campaign.zoneInfoPanel.activeSelf);
+        Program.Run(main, "click", "Vanessa MarkShip");
+        Program.Run(main, "click", "Vanoc MarkShip");
+        Click("NextTurn");
+        Assert.Equal(new[] { 17, 17, 9 }, campaign.playerShipLocations.Take(3));
+        Assert.Equal(1, campaign.playerShipStatus[0]);
+        Assert.StartsWith("Skagerrak\nYour ships: 2 warships", campaign.zoneInfo.Text);
         campaign.enemyShipLocations[0] = campaign.currentZone;
         campaign.enemyWarshipsInZone[campaign.currentZone] = 0;
         campaign.enemySubmarinesInZone[campaign.currentZone] = 1;
@@ -254,11 +264,11 @@ public class BattleTests : SceneTest
         Assert.True(campaign.combatBox.activeSelf);
         Click("LoadBattle");
         Wait(0.1f);
-        Assert.Equal(3, GameDataManager.playerNumberofShips);
+        Assert.Equal(2, GameDataManager.playerNumberofShips);
         Assert.Equal("U-96", GameDataManager.enemyvesselsonlevel[0].name);
         Click("WithdrawAll");
         Click("CleanupLevel");
-        Assert.Equal(2, campaign.campaignTurn);
+        Assert.Equal(3, campaign.campaignTurn);
         Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dataPath, "campaign.dat")));
         Assert.True(campaign.campaignZones.activeSelf);
         Assert.True(campaign.fleetManager.activeSelf);
@@ -266,6 +276,31 @@ public class BattleTests : SceneTest
         bool stayed = campaign.enemyShipLocations[0] == campaign.currentZone;
         Assert.Equal(stayed ? 2 : 0, campaign.encounterInZonesDone[campaign.currentZone]);
         Assert.False(campaign.combatBox.activeSelf);
+
+        Program.Run(main, "click", "Vanessa MarkShip");
+        Click("NextTurn");
+        Assert.Equal(9, campaign.playerShipLocations[0]);
+        Assert.Equal(0, campaign.playerShipStatus[0]);
+    }
+
+    [Fact]
+    public void ATrainingBattleShowsItsTutorialAndEndsBackOnTheTrainingScreen()
+    {
+        Click("TrainingSelect");
+        Click("LoadBattle");
+        Wait(0.1f);
+        GameObject tutorial = ui.missionmanager.tutorialPages;
+        Assert.True(tutorial.activeInHierarchy);
+        Assert.Equal("Acasta", Active.name);
+        Click("QuitLevel");
+        Click("QuitLevelYes");
+        Click("CleanupLevel");
+        Wait(0.1f);
+        Assert.True(tutorial == null);
+        Assert.True(ui.missionmanager.trainingGUI.activeSelf);
+        Click("LeaveTraining");
+        Assert.False(GameDataManager.trainingMode);
+        Assert.Contains("TrainingSelect: Training", Program.Show());
     }
 
     [Fact]

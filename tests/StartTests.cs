@@ -11,7 +11,7 @@ public class StartTests : SceneTest
     [Fact]
     public void BootShowsTheMainMenuWithDefaultOptions()
     {
-        Assert.Equal(new[] { "CampaignSelect: Start New Campaign", "ChainSelect: Mission Chains", "MissionSelect: Single Battle", "BringInOptionsMenu: Options / Help", "QuitApp: Quit" }, Program.Show());
+        Assert.Equal(new[] { "CampaignSelect: Start New Campaign", "ChainSelect: Mission Chains", "MissionSelect: Single Battle", "TrainingSelect: Training", "BringInOptionsMenu: Options / Help", "QuitApp: Quit" }, Program.Show());
         Assert.Equal(0.75f, GameDataManager.currentmusicvolume);
         Assert.True(ui.music.isPlaying);
         Assert.True(ui.oceansound.isPlaying);

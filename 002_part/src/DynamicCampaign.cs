@@ -232,6 +232,9 @@ public class DynamicCampaign : MonoBehaviour
 			ShipRosterObject rosterobj = RosterRow(row, playerShipInstances[slot], slot, fleetList);
 			rosterobj.shipDamage.Text = damage == 0 ? "Ready" : damage + "% damage";
 			rosterobj.shipLocation.Text = ZoneName(playerShipLocations[slot]);
+			if (playerShipToggles[slot] == 1)
+				rosterobj.shipLocation.Text += " > " + ZoneName(playerShipMoves[slot]);
+			rosterobj.shipToggle.Data = slot;
 			bool inPort = InPort(playerShipLocations[slot]);
 			rosterobj.portIcon.SetActive(inPort);
 			(inPort ? port : patrol).Add(rosterobj);
@@ -247,13 +250,37 @@ public class DynamicCampaign : MonoBehaviour
 		rosterobj.shipClass.Text = row.shipDesignation;
 		rosterobj.shipName.Text = row.instancesInClass[instance % row.instancesInClass.Length];
 		rosterobj.shipIndex = slot;
+		rosterobj.name = rosterobj.shipName.Text;
 		list.AddItem(rosterobj.gameObject);
 		return rosterobj;
 	}
 
 	/// <summary>
-	/// Refreshes the campaign screen: date, renown, the fleet, and the encounter the player's zone
-	/// offers (the enemy ships there not yet fought this turn, warships before submarines).
+	/// A zone picked on the map becomes the current zone, with its info panel.
+	/// </summary>
+	void SelectZone(IUIObject zone)
+	{
+		currentZone = (int)((UIButton)zone).Data;
+		zoneInfoPanel.SetActive(true);
+		SetFilter();
+	}
+
+	/// <summary>
+	/// A fleet row's toggle marks its ship to sail, from port to the current zone or from sea back
+	/// to the home port, on the next turn; pressed again, the mark is taken off.
+	/// </summary>
+	void MarkShip(IUIObject control)
+	{
+		int slot = (int)((UIButton)control).Data;
+		playerShipToggles[slot] = 1 - playerShipToggles[slot];
+		playerShipMoves[slot] = InPort(playerShipLocations[slot]) ? currentZone : homeZones[GameDataManager.playerNavy];
+		SetFleetManagerData();
+	}
+
+	/// <summary>
+	/// Refreshes the campaign screen: date, renown, the fleet, and the encounter the current zone
+	/// offers where the player has ships (the enemy ships there not yet fought, warships before
+	/// submarines).
 	/// </summary>
 	public void SetFilter()
 	{
@@ -262,9 +289,10 @@ public class DynamicCampaign : MonoBehaviour
 		combatList.ClearList(true);
 		var encounter = new List<ShipRosterObject>();
 		bool warships = enemyWarshipsInZone[currentZone] != 0 && encounterInZonesDone[currentZone] != 1;
+		bool playerThere = playerWarshipsInZone[currentZone] + playerSubmarinesInZone[currentZone] > 0;
 		for (int slot = 0; slot < enemyShipClasses.Length; slot++)
 		{
-			if (enemyShipClasses[slot] == -1 || enemyShipLocations[slot] != currentZone || encounterInZonesDone[currentZone] != 0 && !warships)
+			if (!playerThere || enemyShipClasses[slot] == -1 || enemyShipLocations[slot] != currentZone || encounterInZonesDone[currentZone] != 0 && !warships)
 				continue;
 			DatabaseShipData row = EnemyTable()[enemyShipClasses[slot]];
 			if (row.isSubmarine == warships)
@@ -277,17 +305,28 @@ public class DynamicCampaign : MonoBehaviour
 		combatBox.SetActive(encounter.Count > 0);
 		campaignZones.SetActive(true);
 		uifunctions.panelManager.BringIn("Fleet Manager");
-		zoneInfo.Text = ZoneName(currentZone) + (encounter.Count > 0 ? "\nEnemy contact: " + encounter.Count + " ships" : "\nNo contact");
+		zoneInfo.Text = ZoneName(currentZone) + "\nYour ships: " + playerWarshipsInZone[currentZone] + " warships, " + playerSubmarinesInZone[currentZone] + " submarines"
+			+ (encounter.Count > 0 ? "\nEnemy contact: " + encounter.Count + " ships" : "\nNo contact");
 	}
 
 	/// <summary>
-	/// A week's quarter passes: the enemy moves, damaged ships in port are repaired, the zone's
-	/// encounters are offered again, the port backdrop takes the new weather, and the campaign is
-	/// saved.
+	/// A week's quarter passes: the marked ships sail and the enemy moves, damaged ships in port
+	/// are repaired, the zones that ships enter or leave offer their encounters again, the port
+	/// backdrop takes the new weather, and the campaign is saved.
 	/// </summary>
 	public void NextTurn()
 	{
 		campaignTurn++;
+		for (int slot = 0; slot < playerShipClasses.Length; slot++)
+		{
+			if (playerShipClasses[slot] == -1 || playerShipToggles[slot] == 0)
+				continue;
+			encounterInZonesDone[playerShipLocations[slot]] = 0;
+			playerShipLocations[slot] = playerShipMoves[slot];
+			encounterInZonesDone[playerShipLocations[slot]] = 0;
+			playerShipStatus[slot] = InPort(playerShipLocations[slot]) ? 0 : 1;
+			playerShipToggles[slot] = 0;
+		}
 		for (int slot = 0; slot < enemyShipClasses.Length; slot++)
 		{
 			if (enemyShipClasses[slot] != -1 && Random.value < 0.5f)

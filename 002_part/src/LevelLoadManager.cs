@@ -124,8 +124,10 @@ public class LevelLoadManager : MonoBehaviour
 
 		uifunctions.ClearStartBackgroundRender();
 		uifunctions.panelManager.DismissImmediate();
-		foreach (GameObject screen in new[] { missions.missionGUI, missions.chainGUI, uifunctions.shipyardRightPanel, campaign.campaignZones, campaign.fleetManager, campaign.combatBox, campaign.filterBar, campaign.zoneInfoToolbar })
+		foreach (GameObject screen in new[] { missions.missionGUI, missions.chainGUI, uifunctions.shipyardRightPanel, campaign.campaignZones, campaign.fleetManager, campaign.combatBox, campaign.filterBar, campaign.zoneInfoToolbar, campaign.zoneInfoPanel, missions.trainingGUI })
 			screen.SetActive(false);
+		if (GameDataManager.trainingMode)
+			missions.tutorialPages = (GameObject)Instantiate(Resources.Load("help/help_training"));
 		uifunctions.HUDCamera.SetActive(true);
 		uifunctions.HUDholder.SetActive(true);
 		ShowWorld();

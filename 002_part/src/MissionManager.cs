@@ -87,6 +87,25 @@ public class MissionManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Opens training: its battle is the first single mission, fought with its tutorial.
+	/// </summary>
+	void TrainingSelect()
+	{
+		GameDataManager.trainingMode = true;
+		GameDataManager.missionMode = true;
+		GameDataManager.chainMode = false;
+		GameDataManager.playerNavy = 0;
+		uifunctions.panelManager.DismissImmediate();
+		trainingGUI.SetActive(true);
+		currentMission = 0;
+	}
+
+	void LeaveTraining()
+	{
+		GameDataManager.trainingMode = false;
+	}
+
+	/// <summary>
 	/// Plays the missions, or the chain, on the Royal Navy's side.
 	/// </summary>
 	void PlayAllies()

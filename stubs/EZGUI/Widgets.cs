@@ -39,7 +39,8 @@ public class UIButton : SpriteRoot, IUIObject
     public string Text = "";
     public object Data;
     public bool IsDragging;
-    // What a press does: it brings in its panel and hides its objects, if it has them, then sends its method to the receiver.
+    // What a press does: it brings in its panel and hides its objects, if it has them, then sends its method to the
+    // receiver, with the button as the argument of a method that takes one.
     public GameObject receiver;
     public string method = "";
     public string bringsIn = "";
@@ -49,7 +50,7 @@ public class UIButton : SpriteRoot, IUIObject
     {
         foreach (GameObject g in hides) g.SetActive(false);
         if (bringsIn != "") ((UIPanelManager)Object.FindObjectOfType(typeof(UIPanelManager))).BringIn(bringsIn);
-        receiver.SendMessage(method, null, SendMessageOptions.RequireReceiver);
+        receiver.SendMessage(method, this, SendMessageOptions.RequireReceiver);
     }
 }
 
