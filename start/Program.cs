@@ -33,7 +33,7 @@ public static class Program
                 // panel change it makes; else the method is sent.
                 string method = args[args.Length - 1];
                 GameObject target = args.Length > 1 ? EngineLoop.Scene.First(g => g.activeInHierarchy && g.name == string.Join(" ", args.Take(args.Length - 1))) : main;
-                UIButton button = (args.Length > 1 ? target.GetComponentsInChildren<UIButton>() : EngineLoop.Scene.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIButton>()))
+                UIButton button = (args.Length > 1 ? target.GetComponentsInChildren<UIButton>(false) : EngineLoop.Scene.Where(g => g.activeInHierarchy).Select(g => g.GetComponent<UIButton>()))
                     .FirstOrDefault(b => b != null && !b.IsHidden && b.method == method);
                 if (button != null) button.Press();
                 else target.SendMessage(method, null, SendMessageOptions.RequireReceiver);

@@ -42,6 +42,10 @@ public class AircraftTests : SceneTest
         GameDataManager.CurrentAction = 15;
         ui.SwitchHUD(15);
         Assert.Equal("Fighter Wing: Hangar", ui.aircraftmanager.airstrikeWingName.Text);
+        Click("NextWing");
+        Assert.Equal("Striker Wing: Hangar", ui.aircraftmanager.airstrikeWingName.Text);
+        Click("NextWing");
+        Click("NextWing");
         Click("NextLoadout");
         Assert.Equal("Torpedo", ui.aircraftmanager.airStrikeLoadoutName.Text);
         Act(15);
@@ -121,17 +125,32 @@ public class AircraftTests : SceneTest
     }
 
     [Fact]
-    public void AStrikeShotDownGoesIntoTheSea()
+    public void ACancelledStrikeGoesBackToThePool()
     {
         StartBismarck();
         Press("FIRE/Do Action");
         Wait(6f);
-        Program.Run(main, "click", "Bismarck SetCamera");
         Press("Aircraft");
         Press("FIRE/Do Action");
+        Assert.Equal(0, ui.aircraftmanager.alliesAirStrikes);
+        Click("CancelProjectile");
+        Assert.Equal(1, ui.aircraftmanager.alliesAirStrikes);
+        Assert.Equal(1f, UIFunctions.autoNextTimer);
+    }
+
+    [Fact]
+    public void AStrikeOverAShipIsShotDownByItsAntiAircraftFireAndGoesIntoTheSea()
+    {
+        StartMission(6);
+        Press("FIRE/Do Action");
+        Wait(6f);
+        Program.Run(main, "click", "Bismarck SetCamera");
+        Press("Aircraft");
+        // Bismarck's fire is sure to hit within its reach.
+        GameDataManager.enemyvesselsonlevel[0].shipData.antiAircraftValues = new Vector3(0, 0, 1e6f);
+        Press("FIRE/Do Action");
         Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
-        Wait(0.1f);
-        strike.KillAircraft();
+        for (int i = 0; i < 50 && !strike.goingDown; i++) Wait(0.5f);
         Assert.True(strike.goingDown);
         Wait(10f);
         Assert.False(strike.gameObject.activeSelf);

@@ -107,6 +107,32 @@ public class BattleTests : SceneTest
     }
 
     [Fact]
+    public void AStormThrowsLightningFarFromTheCameraAndItGoesBackToItsPool()
+    {
+        StartMission(6);
+        Assert.True(LevelLoadManager.isStorm);
+        GameObject lightning = EngineLoop.Scene.First(g => g.activeInHierarchy && g.name == "lightningObjects(Clone)");
+        Vector3 camera = ManualCameraZoom.maincameratransform.position;
+        Assert.Equal(1020f, lightning.transform.position.y);
+        Assert.InRange(Vector3.Distance(new Vector3(camera.x, 1020f, camera.z), lightning.transform.position), 290f, 310f);
+        Wait(3f);
+        Assert.False(lightning.activeSelf);
+    }
+
+    [Fact]
+    public void OptionsOpenedInABattleGoBackToIt()
+    {
+        StartMission(0);
+        Click("QuitLevel");
+        Click("BringInOptionsCombat");
+        Assert.Equal(-1614f, OptionsManager.optionsPanel.transform.localPosition.y);
+        Click("AcceptOptions");
+        Assert.False(OptionsManager.optionsPanel.activeSelf);
+        Assert.True(ui.HUDholder.activeSelf);
+        Assert.False(GameDataManager.startRender);
+    }
+
+    [Fact]
     public void AShipSteeredIntoAnotherIsBlocked()
     {
         StartMission(0);
@@ -137,9 +163,13 @@ public class BattleTests : SceneTest
     }
 
     [Fact]
-    public void PassedTurnsGoToTheEnemyAndARoundLowersTheTurnCount()
+    public void WithTheAIOffPassedTurnsGoToTheEnemyAndARoundLowersTheTurnCount()
     {
-        StartMission(0);
+        Click("MissionSelect");
+        Click("ToggleAI");
+        Click("LoadBattle");
+        Wait(0.1f);
+        Vector3 place = GameDataManager.enemyvesselsonlevel[0].transform.position;
         for (int ship = 0; ship < 2; ship++)
         {
             PassTurn();
@@ -151,6 +181,7 @@ public class BattleTests : SceneTest
         Assert.Equal(19, GameDataManager.turnNumber);
         Assert.Equal(0, GameDataManager.activePlayerSlot);
         Assert.All(GameDataManager.enemyvesselsonlevel, v => Assert.Equal(0, v.takenaction));
+        Assert.Equal(place, GameDataManager.enemyvesselsonlevel[0].transform.position);
     }
 
     [Fact]
@@ -194,7 +225,12 @@ public class BattleTests : SceneTest
         Program.Run(main, "click", "T2 SetCamera");
         Assert.Equal("T2", ManualCameraZoom.target.name);
         Wait(0.1f);
-        Assert.InRange(Vector3.Distance(ui.MainCamera.transform.position, ManualCameraZoom.target.position), 1f, 10f);
+        Vector3 camera = ui.MainCamera.transform.position;
+        Assert.InRange(Vector3.Distance(camera, ManualCameraZoom.target.position), 1f, 10f);
+        // The ocean has followed the camera there, snapped to its grid.
+        Vector3 sea = ui.levelloadmanager.oceanObjectInstance.transform.position;
+        Assert.Equal(0f, sea.z % 10f);
+        Assert.InRange(Vector3.Distance(new Vector3(sea.x, 0, sea.z), new Vector3(camera.x, 0, camera.z)), 0f, 15f);
 
         Press("Camera Mode");
         Press("Camera Mode");
@@ -336,7 +372,7 @@ public class BattleTests : SceneTest
     public void AShipThatRunsOntoLandSinks()
     {
         StartMission(2);
-        GameObject land = GameObject.Find("Land");
+        GameObject land = EngineLoop.Scene.FirstOrDefault(g => g.name == "Land");
         Assert.NotNull(land);
         Active.transform.position = land.transform.position - land.transform.right * 3.2f;
         Active.transform.rotation = land.transform.rotation * Quaternion.Euler(0, 90, 0);

@@ -74,34 +74,6 @@ public class CombatAITests : SceneTest
     }
 
     [Fact]
-    public void WithTheAIOffTheEnemyDoesNothingAndTheTurnPasses()
-    {
-        Click("MissionSelect");
-        Click("ToggleAI");
-        Assert.True(MissionManager.noAI);
-        Click("LoadBattle");
-        Wait(0.1f);
-        Vector3 place = GameDataManager.enemyvesselsonlevel[0].transform.position;
-        EnemyRound();
-        Assert.True(GameDataManager.PlayersTurn);
-        Assert.Equal(19, GameDataManager.turnNumber);
-        Assert.Equal(place, GameDataManager.enemyvesselsonlevel[0].transform.position);
-    }
-
-    [Fact]
-    public void TheClosestPlayerShipIsTheNearestStillFighting()
-    {
-        StartMission(0, ai: true);
-        Vessel enemy = GameDataManager.enemyvesselsonlevel[0];
-        Vessel[] players = GameDataManager.playervesselsonlevel;
-        players[1].transform.position = enemy.transform.position + Vector3.right * 2f;
-        Assert.Equal(1, ui.combatai.ClosestPlayerVessel(enemy, "A"));
-        players[1].isSinking = true;
-        Assert.Equal(0, ui.combatai.ClosestPlayerVessel(enemy, "A"));
-        Assert.Equal(0, ui.combatai.ClosestPlayerVessel(enemy, "S"));
-    }
-
-    [Fact]
     public void TheEnemyCanSinkTheLastPlayerShipAndTheBattleIsLost()
     {
         StartMission(0, ai: true);

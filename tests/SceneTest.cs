@@ -27,6 +27,13 @@ public abstract class SceneTest : IDisposable
     protected void Press(string button) { Program.Run(main, "press", button); }
     protected void Wait(float seconds) { EngineLoop.Run(seconds); }
 
+    // The main texture of the material at PATH, read as the start's get reads a value.
+    protected object MainTexture(string path)
+    {
+        var values = (System.Collections.IDictionary)Program.Get(main, path + ".values");
+        return values.Contains("_MainTex") ? values["_MainTex"] : null;
+    }
+
     protected Vessel Active { get { return GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot]; } }
 
     // Starts single mission `mission` (0 is the training battle: two destroyers against two torpedo boats),

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -59,7 +60,7 @@ public class StartTests : SceneTest
         Assert.Equal("help_gunnery(Clone)", options.currentHelp.name);
         Assert.True(options.helpTemplate.activeSelf);
         Click("CloseHelpTemplate");
-        Assert.Null(GameObject.Find("help_gunnery(Clone)"));
+        Assert.DoesNotContain(EngineLoop.Scene, g => g.name == "help_gunnery(Clone)");
         Assert.True(options.helpMenu.activeSelf);
 
         Click("HelpCredits");
@@ -76,12 +77,12 @@ public class StartTests : SceneTest
     [Fact]
     public void QuitEndsTheRunAndQuitCleansTheSharedMaterials()
     {
-        Assert.NotNull(ui.atlanticMap.GetTexture("_MainTex"));
+        Assert.NotNull(MainTexture("UIFunctions.atlanticMap"));
         ui.hudmaterial.color = Color.red;
         Click("QuitApp");
         Assert.True(EngineLoop.quitRequested);
         EngineLoop.Quit();
-        Assert.Null(ui.atlanticMap.GetTexture("_MainTex"));
+        Assert.Null(MainTexture("UIFunctions.atlanticMap"));
         Assert.Equal(Color.white, ui.hudmaterial.color);
     }
 

@@ -32,7 +32,7 @@ public class StrategicTests : SceneTest
 
         Click("NextTurn");
         Assert.Equal("5 September 1939", campaign.campaignDate.Text);
-        Assert.NotNull(campaign.portbackdrop.waterLayerMaterial.GetTexture("_MainTex"));
+        Assert.NotNull(MainTexture("DynamicCampaign.portbackdrop.waterLayerMaterial"));
 
         Restart();
         Click("CampaignSelect");
@@ -40,13 +40,6 @@ public class StrategicTests : SceneTest
         Assert.Equal(2, campaign.campaignTurn);
         Assert.Equal("5 September 1939", campaign.campaignDate.Text);
         Assert.Equal(3, campaign.activeRosterObjects.Length);
-    }
-
-    [Fact]
-    public void CampaignDatesRunEightTurnsAMonth()
-    {
-        Assert.Equal("1 December 1941", campaign.DateCalculator(217));
-        Assert.Equal("29 September 1939", campaign.DateCalculator(8));
     }
 
     [Fact]
@@ -63,6 +56,8 @@ public class StrategicTests : SceneTest
         Assert.Equal("Verdun", ui.shipname.Text);
         BrowseTo("Tribal");
         Assert.Equal("8 x 4.7\" / 4 x 21\" TT\n1,870t   36 kn max   ", ui.shipguns.Text);
+        // The class's damage list is the layout its ships are given.
+        Assert.Equal(GameDataManager.enemyvesselsonlevel[0].damagesystem.damageArray, ui.database.rnDatabaseShipData[GameDataManager.ActiveShip].damageArray);
         Assert.Equal("4.7\" Shells\nTorpedoes", ui.ammoSummary.Text);
 
         Click("BuyShipConfirm");

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -15,9 +16,9 @@ public class VisualsTests
         spawner.pausetime = 0.5f;
         spawner.transform.position = new Vector3(3, 1004, 7);
         EngineLoop.Run(0.4f);
-        Assert.Null(GameObject.Find("plume(Clone)"));
+        Assert.DoesNotContain(EngineLoop.Scene, g => g.name == "plume(Clone)");
         EngineLoop.Run(0.2f);
-        GameObject made = GameObject.Find("plume(Clone)");
+        GameObject made = EngineLoop.Scene.First(g => g.name == "plume(Clone)");
         Assert.Equal(new Vector3(3, 999.45f, 7), made.transform.position);
 
         ObjectPoolManager.DestroyPooled(made);

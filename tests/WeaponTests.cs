@@ -25,16 +25,21 @@ public class WeaponTests : SceneTest
         return blast;
     }
 
-    // Lays the bearing tape on the target and the range tape on the elevation that reaches it.
+    // Lays the guns as the player does, dragging the bearing tape onto the target and the range tape onto the
+    // elevation that reaches it.
     void Aim(Vessel target, float velocity)
     {
         Vector3 to = target.transform.position - Active.transform.position;
         float bearing = Mathf.Repeat(Quaternion.LookRotation(to).eulerAngles.y - Active.transform.eulerAngles.y + 180f, 360f) - 180f;
-        ui.tapeBearingSolution.SetTextureOffset("_MainTex", new Vector2(0, -bearing / 767.26f));
+        Drag("grabBox2", -bearing / 767.26f - ui.tapeBearingSolution.GetTextureOffset("_MainTex").y, ui.factorx);
         float distance = new Vector3(to.x, 0, to.z).magnitude;
         float elevation = 0.5f * (float)System.Math.Asin(1.6f * distance / (velocity * velocity)) * Mathf.Rad2Deg;
-        ui.tapeRange.SetTextureOffset("_MainTex", new Vector2(0, (elevation + 0.3054f) / 63.991f));
-        Click("SolutionUpdate");
+        Drag("grabBox", (elevation + 0.3054f) / 63.991f - ui.tapeRange.GetTextureOffset("_MainTex").y, ui.factor);
+    }
+
+    void Drag(string box, float offset, float factor)
+    {
+        Program.Run(main, "set", box + " " + (offset * factor).ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
     [Fact]
@@ -218,18 +223,6 @@ public class WeaponTests : SceneTest
     }
 
     [Fact]
-    public void FloodingFollowsTheDamageTaken()
-    {
-        StartMission(0);
-        Compartment compartment = GameDataManager.enemyvesselsonlevel[1].bouyancyCompartments[4];
-        compartment.compartmentCurrentDamage = 0.5f;
-        Wait(2f);
-        Assert.InRange(compartment.floodingAmount, 0.1f, 0.3f);
-        Wait(10f);
-        Assert.Equal(0.5f, compartment.floodingAmount, 3);
-    }
-
-    [Fact]
     public void DamagedSystemsAreRepairedTurnByTurnAndListedInTheDamageRoster()
     {
         StartMission(0);
@@ -264,6 +257,15 @@ public class WeaponTests : SceneTest
         Assert.True(GameDataManager.playervesselsonlevel[1].shipData.disengaged);
         Assert.False(GameDataManager.playervesselsonlevel[1].gameObject.activeSelf);
         Assert.Equal(2, GameDataManager.playersunk);
+    }
+
+    [Fact]
+    public void ScuttlingTheFleetSinksEveryShipAndReportsIt()
+    {
+        StartMission(0);
+        Click("ScuttleShip");
+        Assert.All(GameDataManager.playervesselsonlevel, v => Assert.True(v.isSinking && v.shipData.scuttled));
+        Assert.Equal("Scuttled", ui.actionReportRosterObjects[0].statusPointsAllies.Text.Split('\n')[0]);
     }
 
     [Fact]

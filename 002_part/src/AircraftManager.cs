@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -120,11 +119,16 @@ public class AircraftManager : MonoBehaviour
 		Vessel carrier = GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot];
 		AirwingSource airwing = carrier.airwingsource;
 		bool deckClear = airwing.wingOnDeck == -1;
-		carrier.capableactions[15] = deckClear && airwing.airWingStatus.Contains(0);
+		carrier.capableactions[15] = deckClear && System.Array.IndexOf(airwing.airWingStatus, 0) >= 0;
 		carrier.capableactions[16] = !deckClear;
-		carrier.capableactions[17] = deckClear && airwing.airWingStatus.Contains(2);
+		carrier.capableactions[17] = deckClear && System.Array.IndexOf(airwing.airWingStatus, 2) >= 0;
 		carrier.capableactions[18] = !deckClear;
-		carrier.capableactions[13] = airwing.airWingStatus.Where((status, i) => status == 2 && airwing.airStrikesAvailable[i] > 0).Any();
+		carrier.capableactions[13] = false;
+		for (int i = 0; i < airwing.airWingStatus.Length; i++)
+		{
+			if (airwing.airWingStatus[i] == 2 && airwing.airStrikesAvailable[i] > 0)
+				carrier.capableactions[13] = true;
+		}
 		GameDataManager.updateactions = true;
 	}
 
@@ -136,14 +140,16 @@ public class AircraftManager : MonoBehaviour
 		if (torpedo.whichNavy == 0)
 		{
 			torpedo.torpedoID = alliesTorpNumber++;
-			alliesAerialTorps = alliesAerialTorps.Append(torpedo).ToArray();
-			alliesAerialTorpsUsed = alliesAerialTorpsUsed.Append(false).ToArray();
+			System.Array.Resize(ref alliesAerialTorps, alliesAerialTorps.Length + 1);
+			System.Array.Resize(ref alliesAerialTorpsUsed, alliesAerialTorpsUsed.Length + 1);
+			alliesAerialTorps[alliesAerialTorps.Length - 1] = torpedo;
 		}
 		else
 		{
 			torpedo.torpedoID = axisTorpNumber++;
-			axisAerialTorps = axisAerialTorps.Append(torpedo).ToArray();
-			axisAerialTorpsUsed = axisAerialTorpsUsed.Append(false).ToArray();
+			System.Array.Resize(ref axisAerialTorps, axisAerialTorps.Length + 1);
+			System.Array.Resize(ref axisAerialTorpsUsed, axisAerialTorpsUsed.Length + 1);
+			axisAerialTorps[axisAerialTorps.Length - 1] = torpedo;
 		}
 	}
 

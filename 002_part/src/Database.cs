@@ -112,7 +112,7 @@ public class Database : MonoBehaviour
 			slots[20] = slots[21] = true;
 		for (int i = 0; i < row.torpedoNames.Length && i < 2; i++)
 			slots[22 + i] = true;
-		if (row.isSubmarine || row.shipDesignation == "DC" || row.shipDesignation == "DD")
+		if (row.isSubmarine || row.isEscort)
 			slots[9] = slots[26] = true;
 		if (row.numberofAircraft > 0 && row.shipDesignation.StartsWith("CV"))
 			slots[11] = true;

@@ -27,6 +27,7 @@ public class DatabaseShipData
 	public string[] torpedoNames = new string[0];
 	public int numberofAircraft;
 	public bool isSubmarine;
+	public bool isEscort;
 	public int primaryAmmo;
 	public int secondaryAmmo;
 	public int torpedoAmmo;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
@@ -106,7 +105,6 @@ public class DynamicCampaign : MonoBehaviour
 	public string[] zoneNames = new string[0];
 	public int[] portZones = new int[0];
 	public int[] playerShipIndexOrder = new int[0];
-	public int[] enemyShipIndexOrder = new int[0];
 	public SpriteText campaignDate;
 	public SpriteText zoneInfo;
 	public UIScrollList fleetList;
@@ -143,19 +141,26 @@ public class DynamicCampaign : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Orders the roster of the navy's side by class, then instance, skipping empty slots.
+	/// Orders the player's roster by class, then instance, skipping empty slots.
 	/// </summary>
 	public void GenerateShipIndexOrder(int navy)
 	{
-		bool player = navy == GameDataManager.playerNavy;
-		int[] classes = player ? playerShipClasses : enemyShipClasses;
-		int[] instances = player ? playerShipInstances : enemyShipInstances;
-		int[] order = Enumerable.Range(0, classes.Length).Where(i => classes[i] != -1).ToArray();
-		Array.Sort(order, (a, b) => classes[a] != classes[b] ? classes[a].CompareTo(classes[b]) : instances[a].CompareTo(instances[b]));
-		if (player)
-			playerShipIndexOrder = order;
-		else
-			enemyShipIndexOrder = order;
+		int[] order = new int[GetNumberInGroup(playerShipClasses)];
+		int count = 0;
+		for (int slot = 0; slot < playerShipClasses.Length; slot++)
+		{
+			if (playerShipClasses[slot] == -1)
+				continue;
+			// Each slot goes in after those of lower class, or of its class and a lower instance.
+			int i = count++;
+			while (i > 0 && (playerShipClasses[order[i - 1]] > playerShipClasses[slot] || playerShipClasses[order[i - 1]] == playerShipClasses[slot] && playerShipInstances[order[i - 1]] > playerShipInstances[slot]))
+			{
+				order[i] = order[i - 1];
+				i--;
+			}
+			order[i] = slot;
+		}
+		playerShipIndexOrder = order;
 	}
 
 	/// <summary>
@@ -397,21 +402,22 @@ public class DynamicCampaign : MonoBehaviour
 		int[] fleet = navy == 0 ? rnStartFleet : kmStartFleet;
 		int[] forces = navy == 0 ? kmForceClasses : rnForceClasses;
 		int[] forceZones = navy == 0 ? kmForceZones : rnForceZones;
-		foreach (int[] roster in new[] { playerShipClasses, playerShipInstances, playerShipLocations, enemyShipClasses, enemyShipInstances, enemyShipLocations, enemyInFormationWith })
-			Array.Fill(roster, -1);
+		for (int slot = 0; slot < 40; slot++)
+		{
+			playerShipClasses[slot] = playerShipInstances[slot] = playerShipLocations[slot] = -1;
+			enemyShipClasses[slot] = enemyShipInstances[slot] = enemyShipLocations[slot] = enemyInFormationWith[slot] = -1;
+			uifunctions.database.playerRosterDamage[slot] = new int[30];
+			uifunctions.database.enemyRosterDamage[slot] = new int[30];
+		}
 		playerShipClassesSunk = new int[0];
 		playerShipInstancesSunk = new int[0];
 		enemyShipClassesSunk = new int[0];
 		enemyShipInstancesSunk = new int[0];
-		foreach (int[] damage in uifunctions.database.playerRosterDamage)
-			Array.Clear(damage);
-		foreach (int[] damage in uifunctions.database.enemyRosterDamage)
-			Array.Clear(damage);
 		for (int i = 0; i < fleet.Length; i++)
 		{
 			DatabaseShipData row = Table()[fleet[i]];
 			playerShipClasses[i] = fleet[i];
-			playerShipInstances[i] = fleet.Take(i).Count(c => c == fleet[i]);
+			playerShipInstances[i] = EarlierOfClass(fleet, i);
 			playerShipLocations[i] = currentZone;
 			playerShipRepairTime[i] = -campaignTurn;
 			playerXP[i] = 0f;
@@ -423,7 +429,7 @@ public class DynamicCampaign : MonoBehaviour
 		{
 			DatabaseShipData row = EnemyTable()[forces[i]];
 			enemyShipClasses[i] = forces[i];
-			enemyShipInstances[i] = forces.Take(i).Count(c => c == forces[i]);
+			enemyShipInstances[i] = EarlierOfClass(forces, i);
 			enemyShipLocations[i] = forceZones[i];
 			enemyPrimaryAmmo[i] = row.primaryAmmo;
 			enemySecondaryAmmo[i] = row.secondaryAmmo;
@@ -433,6 +439,18 @@ public class DynamicCampaign : MonoBehaviour
 		CountZones();
 		OpenCampaign();
 		uifunctions.database.dynamiccampaigndata.Save();
+	}
+
+	// How many ships of the list before this one are of its class: its instance.
+	static int EarlierOfClass(int[] classes, int index)
+	{
+		int count = 0;
+		for (int i = 0; i < index; i++)
+		{
+			if (classes[i] == classes[index])
+				count++;
+		}
+		return count;
 	}
 
 	/// <summary>

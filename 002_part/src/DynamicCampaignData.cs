@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -23,8 +22,6 @@ public class DynamicCampaignData : MonoBehaviour
 
 	SaveData campaign;
 	SaveData[] chains = new SaveData[2];
-
-	public bool HasCampaign { get { return campaign != null; } }
 
 	public void LoadCompleteData()
 	{
@@ -73,8 +70,8 @@ public class DynamicCampaignData : MonoBehaviour
 	{
 		campaign = new SaveData();
 		campaign.Set("playerNavy", GameDataManager.playerNavy);
-		campaign.Set("playerRosterDamage", database.playerRosterDamage.SelectMany(d => d).ToArray());
-		campaign.Set("enemyRosterDamage", database.enemyRosterDamage.SelectMany(d => d).ToArray());
+		campaign.Set("playerRosterDamage", Flatten(database.playerRosterDamage));
+		campaign.Set("enemyRosterDamage", Flatten(database.enemyRosterDamage));
 		foreach (FieldInfo field in CampaignFields())
 			campaign.Set(field.Name, Copy(field.GetValue(dynamiccampaign)));
 		Write("campaign.dat", campaign);
@@ -117,15 +114,29 @@ public class DynamicCampaignData : MonoBehaviour
 	}
 
 	// The campaign's own state: every public number, flag, text and list of them on DynamicCampaign.
-	static IEnumerable<FieldInfo> CampaignFields()
+	static List<FieldInfo> CampaignFields()
 	{
-		return typeof(DynamicCampaign).GetFields(BindingFlags.Public | BindingFlags.Instance)
-			.Where(f => f.FieldType.IsPrimitive || f.FieldType == typeof(string) || f.FieldType.IsArray && (f.FieldType.GetElementType().IsPrimitive || f.FieldType.GetElementType() == typeof(string)));
+		var fields = new List<FieldInfo>();
+		foreach (FieldInfo f in typeof(DynamicCampaign).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			Type value = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+			if (value.IsPrimitive || value == typeof(string))
+				fields.Add(f);
+		}
+		return fields;
 	}
 
 	static object Copy(object value)
 	{
 		return value is Array array ? array.Clone() : value;
+	}
+
+	static int[] Flatten(int[][] rows)
+	{
+		int[] flat = new int[rows.Length * rows[0].Length];
+		for (int i = 0; i < rows.Length; i++)
+			rows[i].CopyTo(flat, i * rows[i].Length);
+		return flat;
 	}
 
 	static void Unflatten(int[] flat, int[][] into)

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -112,7 +111,9 @@ public class LevelLoadManager : MonoBehaviour
 		else
 		{
 			player = Roster(campaign, true);
-			enemy = campaign.activeCombatRosterObjects.Select(r => new[] { campaign.enemyShipClasses[r.shipIndex], campaign.enemyShipInstances[r.shipIndex], r.shipIndex }).ToList();
+			enemy = new List<int[]>();
+			foreach (ShipRosterObject row in campaign.activeCombatRosterObjects)
+				enemy.Add(new[] { campaign.enemyShipClasses[row.shipIndex], campaign.enemyShipInstances[row.shipIndex], row.shipIndex });
 		}
 		if (player.Count == 0 || enemy.Count == 0)
 			return;
@@ -151,12 +152,20 @@ public class LevelLoadManager : MonoBehaviour
 			Instantiate(landPrefab, Quaternion.Euler(0f, headings.x, 0f) * Vector3.right * 8f + Vector3.up * 1000f, Quaternion.Euler(0f, headings.x, 0f)).name = "Land";
 		GameDataManager.playervesselsonlevel = Fleet(player, navy, new Vector3(0f, 1000f, 0f), headings.x, true);
 		GameDataManager.enemyvesselsonlevel = Fleet(enemy, 1 - navy, new Vector3(enemyCentre.x, 1000f, enemyCentre.z), headings.y, false);
-		GameDataManager.enemyshipsonlevel = GameDataManager.enemyvesselsonlevel.Select(v => v.gameObject).ToArray();
+		GameDataManager.enemyshipsonlevel = new GameObject[enemy.Count];
 		GameDataManager.playerNumberofShips = player.Count;
 		GameDataManager.enemyNumberofShips = enemy.Count;
-		tacticalmap.allVesselsList = GameDataManager.playervesselsonlevel.Concat(GameDataManager.enemyvesselsonlevel).ToArray();
+		tacticalmap.allVesselsList = new Vessel[player.Count + enemy.Count];
+		GameDataManager.playervesselsonlevel.CopyTo(tacticalmap.allVesselsList, 0);
+		GameDataManager.enemyvesselsonlevel.CopyTo(tacticalmap.allVesselsList, player.Count);
+		float slowest = float.MaxValue;
 		for (int i = 0; i < tacticalmap.allVesselsList.Length; i++)
 			tacticalmap.allVesselsList[i].shipData.allVesselListIndex = i;
+		for (int i = 0; i < enemy.Count; i++)
+		{
+			GameDataManager.enemyshipsonlevel[i] = GameDataManager.enemyvesselsonlevel[i].gameObject;
+			slowest = Mathf.Min(slowest, GameDataManager.enemyvesselsonlevel[i].shipData.speed);
+		}
 
 		GameDataManager.playersunk = GameDataManager.enemysunk = 0;
 		GameDataManager.playerinair = GameDataManager.enemyinair = 0;
@@ -173,7 +182,7 @@ public class LevelLoadManager : MonoBehaviour
 		combatai.enemyVessels = GameDataManager.enemyvesselsonlevel;
 		combatai.engaged = false;
 		combatai.disengage = false;
-		combatai.globalSpeed = GameDataManager.enemyvesselsonlevel.Min(v => v.shipData.speed) * 0.75f;
+		combatai.globalSpeed = slowest * 0.75f;
 		combatai.shipsMoving = combatai.torpsDone = combatai.totalTorpsinWater = combatai.turnsSinceLastFormationZig = 0;
 		combatai.enemytorpchecked = combatai.playertorpchecked = false;
 		combatai.starshells = new StarShell[0];
@@ -200,14 +209,22 @@ public class LevelLoadManager : MonoBehaviour
 	{
 		int[] classes = navy == 0 ? mission.rnShipClasses : mission.kmShipClasses;
 		int[] instances = navy == 0 ? mission.rnShipInstances : mission.kmShipInstances;
-		return classes.Select((shipClass, i) => new[] { shipClass, instances[i], i }).ToList();
+		var side = new List<int[]>();
+		for (int i = 0; i < classes.Length; i++)
+			side.Add(new[] { classes[i], instances[i], i });
+		return side;
 	}
 
 	// The player's roster ships, or those of them in the campaign's zone.
 	static List<int[]> Roster(DynamicCampaign campaign, bool inZone)
 	{
-		return Enumerable.Range(0, 40).Where(i => campaign.playerShipClasses[i] != -1 && (!inZone || campaign.playerShipLocations[i] == campaign.currentZone))
-			.Select(i => new[] { campaign.playerShipClasses[i], campaign.playerShipInstances[i], i }).ToList();
+		var roster = new List<int[]>();
+		for (int i = 0; i < 40; i++)
+		{
+			if (campaign.playerShipClasses[i] != -1 && (!inZone || campaign.playerShipLocations[i] == campaign.currentZone))
+				roster.Add(new[] { campaign.playerShipClasses[i], campaign.playerShipInstances[i], i });
+		}
+		return roster;
 	}
 
 	// The ships of one side in line abreast about centre, all on the heading given.

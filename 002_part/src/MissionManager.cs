@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -126,16 +125,18 @@ public class MissionManager : MonoBehaviour
 			DynamicCampaign campaign = uifunctions.dynamiccampaign;
 			if (!uifunctions.database.dynamiccampaigndata.ApplyChain(navy))
 			{
-				Array.Fill(campaign.playerShipClasses, -1);
-				Array.Fill(campaign.playerShipInstances, -1);
+				for (int slot = 0; slot < 40; slot++)
+					campaign.playerShipClasses[slot] = campaign.playerShipInstances[slot] = -1;
 				campaign.playerXP = new float[40];
 				campaign.playerChainScores = new float[50];
 				campaign.currentRenown = campaign.startRenown;
 			}
 			for (int i = 0; i < chainrosterobjects.Length; i++)
 			{
-				MissionRosterObject mission = chainrosterobjects[i];
-				chainZoneTonnage[i] = Ships(mission, 1 - navy).Sum(ship => uifunctions.database.ShipTable(1 - navy)[ship.Key].displacement);
+				int[] enemies = navy == 0 ? chainrosterobjects[i].kmShipClasses : chainrosterobjects[i].rnShipClasses;
+				chainZoneTonnage[i] = 0;
+				foreach (int shipClass in enemies)
+					chainZoneTonnage[i] += uifunctions.database.ShipTable(1 - navy)[shipClass].displacement;
 			}
 			uifunctions.chainSelectScreen.SetActive(false);
 			chainGUI.SetActive(true);
@@ -173,18 +174,19 @@ public class MissionManager : MonoBehaviour
 		return GameDataManager.chainMode ? chainrosterobjects[chainPlaying] : missionrosterobjects[currentMission];
 	}
 
-	// Class and instance of each ship a navy has in the mission.
-	static IEnumerable<KeyValuePair<int, int>> Ships(MissionRosterObject mission, int navy)
+	// The designation and name of each ship a navy has in the mission.
+	string ShipNames(MissionRosterObject mission, int navy)
 	{
 		int[] classes = navy == 0 ? mission.rnShipClasses : mission.kmShipClasses;
 		int[] instances = navy == 0 ? mission.rnShipInstances : mission.kmShipInstances;
-		return classes.Select((shipClass, i) => new KeyValuePair<int, int>(shipClass, instances[i]));
-	}
-
-	string ShipNames(IEnumerable<KeyValuePair<int, int>> ships, int navy)
-	{
 		DatabaseShipData[] table = uifunctions.database.ShipTable(navy);
-		return string.Join(", ", ships.Select(ship => table[ship.Key].shipDesignation + " " + table[ship.Key].instancesInClass[ship.Value % table[ship.Key].instancesInClass.Length]));
+		string names = "";
+		for (int i = 0; i < classes.Length; i++)
+		{
+			DatabaseShipData row = table[classes[i]];
+			names += (i > 0 ? ", " : "") + row.shipDesignation + " " + row.instancesInClass[instances[i] % row.instancesInClass.Length];
+		}
+		return names;
 	}
 
 	void ShowMission()
@@ -194,9 +196,9 @@ public class MissionManager : MonoBehaviour
 		missionBriefing.transform.parent = (GameDataManager.chainMode ? chainGUI : missionGUI).transform;
 		missionHighlightStars.transform.position = mission.transform.position;
 		int navy = GameDataManager.playerNavy;
-		missionBriefing.Text = mission.missionName.Text + "\n" + mission.date + "\n" + mission.briefing + "\nEnemy: " + ShipNames(Ships(mission, 1 - navy), 1 - navy);
+		missionBriefing.Text = mission.missionName.Text + "\n" + mission.date + "\n" + mission.briefing + "\nEnemy: " + ShipNames(mission, 1 - navy);
 		if (!GameDataManager.chainMode)
-			missionBriefing.Text += "\nYour ships: " + ShipNames(Ships(mission, navy), navy);
+			missionBriefing.Text += "\nYour ships: " + ShipNames(mission, navy);
 	}
 
 	/// <summary>

@@ -4,8 +4,6 @@ using UnityEngine;
 
 public partial class UIFunctions : MonoBehaviour
 {
-
-
     public GameObject        MainCamera;        // Self explanatory
     public GameObject[] bearinglabels;   // Label containing heading indicator
     public GameObject        distanceMarker;    // 3d cube object marker that shows the closest range of the ordinance
@@ -20,8 +18,6 @@ public partial class UIFunctions : MonoBehaviour
     public Vector2           elevationLimits;   // If the gun's current elevation is out of bounds, then reset it to the nearest limit
     public GameObject       elevationError;    // Pops up a sprite that tells the player that their elevation is out of those limits
     public static bool    autoHold;            // Checks if the ship should push to the turnBuffer
-
-
     /// <summary>
     /// Uses shipSpeed.z as speed. Returns 0 when the navy has no vessels or none with positive
     /// speed.

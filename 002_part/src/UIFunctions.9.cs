@@ -3,18 +3,6 @@ using System.Collections;
 
 public partial class UIFunctions : MonoBehaviour
 {
-	
-	
-	
-	
-	
-	
-	
-	
-	
-	
-	
-	
 	void ClearAllTorps(bool playernavy)
 	{
 		Vessel[] fetchedVessels;

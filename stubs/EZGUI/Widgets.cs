@@ -25,11 +25,10 @@ public class SpriteText : SpriteRoot
 public class PackedSprite : SpriteRoot
 {
     public float width, height;
-    public string currentAnim;
     public void SetSize(float w, float h) { width = w; height = h; }
-    public void DoAnim(string name) { currentAnim = name; }
-    public void PlayAnim(string name) { currentAnim = name; }
-    public void PlayAnim(int index) { currentAnim = index.ToString(); }
+    public void DoAnim(string name) { }
+    public void PlayAnim(string name) { }
+    public void PlayAnim(int index) { }
 }
 
 public class ManualSprite : SpriteRoot { }

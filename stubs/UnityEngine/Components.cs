@@ -6,7 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public class Texture : Object { }
-    public class Texture2D : Texture { }
     public class Mesh : Object { }
     public class AudioClip : Object { }
 
@@ -21,7 +20,6 @@ namespace UnityEngine
         public void SetFloat(string prop, float f) { values[prop] = f; }
         public float GetFloat(string prop) { return Get<float>(prop); }
         public void SetTexture(string prop, Texture t) { values[prop] = t; }
-        public Texture GetTexture(string prop) { return Get<Texture>(prop); }
         public void SetTextureOffset(string prop, Vector2 offset) { values[prop + "_ST"] = offset; }
         public Vector2 GetTextureOffset(string prop) { return Get<Vector2>(prop + "_ST"); }
     }
@@ -58,7 +56,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1;
         public float pitch = 1;
-        public bool loop;
         public bool isPlaying;
         public bool playOnAwake;
         public void Play() { isPlaying = true; }

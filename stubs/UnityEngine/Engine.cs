@@ -210,7 +210,7 @@ namespace UnityEngine
         public static void Quit() { EngineLoop.quitRequested = true; }
     }
 
-    public enum ScreenOrientation { Portrait, LandscapeLeft, AutoRotation }
+    public enum ScreenOrientation { LandscapeLeft, AutoRotation }
 
     public static class Screen
     {
@@ -226,13 +226,11 @@ namespace UnityEngine
         public static int antiAliasing;
         public static int GetQualityLevel() { return level; }
         public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
     }
 
     public static class RenderSettings
     {
         public static bool fog;
-        public static Material skybox;
     }
 
     public static class GUI

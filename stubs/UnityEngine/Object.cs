@@ -35,7 +35,6 @@ namespace UnityEngine
         {
             return Clone(original, t => { t.position = position; t.rotation = rotation; });
         }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
 
         static Object Clone(Object original, Action<Transform> place)
         {
@@ -84,7 +83,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Destroy(obj, 0); }
         public static void Destroy(Object obj, float t) { if (!Gone(obj)) EngineLoop.pendingDestroy.Add((obj, Time.time + t)); }
 
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object[] FindObjectsOfType(Type type)
         {
             return EngineLoop.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
@@ -108,7 +106,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -173,7 +170,6 @@ namespace UnityEngine
             foreach (Transform c in transform.children) { T t = c.gameObject.GetComponentInChildren<T>(); if (t != null) return t; }
             return default(T);
         }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -185,9 +181,7 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;
@@ -201,10 +195,6 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag)
         {
             return EngineLoop.objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
-        public static GameObject Find(string name)
-        {
-            return EngineLoop.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
         internal GameObject CloneTree(Transform parent, Dictionary<object, object> map)
@@ -231,8 +221,6 @@ namespace UnityEngine
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
         // Unity-4 shortcuts
         public Renderer renderer { get { return owner.GetComponent<Renderer>(); } }
     }
@@ -330,6 +318,5 @@ namespace UnityEngine
         }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void LookAt(Vector3 worldPosition) { if ((worldPosition - position).magnitude > 1e-6f) rotation = Quaternion.LookRotation(worldPosition - position); }
-        public void LookAt(Transform target) { LookAt(target.position); }
     }
 }
