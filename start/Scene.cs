@@ -211,6 +211,8 @@ public static class Scene
         vessel.wakeBends = new[] { Part<Bend>("wakeBend0", t, Vector3.zero), Part<Bend>("wakeBend1", t, Vector3.zero) };
         if (vessel.hasGuns) vessel.gunSource = Guns(row["mainGunsNames"].Split(';'), int.Parse(row["mainGunsNumber"]), row["mainGunsCalibre"], false, t);
         if (vessel.hasSecondaryGuns) vessel.secondaryGunSource = Guns(new[] { "P", "S" }, int.Parse(row["secGunsNumber"]), row["secGunsCalibre"], true, t);
+        // A ship with no main battery holds its secondary battery as its guns, which name the gun actions.
+        if (!vessel.hasGuns) vessel.gunSource = vessel.secondaryGunSource;
         var torpedoes = Part<TorpedoSource>("torpedoes", t, Vector3.zero);
         vessel.torpedoSource = torpedoes;
         if (vessel.hasTorpedoes)
@@ -269,7 +271,9 @@ public static class Scene
             pattern.sinkSpeed = 0.1f;
             pattern.chargeObjects = Enumerable.Range(0, count).Select(i =>
             {
-                var charge = Part<Projectile_DepthCharge>("depthcharge" + (i % 2 + 1), pattern.transform, Vector3.zero);
+                // A hedgehog's charges fall in a ring about its aiming point, the others together.
+                float ring = kind == "HH" ? 0.07f : 0f;
+                var charge = Part<Projectile_DepthCharge>("depthcharge" + (i % 2 + 1), pattern.transform, new Vector3(Mathf.Sin(i * 0.2618f) * ring, 0, Mathf.Cos(i * 0.2618f) * ring));
                 charge.whichNavy = navy;
                 charge.blastzone = Blast(charge.transform);
                 charge.blastzone.depthCharge = charge;

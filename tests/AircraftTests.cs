@@ -39,6 +39,9 @@ public class AircraftTests : SceneTest
         AirwingSource wings = Active.airwingsource;
         Press("FIRE/Do Action");
         Wait(6f);
+        // The Action key cycles a carrier's actions; its guns are named by their calibre.
+        Press("Action");
+        Assert.Equal("4.5\" Secondary Guns", ui.ActionDisplayBar[0].Text);
         GameDataManager.CurrentAction = 15;
         ui.SwitchHUD(15);
         Assert.Equal("Fighter Wing: Hangar", ui.aircraftmanager.airstrikeWingName.Text);
@@ -70,10 +73,13 @@ public class AircraftTests : SceneTest
         Assert.Equal(wings.wingSize - 1, wings.airStrikesAvailable[0]);
         Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
         Assert.Equal(Active, strike.takeoffVessel);
+        Assert.Equal(1000.2f, strike.transform.position.y, 3);
         Wait(1f);
         Assert.Equal(3, strike.projectile.weaponType);
         Wait(25f);
         Assert.True(strike.bombsAway);
+        // Its torpedo runs with the aerial torpedoes, whatever became of the aircraft.
+        Assert.Equal(1, ui.aircraftmanager.alliesTorpNumber);
 
         TurnOf(3);
         Press("FIRE/Do Action");
@@ -121,6 +127,27 @@ public class AircraftTests : SceneTest
         Assert.True(strike.bombsAway);
         Wait(8f);
         Assert.Equal(1, ui.aircraftmanager.alliesTorpNumber);
+        Assert.True(target.vesselTotalDamage > 0f);
+    }
+
+    [Fact]
+    public void ABombReleasedByItselfFallsOnTheShipBelow()
+    {
+        StartBismarck();
+        Press("FIRE/Do Action");
+        Wait(6f);
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        Program.Run(main, "click", "Bismarck SetCamera");
+        Press("Aircraft");
+        ui.aircraftmanager.alliesStrikeLoadout = 0;
+        GameDataManager.windX = GameDataManager.windY = 0f;
+        ui.ElevationSliderAircraft.Value = 1f;
+        ui.HeadingSliderAircraft.Value = Mathf.Repeat(target.transform.eulerAngles.y / 360f + 0.5f, 1f);
+        Click("SolutionUpdate");
+        Press("FIRE/Do Action");
+        Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
+        Wait(10f);
+        Assert.True(strike.forcedrop);
         Assert.True(target.vesselTotalDamage > 0f);
     }
 

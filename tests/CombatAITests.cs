@@ -45,6 +45,37 @@ public class CombatAITests : SceneTest
     }
 
     [Fact]
+    public void AnEnemyDestroyerClosingOnAShipSettlesOnItsBearing()
+    {
+        StartMission(2, ai: true);
+        Vessel destroyer = GameDataManager.enemyvesselsonlevel[0];
+        // The first round keeps formation, the next two close on the target.
+        for (int round = 0; round < 3; round++) EnemyRound();
+        Vessel target = GameDataManager.playervesselsonlevel[ui.combatai.ClosestPlayerVessel(destroyer, "A")];
+        float bearing = Quaternion.LookRotation(target.transform.position - destroyer.transform.position).eulerAngles.y;
+        Assert.InRange(Mathf.Repeat(bearing - destroyer.transform.eulerAngles.y + 180f, 360f) - 180f, -15f, 15f);
+    }
+
+    [Fact]
+    public void TheEnemyAimsWorseAtAShipBehindSmokeAtNight()
+    {
+        StartMission(5, ai: true);
+        GameDataManager.isNight = true;
+        foreach (Vessel ship in GameDataManager.playervesselsonlevel) ship.damagesystem.isSmoking = true;
+        Vessel bismarck = GameDataManager.enemyvesselsonlevel[0];
+        float worst = 0f;
+        for (int round = 0; round < 5; round++)
+        {
+            EnemyRound();
+            Vessel target = GameDataManager.playervesselsonlevel[ui.combatai.ClosestPlayerVessel(bismarck, "A")];
+            float range = Vector3.Distance(bismarck.transform.position, target.transform.position);
+            worst = Mathf.Max(worst, System.Math.Abs(Vector3.Distance(bismarck.transform.position, ui.distanceMarker.transform.position) / range - 1f));
+        }
+        // By day in the open the error stays within 12%.
+        Assert.True(worst > 0.121f);
+    }
+
+    [Fact]
     public void AConvoyKeepsItsSpeedUntilEngagedAndZigZagsTogether()
     {
         StartMission(8, true, true);

@@ -129,6 +129,70 @@ public class WeaponTests : SceneTest
     }
 
     [Fact]
+    public void AHedgehogThatMissesEndsTheShipsAction()
+    {
+        Click("TrainingSelect");
+        Click("LoadBattle");
+        Wait(0.1f);
+        HoldStill();
+        Vessel thrower = Active;
+        Assert.True(thrower.capableactions[11]);
+        GameDataManager.CurrentAction = 11;
+        ui.SwitchHUD(11);
+        Press("FIRE/Do Action");
+        Wait(20f);
+        Assert.Equal(2, thrower.takenaction);
+        Assert.NotSame(thrower, Active);
+    }
+
+    [Fact]
+    public void AHedgehogChargeGoesOffOnContactWithABoatBelow()
+    {
+        GameDataManager.trainingMode = true;
+        StartMission(8);
+        Wait(30f);
+        HoldStill();
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
+        GameDataManager.CurrentAction = 11;
+        ui.SwitchHUD(11);
+        boat.transform.position = new Vector3(ui.asw_marker.transform.position.x, boat.transform.position.y, ui.asw_marker.transform.position.z);
+        Press("FIRE/Do Action");
+        Wait(20f);
+        Assert.True(boat.vesselTotalDamage > 0f);
+        Assert.Contains(EngineLoop.Scene, g => g.GetComponent<Projectile_DepthCharge>() != null && g.GetComponent<Projectile_DepthCharge>().isContactExploded);
+    }
+
+    [Fact]
+    public void AFloodedShipStillAfloatIsInTheSights()
+    {
+        StartMission(0);
+        HoldStill();
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        target.bouyancyCompartments[4].compartmentCurrentDamage = 0.05f;
+        target.WakeVessel(20f);
+        Wait(10f);
+        Assert.False(target.isSinking);
+        Assert.True(target.transform.position.y < 1000f);
+        Aim(target, Active.gunSource.fireForce);
+        Press("Set Target");
+        Assert.StartsWith("TB " + target.name, ui.targetInfo.Text);
+    }
+
+    [Fact]
+    public void AFireThatSpreadsBurnsUntilItIsPutOut()
+    {
+        StartMission(0);
+        DamageSystem damage = GameDataManager.enemyvesselsonlevel[0].damagesystem;
+        damage.SetFire(0, true);
+        for (int turn = 0; turn < 200 && !damage.firesBurning[1]; turn++) damage.CheckFireSecondaries();
+        Assert.True(damage.firesBurning[1]);
+        Assert.True(damage.fires[1].isPlaying);
+        for (int turn = 0; turn < 200 && damage.isBurning; turn++) damage.CheckFireStatus();
+        Assert.False(damage.isBurning);
+        Assert.False(damage.fires[1].isPlaying);
+    }
+
+    [Fact]
     public void SonarFindsANearBoatAndHedgehogWaitsForItsDate()
     {
         StartMission(8);

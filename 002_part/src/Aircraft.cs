@@ -23,7 +23,6 @@ public class Aircraft : MonoBehaviour
 	AircraftManager manager;
 	float flown;
 	bool done;
-	bool torpedoAdded;
 
 	void Start()
 	{
@@ -41,7 +40,6 @@ public class Aircraft : MonoBehaviour
 		else
 			GameDataManager.enemyinair++;
 		manager = GameObject.FindWithTag("UIFunctionsObject").GetComponent<AircraftManager>();
-		torpedoAdded = false;
 		if (whichNavy == GameDataManager.playerNavy)
 			manager.uifunctions.BombRelease.StartTransition("Bring In Forward");
 		int loadout = whichNavy == 0 ? manager.alliesStrikeLoadout : manager.axisStrikeLoadout;
@@ -60,12 +58,6 @@ public class Aircraft : MonoBehaviour
 	{
 		if (done)
 			return;
-		// An aerial torpedo that has entered the water runs on as a torpedo of its navy's pool.
-		if (bombsAway && !torpedoAdded && projectile.weaponType == 3 && !projectile.gameObject.activeSelf)
-		{
-			torpedoAdded = true;
-			manager.AddAerialTorpedo(GameDataManager.currentProjectile.GetComponent<Projectile>());
-		}
 		Rigidbody body = GetComponent<Rigidbody>();
 		if (goingDown)
 		{
@@ -80,13 +72,15 @@ public class Aircraft : MonoBehaviour
 		// Level flight at cruising speed along the heading it was launched on.
 		body.velocity = new Vector3(transform.forward.x, 0f, transform.forward.z).normalized * cruiseSpeed;
 		flown += Time.deltaTime;
-		// Bombs fall on a ship below, torpedoes are let go 4 units short of one.
+		// Bombs are let go where they fall on a ship, the way they make while falling at the game's
+		// 1.6 (GetGunElevationToDistance) ahead; torpedoes are let go 4 units short of one.
 		float dropRange = projectile.weaponType == 3 ? 4f : 0.3f;
+		Vector3 fall = projectile.weaponType == 3 ? Vector3.zero : body.velocity * Mathf.Sqrt(2f * (transform.position.y - 1000f) / 1.6f);
 		foreach (Vessel vessel in whichNavy == GameDataManager.playerNavy ? GameDataManager.enemyvesselsonlevel : GameDataManager.playervesselsonlevel)
 		{
 			if (!vessel.gameObject.activeSelf || vessel.isSinking)
 				continue;
-			Vector3 offset = vessel.transform.position - transform.position;
+			Vector3 offset = vessel.transform.position - transform.position - fall;
 			if (!bombsAway && new Vector3(offset.x, 0f, offset.z).magnitude < dropRange)
 			{
 				forcedrop = true;

@@ -38,6 +38,8 @@ public class AircraftManager : MonoBehaviour
 
 	public GameObject GetAircraftLaunched(Vessel vessel)
 	{
+		// A torpedo strike flies in low, as a land-based one does (DoAction 14).
+		startHeight = vessel.airwingsource.airWingLoadout[vessel.airwingsource.currentStrike] == 1 ? 1000.2f : 1005f;
 		return vessel.whichNavy == 0 ? alliesStrikeAircraft : axisStrikeAircraft;
 	}
 

@@ -144,7 +144,6 @@ public class Blastzone : MonoBehaviour
 		{
 			int fire = Random.Range(0, damagesystem.fires.Length);
 			damagesystem.SetFire(fire, true);
-			damagesystem.firesBurning[fire] = true;
 		}
 		if (!decalApplied && damagesystem.damageSprites.Length > 0)
 		{

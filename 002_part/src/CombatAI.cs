@@ -145,11 +145,11 @@ public class CombatAI : MonoBehaviour
 			float want = PreferredRange(vessel);
 			float bearing = Bearing(vessel, target.transform.position);
 			if (data.willRam || data.aswHunt || distance > want)
-				rudder = Mathf.Clamp(bearing, -30f, 30f);
+				rudder = RudderFor(vessel, bearing);
 			else
 			{
 				// Close enough: turn to bring the broadside to bear.
-				rudder = Mathf.Clamp(bearing - Mathf.Sign(bearing) * 90f, -30f, 30f);
+				rudder = RudderFor(vessel, bearing - Mathf.Sign(bearing) * 90f);
 			}
 			if (data.willRam)
 				action = "Ramming";
@@ -160,6 +160,13 @@ public class CombatAI : MonoBehaviour
 		Banner(vessel, action);
 		shipsMoving = 0;
 		uifunctions.MoveShip(vessel);
+	}
+
+	// The rudder that turns the ship through `turn` degrees in its move, which turns it about
+	// 2.6 x rudder x speed / turnModifier degrees (Vessel.Update).
+	static float RudderFor(Vessel vessel, float turn)
+	{
+		return Mathf.Clamp(turn * vessel.turnModifier / (2.6f * Mathf.Max(vessel.shipSpeed.z, 0.1f)), -30f, 30f);
 	}
 
 	// Torpedo boats and submarines close to torpedo range, gunships to most of their guns' reach.
@@ -195,10 +202,9 @@ public class CombatAI : MonoBehaviour
 	bool Guns(Vessel vessel, Vessel target, float distance)
 	{
 		GunSource guns = vessel.gunSource;
-		// The enemy's gunnery errs by up to 6% in range, twice that unless option 6 is set.
-		float error = uifunctions.gamedatamanager.optionsSettings[6] ? 0.06f : 0.12f;
-		float range = distance * (1f + Random.Range(-error, error));
+		// The enemy's range errs as the player's does: more at night unlit, behind smoke, out of sight.
 		float bearing = Bearing(vessel, target.transform.position);
+		float range = distance * (1f + uifunctions.CalculateSolutionModifier(vessel, target, bearing));
 		float elevation = uifunctions.GetGunElevationToDistance(guns, range);
 		Transform marker = uifunctions.distanceMarker.transform;
 		Vector3 toTarget = (target.transform.position - vessel.transform.position).normalized;

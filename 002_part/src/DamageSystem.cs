@@ -273,6 +273,7 @@ public class DamageSystem : MonoBehaviour {
 			}
 			if (fires[fireNumber].isPlaying == false) {
 				isBurning = true;
+				firesBurning[fireNumber] = true;
 				fires[fireNumber].Play();
 				if (fireSound.isPlaying == false) {
 					fireSound.volume = GameDataManager.currentvolume;

@@ -289,6 +289,7 @@ public class Projectile : MonoBehaviour {
 						ObjectPoolManager.DestroyPooled(gameObject);
 						GameDataManager.currentProjectile = t;
 						GameDataManager.currentProjectileType = 0;
+						uifunctions.aircraftmanager.AddAerialTorpedo(t.GetComponent<Projectile>());
 					} else if ((weaponType == 4)) {
 						ObjectPoolManager.CreatePooled (Explosion [0], (new Vector3 (currentPosition.x, 1000f, currentPosition.z)), Quaternion.identity);
 						DestroyProjectile ();
@@ -512,7 +513,7 @@ public class Projectile : MonoBehaviour {
 	}
 
 	public void CreateExplosionEffect(float calibre){
-		firingVessel.uifunctions.database.CreateImpactEffect (calibre, transform.position);
+		uifunctions.database.CreateImpactEffect (calibre, transform.position);
 		if (isaircraft) {
 			if (aircraft.smoke [0].isPlaying) {
 				aircraft.smoke [0].Stop ();

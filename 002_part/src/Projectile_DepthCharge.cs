@@ -156,7 +156,8 @@ public class Projectile_DepthCharge : MonoBehaviour {
 				}
 			}
 			// Depth charge and Squid arrays stop sinking when all charges have gone off; other
-			// arrays keep sinking.
+			// arrays keep sinking, and are done 1 unit below the set depth, as a charge that went
+			// off on contact is.
 			if (isDC || isSQ) {
 				if (explodeCount < chargeObjects.Length) {
 					transform.Translate (Vector3.up * -sinkSpeed * Time.deltaTime);
@@ -165,6 +166,9 @@ public class Projectile_DepthCharge : MonoBehaviour {
 				}
 			} else {
 				transform.Translate (Vector3.up * -sinkSpeed * Time.deltaTime);
+				if (transform.position.y < dcExplodeDepth - 1f) {
+					timerON = true;
+				}
 			}
 		} else {
 			if (explodeSprite != 0 && explodeSprite < 10) {
