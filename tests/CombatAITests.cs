@@ -96,6 +96,7 @@ public class CombatAITests : SceneTest
         Vessel boat = GameDataManager.enemyvesselsonlevel[0];
         boat.vesselTotalDamage = 2f;
         ui.combatai.leaveDistance = 41f;
+        GameDataManager.enemyvesselsonlevel[1].transform.position += Vector3.forward * 200f;
         EnemyRound();
         Assert.True(boat.shipData.disengage);
         for (int round = 0; round < 5 && !boat.shipData.disengaged; round++) EnemyRound();

@@ -49,6 +49,8 @@ public class WeaponTests : SceneTest
         HoldStill();
         Vessel firer = Active;
         Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        // A sturdy target, which the salvo damages and does not sink.
+        foreach (Compartment compartment in target.bouyancyCompartments) compartment.compartmentMaximumDamage = 10f;
         Aim(target, firer.gunSource.fireForce);
         Press("Set Target");
         int loaded = firer.gunSource.numberOfLoadedBarrels.Sum();
