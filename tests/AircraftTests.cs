@@ -105,21 +105,27 @@ public class AircraftTests : SceneTest
         Assert.False(Active.airwingsource.airWingObjects[0].activeSelf);
     }
 
-    [Fact]
-    public void ALandBasedTorpedoStrikeHitsTheShipItIsAimedAt()
+    // The land-based strike flown at Bismarck from 5 units off her bow, heading for her.
+    Vessel StrikeAtBismarck()
     {
-        StartBismarck();
         Press("FIRE/Do Action");
         Wait(6f);
         Vessel target = GameDataManager.enemyvesselsonlevel[0];
         Program.Run(main, "click", "Bismarck SetCamera");
         Press("Aircraft");
         Assert.Equal(14, GameDataManager.CurrentAction);
-        // The strike comes in from 5 units off the target's bow, heading for it.
         ui.ElevationSliderAircraft.Value = 1f;
         ui.HeadingSliderAircraft.Value = Mathf.Repeat(target.transform.eulerAngles.y / 360f + 0.5f, 1f);
         Click("SolutionUpdate");
         Press("FIRE/Do Action");
+        return target;
+    }
+
+    [Fact]
+    public void ALandBasedTorpedoStrikeHitsTheShipItIsAimedAt()
+    {
+        StartBismarck();
+        Vessel target = StrikeAtBismarck();
         Assert.Equal(0, ui.aircraftmanager.alliesAirStrikes);
         Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
         Wait(2f);
@@ -134,17 +140,9 @@ public class AircraftTests : SceneTest
     public void ABombReleasedByItselfFallsOnTheShipBelow()
     {
         StartBismarck();
-        Press("FIRE/Do Action");
-        Wait(6f);
-        Vessel target = GameDataManager.enemyvesselsonlevel[0];
-        Program.Run(main, "click", "Bismarck SetCamera");
-        Press("Aircraft");
         ui.aircraftmanager.alliesStrikeLoadout = 0;
         GameDataManager.windX = GameDataManager.windY = 0f;
-        ui.ElevationSliderAircraft.Value = 1f;
-        ui.HeadingSliderAircraft.Value = Mathf.Repeat(target.transform.eulerAngles.y / 360f + 0.5f, 1f);
-        Click("SolutionUpdate");
-        Press("FIRE/Do Action");
+        Vessel target = StrikeAtBismarck();
         Aircraft strike = ui.aircraftmanager.currentAirStrikeAircraft;
         Wait(10f);
         Assert.True(strike.forcedrop);
