@@ -48,10 +48,11 @@ public static class Program
                 float value = float.Parse(args[args.Length - 1], CultureInfo.InvariantCulture);
                 GameObject control = EngineLoop.Scene.First(g => g.activeInHierarchy && g.name == name);
                 UIStateToggleBtn toggle = control.GetComponent<UIStateToggleBtn>();
+                UISlider slider = control.GetComponent<UISlider>();
                 if (toggle != null) toggle.SetToggleState((int)value);
-                if (toggle != null && toggle.method != "") toggle.receiver.SendMessage(toggle.method, null, SendMessageOptions.RequireReceiver);
-                if (control.GetComponent<UISlider>() != null) control.GetComponent<UISlider>().Value = value;
-                if (toggle != null || control.GetComponent<UISlider>() != null) EngineLoop.Frame(Time.fixedDeltaTime);
+                if (toggle != null && toggle.method != "") toggle.Send();
+                if (slider != null) slider.Value = value;
+                if (toggle != null || slider != null) EngineLoop.Frame(Time.fixedDeltaTime);
                 else
                 {
                     // A drag box: held VALUE away from its rest for a frame, then let go.

@@ -66,11 +66,7 @@ public static class Scene
             }
             else if (w[0] == "button" || w[0] == "toggle")
             {
-                var button = w[0] == "button" ? new GameObject(w[1]).AddComponent<UIButton>() : new GameObject(w[1]).AddComponent<UIStateToggleBtn>();
-                button.Text = w[2];
-                button.receiver = main;
-                button.method = w[1];
-                button.transform.parent = (Transform)made["panel"];
+                var button = Button(w[0] == "button" ? new GameObject(w[1]).AddComponent<UIButton>() : new GameObject(w[1]).AddComponent<UIStateToggleBtn>(), w[2], w[1], (Transform)made["panel"]);
                 if (w[0] == "toggle") made[w[1]] = button;
             }
             else if (w[0] == "resource")
@@ -111,14 +107,7 @@ public static class Scene
         // The campaign map's zones are buttons that pick the zone.
         DynamicCampaign campaign = main.GetComponent<DynamicCampaign>();
         for (int i = 0; i < campaign.zoneNames.Length; i++)
-        {
-            var zone = new GameObject(campaign.zoneNames[i]).AddComponent<UIButton>();
-            zone.Text = campaign.zoneNames[i];
-            zone.Data = i;
-            zone.receiver = main;
-            zone.method = "SelectZone";
-            zone.transform.parent = campaign.campaignZones.transform;
-        }
+            Button(new GameObject(campaign.zoneNames[i]).AddComponent<UIButton>(), campaign.zoneNames[i], "SelectZone", campaign.campaignZones.transform).Data = i;
         foreach (string l in lines.Where(l => l.StartsWith("widget ")))
         {
             // NAME, or PREFAB/PART for a part of a prefab.
@@ -137,6 +126,16 @@ public static class Scene
         EngineLoop.Loaded();
         main.SetActive(true);
         return main;
+    }
+
+    // A button of the scene: its text, the method it sends to the UIFunctions object, the panel it sits on.
+    static UIButton Button(UIButton button, string text, string method, Transform panel)
+    {
+        button.Text = text;
+        button.receiver = main;
+        button.method = method;
+        button.transform.parent = panel;
+        return button;
     }
 
     // A ship prefab is art: a placeholder per class of database.txt, with the scripts and parts that the

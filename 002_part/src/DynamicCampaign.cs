@@ -326,21 +326,14 @@ public class DynamicCampaign : MonoBehaviour
 		{
 			if (playerShipClasses[slot] == -1 || playerShipToggles[slot] == 0)
 				continue;
-			encounterInZonesDone[playerShipLocations[slot]] = 0;
-			playerShipLocations[slot] = playerShipMoves[slot];
-			encounterInZonesDone[playerShipLocations[slot]] = 0;
+			playerShipLocations[slot] = Sail(playerShipLocations[slot], playerShipMoves[slot]);
 			playerShipStatus[slot] = InPort(playerShipLocations[slot]) ? 0 : 1;
 			playerShipToggles[slot] = 0;
 		}
 		for (int slot = 0; slot < enemyShipClasses.Length; slot++)
 		{
 			if (enemyShipClasses[slot] != -1 && Random.value < 0.5f)
-			{
-				// The zones a ship leaves and enters offer their encounters again.
-				encounterInZonesDone[enemyShipLocations[slot]] = 0;
-				enemyShipLocations[slot] = (enemyShipLocations[slot] + (Random.value < 0.5f ? 1 : zoneNames.Length - 1)) % zoneNames.Length;
-				encounterInZonesDone[enemyShipLocations[slot]] = 0;
-			}
+				enemyShipLocations[slot] = Sail(enemyShipLocations[slot], (enemyShipLocations[slot] + (Random.value < 0.5f ? 1 : zoneNames.Length - 1)) % zoneNames.Length);
 		}
 		CountZones();
 		for (int slot = 0; slot < playerShipClasses.Length; slot++)
@@ -362,6 +355,13 @@ public class DynamicCampaign : MonoBehaviour
 			portbackdrop.SetupPortBackground(Random.Range(0, 8));
 		SetFilter();
 		uifunctions.database.dynamiccampaigndata.Save();
+	}
+
+	// A ship sails from one zone to another: both offer their encounters again.
+	int Sail(int from, int to)
+	{
+		encounterInZonesDone[from] = encounterInZonesDone[to] = 0;
+		return to;
 	}
 
 	void CountZones()

@@ -49,8 +49,10 @@ public class UIButton : SpriteRoot, IUIObject
     {
         foreach (GameObject g in hides) g.SetActive(false);
         if (bringsIn != "") ((UIPanelManager)Object.FindObjectOfType(typeof(UIPanelManager))).BringIn(bringsIn);
-        receiver.SendMessage(method, this, SendMessageOptions.RequireReceiver);
+        Send();
     }
+
+    public void Send() { receiver.SendMessage(method, this, SendMessageOptions.RequireReceiver); }
 }
 
 public class UIStateToggleBtn : UIButton
