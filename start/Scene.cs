@@ -168,8 +168,10 @@ public static class Scene
         ship.AddComponent<SetCameraTarget>();
         var box = ship.AddComponent<BoxCollider>();
         float length = float.Parse(row["length"], CultureInfo.InvariantCulture) / 300.52f, beam = float.Parse(row["beam"], CultureInfo.InvariantCulture) / 300.52f;
-        // The hull from its keel to its deck: a sight line at the waterline meets it afloat, flooded or at periscope depth.
-        box.size = new Vector3(beam, 0.25f, length);
+        // The hull about the waterline, standing above it by 0.135 of its length and no less than 0.045 (a boat to its
+        // raised periscope): a sight line at the waterline meets it afloat, flooded to its deck or at periscope depth.
+        float height = row["isSubmarine"] == "true" ? 0.11f : Math.Max(0.045f, length * 0.135f);
+        box.size = new Vector3(beam, 2 * height, length);
         foreach (var cell in row)
         {
             FieldInfo f = typeof(ShipData).GetField(cell.Key);
@@ -196,9 +198,10 @@ public static class Scene
             c.activeVessel = vessel;
             return c;
         }).ToArray();
-        // The hull markers sit just under the waterline (Vessel.FixedUpdate).
-        vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, -0.01f, length / 2)), Part<Transform>("BA", t, new Vector3(0, -0.01f, -length / 2)),
-            Part<Transform>("BP", t, new Vector3(-beam / 2, -0.01f, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, -0.01f, 0)) };
+        // The hull markers sit at the deck edge, under its top: the ship sinks once flooding takes them under (Vessel.FixedUpdate).
+        float deck = height - 0.02f;
+        vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, deck, length / 2)), Part<Transform>("BA", t, new Vector3(0, deck, -length / 2)),
+            Part<Transform>("BP", t, new Vector3(-beam / 2, deck, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, deck, 0)) };
         vessel.vesselRigidbody.drag = 2f;
         damage.fires = Enumerable.Range(0, 3).Select(i => Part<ParticleSystem>("fire" + i, t, new Vector3(0, 0.02f, (1 - i) * length / 3))).ToArray();
         damage.hullDimensions = new Vector4(0.05f, -0.02f, length / 2, -length / 2);
@@ -286,8 +289,10 @@ public static class Scene
         var aerialWater = Munition("usn_aerial_water_torpedo", 0, 0, 1f);
         aerialWater.projectileCalibre = 21f;
         aerialWater.isLandBased = true;
-        aerialWater.torpedoTotalRunTime = 20f;
         aerialWater.torpedoSpeed = 40f;
+        // It dives to a ship's torpedo depth, and runs once there (Projectile.Update).
+        aerialWater.runDepth = 999.98f;
+        aerialWater.torpdepthdirection = -1;
         made[aerialWater.name] = EngineLoop.MakeAsset(aerialWater.gameObject);
         foreach (var (name, weaponType, calibre) in new[] { ("usn_bomb", 4, 10f), ("usn_aerial_torpedo", 3, 21f), ("usn_heavy_bomb", 4, 16f), ("usn_ap_bomb", 4, 14f), ("usn_rockets", 4, 5f) })
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 /// A flying strike: it carries one piece of ordnance (a Projectile riding with it, isaircraft)
 /// on the heading it was launched on, and drops it when told (DropOrdnance) or by itself over an
 /// enemy ship or at the end of its run (forcedrop). Anti-aircraft fire of the ships it passes can bring it down (KillAircraft).
-/// When its timerLong runs out its action is done and it leaves.
+/// When its timerLong runs out it leaves; its action ends with its ordnance, or with it when it let none go.
 /// </summary>
 public class Aircraft : MonoBehaviour
 {
@@ -23,6 +23,7 @@ public class Aircraft : MonoBehaviour
 	AircraftManager manager;
 	float flown;
 	bool done;
+	bool armed;
 
 	void Start()
 	{
@@ -42,6 +43,16 @@ public class Aircraft : MonoBehaviour
 		manager = GameObject.FindWithTag("UIFunctionsObject").GetComponent<AircraftManager>();
 		if (whichNavy == GameDataManager.playerNavy)
 			manager.uifunctions.BombRelease.StartTransition("Bring In Forward");
+		armed = false;
+	}
+
+	// The ordnance is taken once the launch has named the carrier it flies from, at the end of its
+	// frame: a pooled aircraft starts again before that.
+	void LateUpdate()
+	{
+		if (armed)
+			return;
+		armed = true;
 		int loadout = whichNavy == 0 ? manager.alliesStrikeLoadout : manager.axisStrikeLoadout;
 		if (takeoffVessel != null)
 			loadout = takeoffVessel.airwingsource.airWingLoadout[takeoffVessel.airwingsource.currentStrike];
@@ -73,9 +84,11 @@ public class Aircraft : MonoBehaviour
 		body.velocity = new Vector3(transform.forward.x, 0f, transform.forward.z).normalized * cruiseSpeed;
 		flown += Time.deltaTime;
 		// Bombs are let go where they fall on a ship, the way they make while falling at the game's
-		// 1.6 (GetGunElevationToDistance) ahead; torpedoes are let go 4 units short of one.
+		// 1.6 (GetGunElevationToDistance) ahead, and the wind's drift, pushed as the fall is (its
+		// 8 a second against wind / 0.02, Projectile.Update); torpedoes are let go 4 units short of one.
 		float dropRange = projectile.weaponType == 3 ? 4f : 0.3f;
-		Vector3 fall = projectile.weaponType == 3 ? Vector3.zero : body.velocity * Mathf.Sqrt(2f * (transform.position.y - 1000f) / 1.6f);
+		float height = transform.position.y - 1000f;
+		Vector3 fall = projectile.weaponType == 3 ? Vector3.zero : body.velocity * Mathf.Sqrt(2f * height / 1.6f) + new Vector3(projectile.windX, 0f, projectile.windY) / 0.02f / 8f * height;
 		foreach (Vessel vessel in whichNavy == GameDataManager.playerNavy ? GameDataManager.enemyvesselsonlevel : GameDataManager.playervesselsonlevel)
 		{
 			if (!vessel.gameObject.activeSelf || vessel.isSinking)
@@ -141,8 +154,14 @@ public class Aircraft : MonoBehaviour
 			GameDataManager.playerinair--;
 		else
 			GameDataManager.enemyinair--;
-		if (!bombsAway || goingDown)
+		// Ordnance let go ends the action itself when it is done (Projectile.DestroyProjectile);
+		// ordnance never let go goes back with the aircraft.
+		if (!bombsAway)
+		{
 			GameDataManager.ActionDone = true;
+			ObjectPoolManager.DestroyPooled(projectile.gameObject);
+		}
+		takeoffVessel = null;
 		ObjectPoolManager.DestroyPooled(gameObject);
 	}
 }

@@ -33,6 +33,7 @@ public class AircraftManager : MonoBehaviour
 	public int axisTorpNumber;
 	public int alliesTorpNumberDone;
 	public int axisTorpNumberDone;
+	public float aerialTorpedoRunTime = 20f;
 
 	static readonly string[] statusNames = { "Hangar", "On Deck", "Airborne", "Refuelling" };
 
@@ -139,6 +140,9 @@ public class AircraftManager : MonoBehaviour
 	/// </summary>
 	public void AddAerialTorpedo(Projectile torpedo)
 	{
+		// Out of the pool it runs afresh: down to its depth, then an aerial torpedo's whole run.
+		torpedo.torpedoSplash = false;
+		torpedo.torpedoTotalRunTime = aerialTorpedoRunTime;
 		if (torpedo.whichNavy == 0)
 		{
 			torpedo.torpedoID = alliesTorpNumber++;

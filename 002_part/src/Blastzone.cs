@@ -6,7 +6,7 @@ using UnityEngine;
 /// (damagedealt), the ship it hit or, for a charge, every ship within reach; then a shell or bomb
 /// is done. Damage grows with
 /// the square of the calibre, shrinks with the target's size, and floods the compartment it
-/// strikes in full below the waterline and in half above it.
+/// strikes, or, once that one is flooded, the nearest that is not.
 /// </summary>
 public class Blastzone : MonoBehaviour
 {
@@ -33,6 +33,12 @@ public class Blastzone : MonoBehaviour
 		decalApplied = false;
 		hitVessel = null;
 		collisionvolume.radius = 0.01f;
+	}
+
+	// A blast out of the pool starts fresh, as its object is enabled again.
+	void OnEnable()
+	{
+		Start();
 	}
 
 	static Vessel VesselOf(Collider other)
@@ -99,30 +105,33 @@ public class Blastzone : MonoBehaviour
 
 	void NearMiss(Vessel vessel, float calibre, float modifier, float reach)
 	{
-		float distance = Vector3.Distance(Nearest(vessel).transform.position, transform.position);
+		float distance = Vector3.Distance(Nearest(vessel, false).transform.position, transform.position);
 		if (vessel.gameObject.activeSelf && !vessel.isSinking && distance < reach)
 			Damage(vessel, calibre, calibre * calibre * modifier * (1f - distance / reach));
 	}
 
-	Compartment Nearest(Vessel vessel)
+	// The compartment nearest the blast; with room, the nearest not yet flooded.
+	Compartment Nearest(Vessel vessel, bool withRoom)
 	{
-		Compartment nearest = vessel.bouyancyCompartments[0];
+		Compartment nearest = null;
 		foreach (Compartment compartment in vessel.bouyancyCompartments)
 		{
-			if (Vector3.Distance(compartment.transform.position, transform.position) < Vector3.Distance(nearest.transform.position, transform.position))
+			if (withRoom && compartment.compartmentCurrentDamage >= 1f)
+				continue;
+			if (nearest == null || Vector3.Distance(compartment.transform.position, transform.position) < Vector3.Distance(nearest.transform.position, transform.position))
 				nearest = compartment;
 		}
-		return nearest;
+		return nearest ?? Nearest(vessel, false);
 	}
 
 	void Damage(Vessel vessel, float calibre, float weight)
 	{
 		DatabaseShipData[] table = vessel.uifunctions.database.ShipTable(vessel.whichNavy);
-		float damage = 0.001f * weight * Mathf.Pow(2000f / table[vessel.shipData.classID].displacement, 0.6f);
-		Compartment compartment = Nearest(vessel);
+		float damage = 0.002f * weight * Mathf.Pow(2000f / table[vessel.shipData.classID].displacement, 0.6f);
+		Compartment compartment = Nearest(vessel, true);
 		bouyancyhit = transform.position.y < 1000.01f;
 		superstructurehit = !bouyancyhit;
-		compartment.compartmentCurrentDamage += damage / compartment.compartmentMaximumDamage * (bouyancyhit ? 1f : 0.5f);
+		compartment.compartmentCurrentDamage += damage / compartment.compartmentMaximumDamage;
 		vessel.vesselTotalDamage += damage / compartment.compartmentMaximumDamage;
 		vessel.damageTakenThisCombat = true;
 		if (superstructurehit)

@@ -27,7 +27,7 @@ public class CombatAI : MonoBehaviour
 	public int turnsSinceLastFormationZig;
 	public float disengageDamage = 1.5f;
 	public float leaveDistance = 60f;
-	public float torpedoReach = 18f;
+	public float torpedoReach = 24f;
 
 	public IEnumerator EnemyResponse(Vessel vessel, float delay, int index)
 	{
@@ -163,10 +163,15 @@ public class CombatAI : MonoBehaviour
 	}
 
 	// The rudder that turns the ship through `turn` degrees in its move, which turns it about
-	// 2.6 x rudder x speed / turnModifier degrees (Vessel.Update).
+	// 2.6 x rudder x speed / turnModifier degrees at the speed the move will have (Vessel.Update):
+	// a third of the way to full ahead, or to a quarter astern, where the rudder acts the other
+	// way, while the ship it met is ahead.
 	static float RudderFor(Vessel vessel, float turn)
 	{
-		return Mathf.Clamp(turn * vessel.turnModifier / (2.6f * Mathf.Max(vessel.shipSpeed.z, 0.1f)), -30f, 30f);
+		Vessel met = vessel.shipData.collidedVessel;
+		float order = met != null && Mathf.Abs(Bearing(vessel, met.transform.position)) < 90f ? -0.25f : 1f;
+		float speed = (order * vessel.shipSpeed.y * vessel.aheadModifier + 2f * vessel.shipSpeed.z) / 3f;
+		return Mathf.Clamp(turn * vessel.turnModifier / (2.6f * (speed < 0f ? Mathf.Min(speed, -0.1f) : Mathf.Max(speed, 0.1f))), -30f, 30f);
 	}
 
 	// Torpedo boats and submarines close to torpedo range, gunships to most of their guns' reach.

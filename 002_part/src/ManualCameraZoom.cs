@@ -28,10 +28,11 @@ public class ManualCameraZoom : MonoBehaviour
 
 	public void LateUpdate()
 	{
-		// A drag turns the view round and up, the wheel brings it nearer, as far as sensitivity says.
+		// A drag turns the view round and up, the wheel brings it nearer, as far as sensitivity says
+		// and no nearer than minDistance.
 		x += Input.GetAxis("Mouse X") * sensitivity * 10f;
 		y -= Input.GetAxis("Mouse Y") * sensitivity * 10f;
-		distance -= Input.GetAxis("Mouse ScrollWheel") * sensitivity * 10f;
+		distance = Mathf.Max(distance - Input.GetAxis("Mouse ScrollWheel") * sensitivity * 10f, minDistance);
 		Quaternion view = Quaternion.Euler(y, x, 0f);
 		if (binoculars && cameraMount != null)
 		{

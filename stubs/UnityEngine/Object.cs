@@ -127,9 +127,10 @@ namespace UnityEngine
         }
         public void SetActiveRecursively(bool value)
         {
-            selfActive = value;
-            foreach (Transform c in transform.children) c.gameObject.SetActiveRecursively(value);
+            bool was = activeInHierarchy;
+            foreach (Transform t in GetComponentsInChildren<Transform>(true)) t.gameObject.selfActive = value;
             if (value) Awaken();
+            if (value && !was) Enable();
         }
 
         // Awake runs once per component, when its object first stands active in the scene.
