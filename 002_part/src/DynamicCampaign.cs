@@ -54,6 +54,7 @@ public class DynamicCampaign : MonoBehaviour
 	public int[] enemyWarshipsInZone = new int[40];
 	public int[] enemySubmarinesInZone = new int[40];
 	public int[] encounterInZonesDone = new int[40];
+	int[] standingMarks = new int[40];
 
 	// Tallies
 	public int pShipsSunk;
@@ -171,17 +172,29 @@ public class DynamicCampaign : MonoBehaviour
 	{
 		int shipClass = GameDataManager.ActiveShip;
 		uifunctions.classInstanceStatus = new int[150];
-		for (int i = 0; i < playerShipClasses.Length; i++)
-		{
-			if (playerShipClasses[i] == shipClass)
-				uifunctions.classInstanceStatus[playerShipInstances[i]] = 1;
-		}
-		for (int i = 0; i < playerShipClassesSunk.Length; i++)
-		{
-			if (playerShipClassesSunk[i] == shipClass)
-				uifunctions.classInstanceStatus[playerShipInstancesSunk[i]] = 2;
-		}
 		int instances = Table()[shipClass].instancesInClass.Length;
+		if (GameDataManager.missionMode)
+		{
+			// A single mission's shipyard: the class's ships on the player's side, by name.
+			foreach (int[] ship in LevelLoadManager.Side(uifunctions.missionmanager.Chosen(), GameDataManager.playerNavy))
+			{
+				if (ship[0] == shipClass)
+					uifunctions.classInstanceStatus[ship[1] % instances] = 1;
+			}
+		}
+		else
+		{
+			for (int i = 0; i < playerShipClasses.Length; i++)
+			{
+				if (playerShipClasses[i] == shipClass)
+					uifunctions.classInstanceStatus[playerShipInstances[i]] = 1;
+			}
+			for (int i = 0; i < playerShipClassesSunk.Length; i++)
+			{
+				if (playerShipClassesSunk[i] == shipClass)
+					uifunctions.classInstanceStatus[playerShipInstancesSunk[i]] = 2;
+			}
+		}
 		currentShipInstance = 0;
 		for (int i = 0; i < 50 && 50 * nextFifty + i < instances; i++)
 		{
@@ -297,7 +310,7 @@ public class DynamicCampaign : MonoBehaviour
 		bool playerThere = playerWarshipsInZone[currentZone] + playerSubmarinesInZone[currentZone] > 0;
 		for (int slot = 0; slot < enemyShipClasses.Length; slot++)
 		{
-			if (!playerThere || enemyShipClasses[slot] == -1 || enemyShipLocations[slot] != currentZone || encounterInZonesDone[currentZone] != 0 && !warships)
+			if (!playerThere || enemyShipClasses[slot] == -1 || enemyShipLocations[slot] != currentZone || encounterInZonesDone[currentZone] == 2)
 				continue;
 			DatabaseShipData row = EnemyTable()[enemyShipClasses[slot]];
 			if (row.isSubmarine == warships)
@@ -316,24 +329,31 @@ public class DynamicCampaign : MonoBehaviour
 
 	/// <summary>
 	/// A week's quarter passes: the marked ships sail and the enemy moves, damaged ships in port
-	/// are repaired, the zones that ships enter or leave offer their encounters again, the port
-	/// backdrop takes the new weather, and the campaign is saved.
+	/// are repaired, the zones fought offer their encounters again once the turn their battle ended
+	/// is over, the port backdrop takes the new weather, and the campaign is saved.
 	/// </summary>
 	public void NextTurn()
 	{
 		campaignTurn++;
+		// The marks standing since the last turn are lifted; one a battle has just set stands on.
+		for (int zone = 0; zone < encounterInZonesDone.Length; zone++)
+		{
+			if (encounterInZonesDone[zone] == standingMarks[zone])
+				encounterInZonesDone[zone] = 0;
+		}
+		standingMarks = (int[])encounterInZonesDone.Clone();
 		for (int slot = 0; slot < playerShipClasses.Length; slot++)
 		{
 			if (playerShipClasses[slot] == -1 || playerShipToggles[slot] == 0)
 				continue;
-			playerShipLocations[slot] = Sail(playerShipLocations[slot], playerShipMoves[slot]);
+			playerShipLocations[slot] = playerShipMoves[slot];
 			playerShipStatus[slot] = InPort(playerShipLocations[slot]) ? 0 : 1;
 			playerShipToggles[slot] = 0;
 		}
 		for (int slot = 0; slot < enemyShipClasses.Length; slot++)
 		{
 			if (enemyShipClasses[slot] != -1 && Random.value < 0.5f)
-				enemyShipLocations[slot] = Sail(enemyShipLocations[slot], (enemyShipLocations[slot] + (Random.value < 0.5f ? 1 : zoneNames.Length - 1)) % zoneNames.Length);
+				enemyShipLocations[slot] = (enemyShipLocations[slot] + (Random.value < 0.5f ? 1 : zoneNames.Length - 1)) % zoneNames.Length;
 		}
 		CountZones();
 		for (int slot = 0; slot < playerShipClasses.Length; slot++)
@@ -355,13 +375,6 @@ public class DynamicCampaign : MonoBehaviour
 			portbackdrop.SetupPortBackground(Random.Range(0, 8));
 		SetFilter();
 		uifunctions.database.dynamiccampaigndata.Save();
-	}
-
-	// A ship sails from one zone to another: both offer their encounters again.
-	int Sail(int from, int to)
-	{
-		encounterInZonesDone[from] = encounterInZonesDone[to] = 0;
-		return to;
 	}
 
 	void CountZones()

@@ -47,21 +47,25 @@ public class DynamicCampaignData : MonoBehaviour
 	}
 
 	// A navy's chain won makes the class its victory names available: it joins the classes the
-	// shipyard shows in the campaign and the single battles.
-	void UnlockChainClasses()
+	// shipyard shows in the campaign and the single battles, and stays out of the chains'.
+	public void UnlockChainClasses()
 	{
-		if (GameDataManager.rnChainComplete)
-			database.rnRenderOrder = Unlock(database.rnRenderOrder, database.rnDatabaseShipData, "Lion");
-		if (GameDataManager.kmChainComplete)
-			database.kmRenderOrder = Unlock(database.kmRenderOrder, database.kmDatabaseShipData, "H-39");
+		database.rnRenderOrder = Unlock(database.rnRenderOrder, database.rnDatabaseShipData, "Lion", GameDataManager.rnChainComplete && !GameDataManager.chainMode);
+		database.kmRenderOrder = Unlock(database.kmRenderOrder, database.kmDatabaseShipData, "H-39", GameDataManager.kmChainComplete && !GameDataManager.chainMode);
 	}
 
-	static int[] Unlock(int[] renderOrder, DatabaseShipData[] table, string shipclass)
+	static int[] Unlock(int[] renderOrder, DatabaseShipData[] table, string shipclass, bool available)
 	{
 		for (int i = 0; i < table.Length; i++)
 		{
-			if (table[i].shipclass == shipclass && Array.IndexOf(renderOrder, i) < 0)
+			if (table[i].shipclass != shipclass)
+				continue;
+			int at = Array.IndexOf(renderOrder, i);
+			if (available && at < 0)
 				return MissionManager.Append(renderOrder, i);
+			// The class was put last.
+			if (!available && at >= 0)
+				Array.Resize(ref renderOrder, at);
 		}
 		return renderOrder;
 	}

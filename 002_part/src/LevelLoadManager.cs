@@ -45,6 +45,8 @@ public class LevelLoadManager : MonoBehaviour
 		ShowWorld();
 		if (!shipyard && GameDataManager.enemyshipsonlevel[0] != null)
 			return;
+		if (shipyard)
+			uifunctions.database.dynamiccampaigndata.UnlockChainClasses();
 		int[] renderOrder = GameDataManager.playerNavy == 0 ? uifunctions.database.rnRenderOrder : uifunctions.database.kmRenderOrder;
 		DatabaseShipData[] table = uifunctions.database.ShipTable(GameDataManager.playerNavy);
 		enemy0OnLevel[0] = renderOrder[shipyard ? DynamicCampaign.currentShipToRender % renderOrder.Length : 0];
@@ -57,7 +59,12 @@ public class LevelLoadManager : MonoBehaviour
 		uifunctions.database.InitialiseClassInstance(GameDataManager.enemyvesselsonlevel[0].shipData, GameDataManager.enemyvesselsonlevel[0].whichNavy, table[enemy0OnLevel[0]].shipclass, 0);
 		SetupPanCamera();
 		if (shipyard)
+		{
+			// The class shown first is dated afresh, as Next and Prev date theirs.
 			uifunctions.dynamiccampaign.PopulateShipClassInstances();
+			uifunctions.dynamiccampaign.availableDate.Text = string.Empty;
+			uifunctions.CheckShipDate();
+		}
 	}
 
 	// A new environment and ocean in place of any before them (which may be going already), tiled
@@ -205,7 +212,7 @@ public class LevelLoadManager : MonoBehaviour
 		StartCoroutine(FirstTurn());
 	}
 
-	static List<int[]> Side(MissionRosterObject mission, int navy)
+	public static List<int[]> Side(MissionRosterObject mission, int navy)
 	{
 		int[] classes = navy == 0 ? mission.rnShipClasses : mission.kmShipClasses;
 		int[] instances = navy == 0 ? mission.rnShipInstances : mission.kmShipInstances;

@@ -202,8 +202,9 @@ public class MissionManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Adds the shipyard's class to the player's side of the chosen mission: the first of its
-	/// instances not there yet, while the side has fewer than the ten ships the report lists.
+	/// Adds the shipyard's class to the player's side of the chosen mission: the instance its panel
+	/// names, the first whose ship is not there yet, while the side has fewer than the ten ships the
+	/// report lists.
 	/// </summary>
 	public void AddShip()
 	{
@@ -217,14 +218,12 @@ public class MissionManager : MonoBehaviour
 			uifunctions.dynamiccampaign.dialogueErrorBox.SetActive(true);
 			return;
 		}
-		int instance = 0;
-		for (int i = 0; i < classes.Length; i++)
+		int instance = 50 * uifunctions.dynamiccampaign.nextFifty + uifunctions.dynamiccampaign.currentShipInstance;
+		if (uifunctions.classInstanceStatus[instance] != 0)
 		{
-			if (classes[i] == shipClass && instances[i] == instance)
-			{
-				instance++;
-				i = -1;
-			}
+			uifunctions.shipyardError.Text = "Ship already in Fleet";
+			uifunctions.dynamiccampaign.dialogueErrorBox.SetActive(true);
+			return;
 		}
 		if (GameDataManager.playerNavy == 0)
 		{

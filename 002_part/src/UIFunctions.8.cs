@@ -110,6 +110,12 @@ public partial class UIFunctions : MonoBehaviour
 
 	public void BackToMain ()
 	{
+		// An open shipyard is left first: its panel and preview go, and the backdrop is rendered anew.
+		if (shipyardRightPanel.activeSelf) {
+			shipyardRightPanel.SetActive (false);
+			ClearStartBackgroundRender ();
+			GameDataManager.enemyshipsonlevel [0] = null;
+		}
 		if (!GameDataManager.startRender) {
 			levelloadmanager.Background3DRender (false);
 		}

@@ -343,6 +343,9 @@ public partial class UIFunctions : MonoBehaviour {
     public void LeaveShipyard() {
         WaveSoundOff();
         ClearStartBackgroundRender();
+        // The Fleet Manager that a purchase dialog hid comes back with the campaign's map.
+        if (!GameDataManager.missionMode && !GameDataManager.chainMode)
+            dynamiccampaign.fleetManager.SetActive(true);
     }
     /// <summary>
     /// Sets up the ship panel. In the shipyard the incoming shipdata is replaced by the data of
