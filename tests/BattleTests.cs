@@ -104,6 +104,8 @@ public class BattleTests : SceneTest
         Program.Run(main, "click", Active.lastTarget.name + " CameraShipSelection");
         Assert.Contains("shipname: " + Active.lastTarget.name, Program.Show());
         Assert.Contains("shipclass: Type 35 Class Torpedo Boat", Program.Show());
+        // The ship's info only: none of the campaign's buttons.
+        Assert.DoesNotContain(Program.Show(), w => w.StartsWith("NextTurn:") || w.StartsWith("ShipyardInit:") || w.StartsWith("BackToMain:"));
     }
 
     [Fact]
@@ -160,6 +162,38 @@ public class BattleTests : SceneTest
         Move();
         Assert.Equal(1, Active.takenaction);
         Assert.NotEqual(-1, GameDataManager.CurrentAction);
+    }
+
+    [Fact]
+    public void ATurnGoesOnAfterARefusedActionAndAfterItsShipSinks()
+    {
+        // Orion has only B turret left: astern, no gun bears.
+        StartMission(10);
+        PassTurn();
+        PassTurn();
+        Vessel orion = Active;
+        Assert.Equal("Orion", orion.name);
+        Move();
+        Assert.Equal(0, GameDataManager.CurrentAction);
+        Program.Run(main, "set", "grabBox2 709");
+        Press("FIRE/Do Action");
+        Assert.Equal("No Guns on Target", ui.USNactionTextlocal.Text);
+        Assert.Same(orion, Active);
+        // Another action is chosen on the HUD: no action, and the turn is handed on.
+        for (int i = 0; i < 10 && GameDataManager.CurrentAction != 23; i++) Click("NextAction");
+        Press("FIRE/Do Action");
+        Assert.False(GameDataManager.PlayersTurn);
+
+        // A ship sunk as its turn begins hands it on at FIRE.
+        Wait(20f);
+        Vessel sunk = Active;
+        Assert.Equal(0, sunk.takenaction);
+        sunk.bouyancyCompartments[0].SinkShip(sunk, false);
+        Press("FIRE/Do Action");
+        Wait(6f);
+        Assert.True(GameDataManager.PlayersTurn);
+        Assert.NotSame(sunk, Active);
+        Assert.Equal(0, Active.takenaction);
     }
 
     [Fact]
@@ -245,6 +279,11 @@ public class BattleTests : SceneTest
         ManualCameraZoom.sensitivity *= 2f;
         Program.Run(main, "drag", "1 0");
         Assert.Equal(2f * turned, ManualCameraZoom.x - x - turned, 3);
+        // The wheel brings it no nearer than its least distance, and takes it out again at once.
+        Program.Run(main, "scroll", "100");
+        Assert.Equal(ManualCameraZoom.minDistance, ManualCameraZoom.distance);
+        Program.Run(main, "scroll", "-0.1");
+        Assert.True(ManualCameraZoom.distance > ManualCameraZoom.minDistance);
 
         // The battle's ocean is tiled under the camera, and its sound plays.
         Transform ocean = ui.levelloadmanager.oceanObjectInstance.transform;
@@ -280,6 +319,8 @@ public class BattleTests : SceneTest
     [Fact]
     public void ACampaignEncounterIsFoughtAndItsCleanUpSavesAndTurns()
     {
+        // A run in which the enemy's ships stay in the zone when the battle's turn ends.
+        Restart(4);
         Click("CampaignSelect");
         Click("NewCampaignAllies");
         DynamicCampaign campaign = ui.dynamiccampaign;
@@ -293,24 +334,33 @@ public class BattleTests : SceneTest
         Assert.Equal(new[] { 17, 17, 9 }, campaign.playerShipLocations.Take(3));
         Assert.Equal(1, campaign.playerShipStatus[0]);
         Assert.StartsWith("Skagerrak\nYour ships: 2 warships", campaign.zoneInfo.Text);
+        // A U-boat and a warship in the zone: the warship is offered first.
         campaign.enemyShipLocations[0] = campaign.currentZone;
-        campaign.enemyWarshipsInZone[campaign.currentZone] = 0;
+        campaign.enemyShipClasses[1] = 1;
+        campaign.enemyShipInstances[1] = 0;
+        campaign.enemyShipLocations[1] = campaign.currentZone;
+        campaign.enemyWarshipsInZone[campaign.currentZone] = 1;
         campaign.enemySubmarinesInZone[campaign.currentZone] = 1;
         campaign.SetFilter();
         Assert.True(campaign.combatBox.activeSelf);
         Click("LoadBattle");
         Wait(0.1f);
         Assert.Equal(2, GameDataManager.playerNumberofShips);
-        Assert.Equal("U-96", GameDataManager.enemyvesselsonlevel[0].name);
+        Assert.Equal("Z23", GameDataManager.enemyvesselsonlevel.Single().name);
         Click("WithdrawAll");
         Click("CleanupLevel");
         Assert.Equal(3, campaign.campaignTurn);
         Assert.True(System.IO.File.Exists(System.IO.Path.Combine(dataPath, "campaign.dat")));
         Assert.True(campaign.campaignZones.activeSelf);
         Assert.True(campaign.fleetManager.activeSelf);
-        // The submarines fought are not offered again, unless the boat has moved on.
-        bool stayed = campaign.enemyShipLocations[0] == campaign.currentZone;
-        Assert.Equal(stayed ? 2 : 0, campaign.encounterInZonesDone[campaign.currentZone]);
+        // Through the turn the battle ended the warship is not offered again, and the U-boat is.
+        Assert.Equal(1, campaign.encounterInZonesDone[campaign.currentZone]);
+        Assert.Equal(new[] { "U-96" }, campaign.activeCombatRosterObjects.Select(r => r.shipName.Text));
+        Click("LoadBattle");
+        Wait(0.1f);
+        Click("WithdrawAll");
+        Click("CleanupLevel");
+        Assert.Equal(2, campaign.encounterInZonesDone[campaign.currentZone]);
         Assert.False(campaign.combatBox.activeSelf);
 
         Program.Run(main, "click", "Vanessa MarkShip");
@@ -362,6 +412,13 @@ public class BattleTests : SceneTest
 
         Restart();
         Assert.True(GameDataManager.rnChainComplete);
+        // It is offered in the single battles and the campaign, not in the chains.
+        Click("ChainSelect");
+        Click("PlayAllies");
+        Click("ShipyardInit");
+        for (int i = 0; i < 30; i++) { Click("NextShip"); Assert.NotEqual("Lion Class Battleship", ui.shipclass.Text); }
+        Click("LeaveShipyard");
+        Click("BackToMain");
         Click("MissionSelect");
         Click("ShipyardInit");
         for (int i = 0; i < 30 && ui.shipclass.Text != "Lion Class Battleship"; i++) Click("NextShip");

@@ -18,22 +18,6 @@ public class CombatAITests : SceneTest
     }
 
     [Fact]
-    public void AnEnemyCloseOnTheBeamTurnsAndTorpedoesAPlayerShip()
-    {
-        StartMission(0, ai: true);
-        Vessel player = GameDataManager.playervesselsonlevel[0];
-        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
-        boat.transform.position = player.transform.position + player.transform.right * 10f;
-        boat.transform.rotation = player.transform.rotation;
-        GameDataManager.enemyvesselsonlevel[1].transform.position += Vector3.forward * 200f;
-        int tubes = boat.torpedoSource.numberOfLoadedTubes.Sum();
-        EnemyRound();
-        Assert.Equal(tubes - 2, boat.torpedoSource.numberOfLoadedTubes.Sum());
-        Assert.True(ui.combatai.engaged);
-        Assert.Contains(GameDataManager.playervesselsonlevel, v => v.vesselTotalDamage > 0f);
-    }
-
-    [Fact]
     public void AnEnemyBattleshipInRangeFiresItsGuns()
     {
         StartMission(5, ai: true);
@@ -45,7 +29,7 @@ public class CombatAITests : SceneTest
     }
 
     [Fact]
-    public void AnEnemyDestroyerClosingOnAShipSettlesOnItsBearing()
+    public void EnemyDestroyersCloseOnTheirBearingThenTurnTheirTubesToBearAndFire()
     {
         StartMission(2, ai: true);
         Vessel destroyer = GameDataManager.enemyvesselsonlevel[0];
@@ -54,6 +38,10 @@ public class CombatAITests : SceneTest
         Vessel target = GameDataManager.playervesselsonlevel[ui.combatai.ClosestPlayerVessel(destroyer, "A")];
         float bearing = Quaternion.LookRotation(target.transform.position - destroyer.transform.position).eulerAngles.y;
         Assert.InRange(Mathf.Repeat(bearing - destroyer.transform.eulerAngles.y + 180f, 360f) - 180f, -15f, 15f);
+        int tubes = GameDataManager.enemyvesselsonlevel.Sum(v => v.torpedoSource.numberOfLoadedTubes.Sum());
+        for (int round = 0; round < 3; round++) EnemyRound();
+        Assert.True(GameDataManager.enemyvesselsonlevel.Sum(v => v.torpedoSource.numberOfLoadedTubes.Sum()) < tubes);
+        Assert.True(ui.combatai.engaged);
     }
 
     [Fact]
@@ -112,12 +100,11 @@ public class CombatAITests : SceneTest
         Vessel[] players = GameDataManager.playervesselsonlevel;
         players[1].bouyancyCompartments[0].SinkShip(players[1], false);
         Vessel last = players[0];
-        last.vesselTotalDamage = 2.9f;
         Vessel boat = GameDataManager.enemyvesselsonlevel[0];
         boat.transform.position = last.transform.position + last.transform.right * 10f;
         boat.transform.rotation = last.transform.rotation;
         GameDataManager.enemyvesselsonlevel[1].transform.position += Vector3.forward * 200f;
-        EnemyRound();
+        for (int round = 0; round < 5 && !last.isSinking; round++) EnemyRound();
         Wait(10f);
         Assert.True(last.isSinking);
         Assert.Equal(2, GameDataManager.playersunk);

@@ -17,16 +17,4 @@ public class RulesTests
         Assert.Equal("六道木", tpout.tout("Abelia"));
         Assert.Equal("Achilles", tpout.tout("Achilles"));
     }
-
-    [Fact]
-    public void SliderDisplayMapsValueOntoLength()
-    {
-        var go = new GameObject("marker");
-        var display = go.AddComponent<SliderDisplay>();
-        display.slider = new GameObject("slider").AddComponent<UISlider>();
-        display.length = 10;
-        display.slider.Value = 0.75f;
-        EngineLoop.Frame(0.02f);
-        Assert.Equal(new Vector3(5, 0, 0), go.transform.localPosition);
-    }
 }

@@ -15,9 +15,11 @@ public abstract class SceneTest : IDisposable
         Restart();
     }
 
-    // A new run of the start: the scene built afresh and its first frame.
-    protected void Restart()
+    // A new run of the start: the scene built afresh and its first frame. Its random numbers come from `seed`, so a
+    // test's outcome is certain.
+    protected void Restart(int seed = 1)
     {
+        System.Environment.SetEnvironmentVariable("UNITY_RANDOM_SEED", seed.ToString());
         main = Scene.Build();
         ui = main.GetComponent<UIFunctions>();
         EngineLoop.Frame(0.02f);
@@ -46,6 +48,43 @@ public abstract class SceneTest : IDisposable
         MissionManager.noAI = !ai;
         Click("LoadBattle");
         Wait(0.1f);
+    }
+
+    // The move phase passed with the ship stopped, so the weapon phase comes next.
+    protected void HoldStill()
+    {
+        for (int i = 0; i < 3; i++) Click("DecreaseTelegraph");
+        Press("FIRE/Do Action");
+        Wait(6f);
+    }
+
+    // Lays the guns as the player does, dragging the bearing tape onto the target and the range tape onto the
+    // elevation that reaches `range` times its distance.
+    protected void Aim(Vessel target, float velocity, float range = 1f)
+    {
+        Vector3 to = target.transform.position - Active.transform.position;
+        float bearing = Mathf.Repeat(Quaternion.LookRotation(to).eulerAngles.y - Active.transform.eulerAngles.y + 180f, 360f) - 180f;
+        Drag("grabBox2", -bearing / 767.26f - ui.tapeBearingSolution.GetTextureOffset("_MainTex").y, ui.factorx);
+        float distance = new Vector3(to.x, 0, to.z).magnitude * range;
+        float elevation = 0.5f * (float)System.Math.Asin(1.6f * distance / (velocity * velocity)) * Mathf.Rad2Deg;
+        Drag("grabBox", (elevation + 0.3054f) / 63.991f - ui.tapeRange.GetTextureOffset("_MainTex").y, ui.factor);
+    }
+
+    // In the weapon phase, the first enemy ship is put 10 units ahead of the active ship or abeam, and a salvo is laid
+    // at `range` times its distance.
+    protected Vessel SalvoAt(bool ahead, float range = 1f)
+    {
+        HoldStill();
+        Vessel target = GameDataManager.enemyvesselsonlevel[0];
+        target.transform.position = Active.transform.position + (ahead ? Active.transform.forward : Active.transform.right) * 10f;
+        Aim(target, Active.gunSource.fireForce, range);
+        Press("FIRE/Do Action");
+        return target;
+    }
+
+    void Drag(string box, float offset, float factor)
+    {
+        Program.Run(main, "set", box + " " + (offset * factor).ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public void Dispose() { Directory.Delete(dataPath, true); }

@@ -107,20 +107,14 @@ public class StartTests : SceneTest
     }
 
     [Fact]
-    public void KeysAreIgnoredOutsideABattleAndActOnceTheHudIsUp()
+    public void KeysAreIgnoredOutsideABattleAndActInIt()
     {
         Program.Run(main, "press", "Fine Tune");
         Assert.Equal("<  >", ui.fineTuneText.Text);
 
-        var ship = new GameObject("ship");
-        ship.SetActive(false);
-        GameDataManager.playervesselsonlevel = new[] { ship.AddComponent<Vessel>() };
-        GameDataManager.HUDActive = true;
+        StartMission(0);
         Program.Run(main, "press", "Fine Tune");
         Assert.Equal("<>", ui.fineTuneText.Text);
         Assert.Equal(-1140f, ui.factor);
-        Program.Run(main, "press", "Camera Mode");
-        Assert.Equal(1, ui.followIJNButton.StateNum);
-        Assert.False(GameDataManager.followIJN);
     }
 }

@@ -91,6 +91,22 @@ public class StrategicTests : SceneTest
         BrowseTo("King George V");
         Click("BuyShipConfirm");
         Assert.Equal("Ship Class not ready for action.\nAvailable: 1 September 1940", ui.shipyardError.Text);
+        Click("DismissShipyardError");
+        // Opened again on the campaign's first class, the shipyard dates that class afresh.
+        Click("LeaveShipyard");
+        Click("BackToMain");
+        Click("CampaignSelect");
+        Click("ContinueCampaign");
+        Click("ShipyardInit");
+        Assert.Equal("V and W Class Destroyer", ui.shipclass.Text);
+        Assert.Equal("", campaign.availableDate.Text);
+        Click("BuyShipConfirm");
+        Assert.Equal("Purchase DD Vansittart\nfor 7,500 Renown?", ui.buyShipConfirm.Text);
+        // Left with the purchase dialog open, the shipyard takes it away and the Fleet Manager comes back.
+        Click("LeaveShipyard");
+        Assert.False(campaign.buyShipDialogue.activeSelf);
+        Assert.True(campaign.fleetManager.activeSelf);
+        Click("ShipyardInit");
 
         BrowseTo("York");
         campaign.currentRenown = 200000;
@@ -144,11 +160,24 @@ public class StrategicTests : SceneTest
         Assert.True(missions.missionGUI.activeSelf);
         Assert.False(ui.shipyardRightPanel.activeSelf);
 
+        // The Leander class's ships the mission lacks, each named by the panel as it is added, then none.
+        var names = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < 6 && ui.shipyardError.Text == ""; i++)
+        {
+            Click("ShipyardInit");
+            BrowseTo("Leander");
+            string named = ui.shipname.Text;
+            Click("BuyShipConfirm");
+            if (ui.shipyardError.Text == "") { Assert.EndsWith(", CL " + named, missions.missionBriefing.Text); names.Add(named); }
+        }
+        Assert.Equal("Ship already in Fleet", ui.shipyardError.Text);
+        Click("DismissShipyardError");
+        Assert.Equal(new[] { "Leander", "Neptune", "Orion", "Sydney", "Perth" }, names);
         Click("ShipyardInit");
-        BrowseTo("Leander");
+        Click("NextShip");
         Click("BuyShipConfirm");
-        Assert.EndsWith("CL Achilles, DD Vanessa, CL Leander", missions.missionBriefing.Text);
-        for (int ships = 5; ships <= 10; ships++) { Click("ShipyardInit"); Click("BuyShipConfirm"); }
+        Click("ShipyardInit");
+        Click("BuyShipConfirm");
         Assert.Equal(10, missions.missionrosterobjects[1].rnShipClasses.Length);
         Assert.Equal("Fleet Full", ui.shipyardError.Text);
         Click("DismissShipyardError");
@@ -161,9 +190,14 @@ public class StrategicTests : SceneTest
         NewCampaign();
         string saved = System.IO.Path.Combine(dataPath, "campaign.dat");
         byte[] campaignData = System.IO.File.ReadAllBytes(saved);
+        // From the open shipyard: its panel and its preview go with the campaign's screens.
+        Click("ShipyardInit");
+        GameObject preview = GameDataManager.enemyshipsonlevel[0];
         Click("BackToMain");
         Assert.False(campaign.campaignZones.activeSelf);
         Assert.False(campaign.fleetManager.activeSelf);
+        Assert.False(ui.shipyardRightPanel.activeSelf);
+        Assert.True(preview == null);
         Click("ChainSelect");
         Click("PlayAllies");
         Assert.DoesNotContain("NextTurn: Next Turn", Program.Show());

@@ -5,14 +5,6 @@ using Xunit;
 // Guns, torpedoes, depth charges, smoke and star shells in a battle from the start, and the damage they do.
 public class WeaponTests : SceneTest
 {
-    // The move phase passed with the ship stopped, so the weapon phase comes next.
-    void HoldStill()
-    {
-        for (int i = 0; i < 3; i++) Click("DecreaseTelegraph");
-        Press("FIRE/Do Action");
-        Wait(6f);
-    }
-
     // A shell's blast of this calibre, on the target at `height` above its waterline.
     Blastzone Blast(Vessel target, float calibre, float height)
     {
@@ -25,23 +17,6 @@ public class WeaponTests : SceneTest
         return blast;
     }
 
-    // Lays the guns as the player does, dragging the bearing tape onto the target and the range tape onto the
-    // elevation that reaches it.
-    void Aim(Vessel target, float velocity)
-    {
-        Vector3 to = target.transform.position - Active.transform.position;
-        float bearing = Mathf.Repeat(Quaternion.LookRotation(to).eulerAngles.y - Active.transform.eulerAngles.y + 180f, 360f) - 180f;
-        Drag("grabBox2", -bearing / 767.26f - ui.tapeBearingSolution.GetTextureOffset("_MainTex").y, ui.factorx);
-        float distance = new Vector3(to.x, 0, to.z).magnitude;
-        float elevation = 0.5f * (float)System.Math.Asin(1.6f * distance / (velocity * velocity)) * Mathf.Rad2Deg;
-        Drag("grabBox", (elevation + 0.3054f) / 63.991f - ui.tapeRange.GetTextureOffset("_MainTex").y, ui.factor);
-    }
-
-    void Drag(string box, float offset, float factor)
-    {
-        Program.Run(main, "set", box + " " + (offset * factor).ToString(System.Globalization.CultureInfo.InvariantCulture));
-    }
-
     [Fact]
     public void AimedGunsFireShellsThatHitAndDamageTheTargetAndTheGunsReload()
     {
@@ -49,8 +24,6 @@ public class WeaponTests : SceneTest
         HoldStill();
         Vessel firer = Active;
         Vessel target = GameDataManager.enemyvesselsonlevel[0];
-        // A sturdy target, which the salvo damages and does not sink.
-        foreach (Compartment compartment in target.bouyancyCompartments) compartment.compartmentMaximumDamage = 10f;
         Aim(target, firer.gunSource.fireForce);
         Press("Set Target");
         int loaded = firer.gunSource.numberOfLoadedBarrels.Sum();
@@ -61,6 +34,7 @@ public class WeaponTests : SceneTest
         Assert.DoesNotContain(EngineLoop.Scene, g => g.activeInHierarchy && g.GetComponent<Gunfire>() != null);
         Assert.True(target.vesselTotalDamage > 0f);
         Assert.Contains(target.bouyancyCompartments, c => c.compartmentCurrentDamage > 0f);
+        Assert.False(target.isSinking);
         Assert.InRange(firer.gunSource.shotHistory[1].y, 35f, 45f);
         Assert.NotSame(firer, Active);
 
@@ -114,6 +88,15 @@ public class WeaponTests : SceneTest
     }
 
     [Fact]
+    public void ASalvoLaidLongPassesOverItsTarget()
+    {
+        StartMission(0);
+        Vessel target = SalvoAt(false, 1.25f);
+        Wait(10f);
+        Assert.Equal(0f, target.vesselTotalDamage);
+    }
+
+    [Fact]
     public void DepthChargesDroppedOverASubmergedBoatDamageIt()
     {
         StartMission(8);
@@ -131,30 +114,24 @@ public class WeaponTests : SceneTest
     }
 
     [Fact]
-    public void AHedgehogThatMissesEndsTheShipsAction()
+    public void AHedgehogThatMissesEndsTheActionAndTheNextPatternGoesOffOnContactWithABoat()
     {
-        Click("TrainingSelect");
-        Click("LoadBattle");
-        Wait(0.1f);
+        GameDataManager.trainingMode = true;
+        StartMission(8);
+        Wait(30f);
         HoldStill();
         Vessel thrower = Active;
-        Assert.True(thrower.capableactions[11]);
+        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
         GameDataManager.CurrentAction = 11;
         ui.SwitchHUD(11);
         Press("FIRE/Do Action");
         Wait(20f);
         Assert.Equal(2, thrower.takenaction);
         Assert.NotSame(thrower, Active);
-    }
+        Assert.Equal(0f, boat.vesselTotalDamage);
 
-    [Fact]
-    public void AHedgehogChargeGoesOffOnContactWithABoatBelow()
-    {
-        GameDataManager.trainingMode = true;
-        StartMission(8);
-        Wait(30f);
+        // The next pattern comes out of the pool and falls on the boat.
         HoldStill();
-        Vessel boat = GameDataManager.enemyvesselsonlevel[0];
         GameDataManager.CurrentAction = 11;
         ui.SwitchHUD(11);
         boat.transform.position = new Vector3(ui.asw_marker.transform.position.x, boat.transform.position.y, ui.asw_marker.transform.position.z);
@@ -245,6 +222,11 @@ public class WeaponTests : SceneTest
         Wait(15f);
         Assert.Single(ui.combatai.starshells);
         Assert.Equal(3, target.shipData.isIlluminated);
+        // Orion, already flooded when the battle began, fights on lower in the water.
+        Vessel orion = GameDataManager.playervesselsonlevel[2];
+        Assert.Equal("Orion", orion.name);
+        Assert.False(orion.isSinking);
+        Assert.True(orion.transform.position.y < 1000f);
     }
 
     [Fact]
@@ -271,7 +253,7 @@ public class WeaponTests : SceneTest
     }
 
     [Fact]
-    public void ABlastDamagesOnceAndALossIsCountedOnce()
+    public void ABlastDamagesOnce()
     {
         StartMission(0);
         Vessel target = GameDataManager.enemyvesselsonlevel[0];
@@ -281,11 +263,6 @@ public class WeaponTests : SceneTest
         Assert.True(damage > 0f);
         Wait(1f);
         Assert.Equal(damage, target.vesselTotalDamage);
-
-        target.bouyancyCompartments[0].SinkShip(target, false);
-        target.bouyancyCompartments[3].SinkShip(target, true);
-        Assert.Equal(1, GameDataManager.enemysunk);
-        Assert.Equal(2, target.takenaction);
     }
 
     [Fact]

@@ -159,7 +159,9 @@ public class Database : MonoBehaviour
 	public void InitialiseClassInstance(ShipData shipData, int whichNavy, string shipclass, int instance)
 	{
 		DatabaseShipData[] table = ShipTable(whichNavy);
-		int classID = Array.FindIndex(table, row => row.shipclass == shipclass);
+		int classID = 0;
+		while (table[classID].shipclass != shipclass)
+			classID++;
 		DatabaseShipData row = table[classID];
 		shipData.classID = classID;
 		shipData.instanceOfClass = instance;

@@ -49,6 +49,7 @@ namespace UnityEngine
         {
             objects.Clear(); coroutines.Clear(); pendingDestroy.Clear(); resources.Clear(); buttonsDown.Clear(); axes.Clear(); started.Clear();
             fixedAccumulator = 0; Time.time = 0; quitRequested = false;
+            Random.Seed();
             Physics.contacts.Clear();
             Physics.lastPositions.Clear();
         }

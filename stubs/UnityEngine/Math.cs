@@ -226,6 +226,7 @@ namespace UnityEngine
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+        public static float Abs(float f) { return Math.Abs(f); }
         public static float Clamp(float f, float min, float max) { return Math.Clamp(f, min, max); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
         public static float Repeat(float t, float length) { return t - (float)Math.Floor(t / length) * length; }
@@ -233,8 +234,10 @@ namespace UnityEngine
 
     public static class Random
     {
-        // Seeded by UNITY_RANDOM_SEED where set, so a run can be repeated.
-        static System.Random rng = new System.Random(int.TryParse(System.Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out int s) ? s : System.Environment.TickCount);
+        // Seeded by UNITY_RANDOM_SEED where set, so a run can be repeated; a new scene is a new run (EngineLoop.Clear).
+        static System.Random rng = Seeded();
+        internal static void Seed() { rng = Seeded(); }
+        static System.Random Seeded() { return new System.Random(int.TryParse(System.Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out int s) ? s : System.Environment.TickCount); }
         public static float value { get { return (float)rng.NextDouble(); } }
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
