@@ -12,7 +12,8 @@ public class ManualCameraZoom : MonoBehaviour
 	public static Transform cameraMount;
 	public static float x;
 	public static float y;
-	public static float distance;
+	// It starts as far out as the game's own close views (UIFunctions.DoAction), within its limits.
+	public static float distance = 6f;
 	public static float minDistance;
 	public static float minAircraftDistance;
 	public static float sensitivity;
