@@ -928,7 +928,7 @@ public class Vessel : MonoBehaviour
 				Transform[] array = bMarkers;
 				foreach (Transform transform in array)
 				{
-					// These markers sit just under the waterline height of 1000. If any dips below
+					// These markers sit at the deck edge, above the waterline height of 1000. If any dips below
 					// 999.98 the ship sinks. Bow and stern markers (BF, BA) capsize with a 20%
 					// chance; side markers (BP, BS) with 40%. The roll happens every step while a
 					// marker stays under water.
