@@ -198,8 +198,9 @@ public static class Scene
             c.activeVessel = vessel;
             return c;
         }).ToArray();
-        // The hull markers sit at the deck edge, under its top: the ship sinks once flooding takes them under (Vessel.FixedUpdate).
-        float deck = height - 0.02f;
+        // The hull markers sit at the deck edge, under its top (a boat's under its periscope, at the least hull's): the ship
+        // sinks once flooding takes them under (Vessel.FixedUpdate).
+        float deck = (row["isSubmarine"] == "true" ? 0.045f : height) - 0.02f;
         vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, deck, length / 2)), Part<Transform>("BA", t, new Vector3(0, deck, -length / 2)),
             Part<Transform>("BP", t, new Vector3(-beam / 2, deck, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, deck, 0)) };
         vessel.vesselRigidbody.drag = 2f;

@@ -97,7 +97,7 @@ public class WeaponTests : SceneTest
     }
 
     [Fact]
-    public void DepthChargesDroppedOverASubmergedBoatDamageIt()
+    public void DepthChargesDroppedOverASubmergedBoatEndTheActionAndTheBoatComesUpAndSinks()
     {
         StartMission(8);
         Wait(30f);
@@ -108,9 +108,16 @@ public class WeaponTests : SceneTest
         boat.transform.position = new Vector3(Active.transform.position.x, boat.transform.position.y, Active.transform.position.z);
         Press("Anti-Submarine");
         Assert.Equal(10, GameDataManager.CurrentAction);
+        Vessel dropper = Active;
         Press("FIRE/Do Action");
         Wait(15f);
         Assert.True(boat.vesselTotalDamage > 0f);
+        // A charge went off on contact, and the pattern still ended the action; the boat came up and was lost, once.
+        Assert.Contains(EngineLoop.Scene, g => g.GetComponent<Projectile_DepthCharge>() != null && g.GetComponent<Projectile_DepthCharge>().isContactExploded);
+        Assert.NotSame(dropper, Active);
+        Assert.False(boat.submerged);
+        Assert.True(boat.isSinking);
+        Assert.Equal(1, GameDataManager.enemysunk);
     }
 
     [Fact]

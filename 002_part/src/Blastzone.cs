@@ -14,6 +14,7 @@ public class Blastzone : MonoBehaviour
 	public Projectile projectile;
 	public Projectile_DepthCharge depthCharge;
 	public Vessel hitVessel;
+	public Vessel hurtBoat;
 	public bool expand;
 	public bool damagedealt;
 	public bool bouyancyhit;
@@ -32,6 +33,7 @@ public class Blastzone : MonoBehaviour
 		superstructurehit = false;
 		decalApplied = false;
 		hitVessel = null;
+		hurtBoat = null;
 		collisionvolume.radius = 0.01f;
 	}
 
@@ -39,6 +41,18 @@ public class Blastzone : MonoBehaviour
 	void OnEnable()
 	{
 		Start();
+	}
+
+	// Once its pattern is spent, the enemy brings up a boat it hurt, a depth at a time, as the
+	// player brings up his.
+	void OnDisable()
+	{
+		if (hurtBoat != null && hurtBoat.submerged && !hurtBoat.surfacing && !hurtBoat.playercontrolled)
+		{
+			// Its rise ends in a move (Vessel.Update), steered as its last one was.
+			hurtBoat.currentTurnModifier = hurtBoat.turnModifier;
+			hurtBoat.uifunctions.SurfaceSub(hurtBoat);
+		}
 	}
 
 	static Vessel VesselOf(Collider other)
@@ -70,6 +84,9 @@ public class Blastzone : MonoBehaviour
 			explodeSprite++;
 			depthCharge.explodeSprite = 1;
 			depthCharge.isContactExploded = true;
+			// Its pattern counts it as gone off, as it counts those that reach their depth.
+			if (depthCharge.transform.parent != null)
+				depthCharge.transform.parent.GetComponent<Projectile_DepthCharge>().explodeCount++;
 		}
 	}
 
@@ -138,6 +155,8 @@ public class Blastzone : MonoBehaviour
 			vessel.vesselTotalSuperstructureDamage = Mathf.Min(1f, vessel.vesselTotalSuperstructureDamage + damage);
 		if (!vessel.submerged)
 			vessel.WakeVessel(20f);
+		else
+			hurtBoat = vessel;
 		compartment.CreateHitEffect(transform.position, damage > 0.05f);
 		DamageSystem damagesystem = vessel.damagesystem;
 		// A hit knocks out one of the ship's systems for a few turns, or for good when it is heavy.

@@ -5,9 +5,9 @@ using UnityEngine;
 /// The enemy's side of the battle. Each enemy ship gets two responses a round: first a move
 /// (convoys keep their course and speed and zig-zag together until the battle is joined;
 /// warships close to the range their weapons want or open from it; escorts hunt submarines they
-/// hear and ram one they find on the surface; a badly damaged ship turns away and leaves), then
-/// an action (torpedoes, guns, depth charges, smoke or none). Each response ends in exactly one
-/// finish: the move itself, the munition fired, or ActionDone.
+/// hear and ram one they find on the surface; a badly damaged ship turns away and leaves; a hurt
+/// boat comes up), then an action (torpedoes, guns, depth charges, smoke or none). Each response
+/// ends in exactly one finish: the move itself, the munition fired, or ActionDone.
 /// </summary>
 public class CombatAI : MonoBehaviour
 {
@@ -154,6 +154,9 @@ public class CombatAI : MonoBehaviour
 			if (data.willRam)
 				action = "Ramming";
 		}
+		// A boat that has been hurt keeps coming up, a depth each move (Blastzone).
+		if (vessel.submerged && vessel.vesselTotalDamage > 0f)
+			uifunctions.SurfaceSub(vessel);
 		vessel.RudderAngle = rudder;
 		vessel.currentTurnModifier = vessel.turnModifier;
 		vessel.navdata = new Vector3(rudder, speed, 0f);

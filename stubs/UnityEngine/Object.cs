@@ -121,6 +121,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             bool was = activeInHierarchy;
+            if (!value && was) Disable();
             selfActive = value;
             if (value) Awaken();
             if (value && !was) Enable();
@@ -128,6 +129,7 @@ namespace UnityEngine
         public void SetActiveRecursively(bool value)
         {
             bool was = activeInHierarchy;
+            if (!value && was) Disable();
             foreach (Transform t in GetComponentsInChildren<Transform>(true)) t.gameObject.selfActive = value;
             if (value) Awaken();
             if (value && !was) Enable();
@@ -148,6 +150,13 @@ namespace UnityEngine
             if (!activeInHierarchy) return;
             foreach (Component c in components.ToList()) if (!(c is Behaviour b) || b.enabled) EngineLoop.Message(c, "OnEnable");
             foreach (Transform c in transform.children.ToList()) c.gameObject.Enable();
+        }
+
+        // OnDisable, for each component of an object that is about to stop standing active.
+        internal void Disable()
+        {
+            foreach (Component c in components.ToList()) if (!(c is Behaviour b) || b.enabled) EngineLoop.Message(c, "OnDisable");
+            foreach (Transform c in transform.children.ToList()) if (c.gameObject.selfActive) c.gameObject.Disable();
         }
 
         internal Component Add(Type t)
