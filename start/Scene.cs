@@ -170,7 +170,9 @@ public static class Scene
         float length = float.Parse(row["length"], CultureInfo.InvariantCulture) / 300.52f, beam = float.Parse(row["beam"], CultureInfo.InvariantCulture) / 300.52f;
         // The hull about the waterline, standing above it by 0.135 of its length and no less than 0.045 (a boat to its
         // raised periscope): a sight line at the waterline meets it afloat, flooded to its deck or at periscope depth.
-        float height = row["isSubmarine"] == "true" ? 0.11f : Math.Max(0.045f, length * 0.135f);
+        bool boat = row["isSubmarine"] == "true";
+        const float leastHull = 0.045f;
+        float height = boat ? 0.11f : Math.Max(leastHull, length * 0.135f);
         box.size = new Vector3(beam, 2 * height, length);
         foreach (var cell in row)
         {
@@ -200,7 +202,7 @@ public static class Scene
         }).ToArray();
         // The hull markers sit at the deck edge, under its top (a boat's under its periscope, at the least hull's): the ship
         // sinks once flooding takes them under (Vessel.FixedUpdate).
-        float deck = (row["isSubmarine"] == "true" ? 0.045f : height) - 0.02f;
+        float deck = (boat ? leastHull : height) - 0.02f;
         vessel.bMarkers = new[] { Part<Transform>("BF", t, new Vector3(0, deck, length / 2)), Part<Transform>("BA", t, new Vector3(0, deck, -length / 2)),
             Part<Transform>("BP", t, new Vector3(-beam / 2, deck, 0)), Part<Transform>("BS", t, new Vector3(beam / 2, deck, 0)) };
         vessel.vesselRigidbody.drag = 2f;
