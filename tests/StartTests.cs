@@ -48,6 +48,16 @@ public class StartTests : SceneTest
         Assert.Equal(0.75f, ui.music.volume);
         Assert.True(ui.music.isPlaying);
         Assert.False(OptionsManager.optionsPanel.activeSelf);
+
+        // Saved silent, music raised on the slider is silent again once cancelled.
+        Click("BringInOptionsMenu");
+        Program.Run(main, "set", "musicSlider 0");
+        Click("AcceptOptions");
+        Click("BringInOptionsMenu");
+        Program.Run(main, "set", "musicSlider 0.5");
+        Assert.True(ui.music.isPlaying);
+        Click("CancelOptions");
+        Assert.False(ui.music.isPlaying);
     }
 
     [Fact]

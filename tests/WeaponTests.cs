@@ -64,6 +64,9 @@ public class WeaponTests : SceneTest
         Aim(boat, Active.gunSource.fireForce);
         Press("Set Target");
         Assert.StartsWith("SONAR Contact", ui.targetInfo.Text);
+        // The spread narrows for a submerged boat only when it is near.
+        boat.transform.position = Active.transform.position + Active.transform.forward * 50f + Vector3.up * -0.1f;
+        Assert.True(Enumerable.Range(0, 20).Max(_ => Mathf.Abs(ui.CalculateSolutionModifier(Active, boat, 0f))) > 0.05f);
     }
 
     [Fact]
@@ -210,6 +213,9 @@ public class WeaponTests : SceneTest
         Aim(target, Active.gunSource.fireForce);
         Press("Set Target");
         Assert.Equal("Smoke", ui.targetInfo.Text);
+        // With no target yet, Focus on Target finds nothing to look at behind the smoke.
+        Assert.Null(Active.lastTarget);
+        ui.LookAtTarget();
         ui.VesselSetSmoke(target, false);
         Assert.False(target.damagesystem.isSmoking);
     }

@@ -197,7 +197,7 @@ public class DamageSystem : MonoBehaviour {
 		}		
 		spriteObject.gameObject.SetActive(true);
 		// Marks tilted more than 30 degrees are stood upright, and each gets a random spin.
-		if (spriteObject.transform.eulerAngles.x > 30)
+		if (spriteObject.transform.eulerAngles.x > 30 && spriteObject.transform.eulerAngles.x < 330)
         	spriteObject.transform.rotation = Quaternion.Euler(0, spriteObject.transform.eulerAngles.y, Random.Range(0f, 360f));
 		else
 			spriteObject.transform.rotation = Quaternion.Euler(spriteObject.transform.eulerAngles.x, spriteObject.transform.eulerAngles.y, Random.Range(0f, 360f));

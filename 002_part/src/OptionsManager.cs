@@ -27,9 +27,11 @@ public class OptionsManager : MonoBehaviour
 			// A file naming any type other than OptionsData makes the binder throw
 			// SerializationException, which is not caught here.
 			binaryFormatter.Binder = new OptionsManager.OptionsBinder();
-			FileStream fileStream = File.Open(Application.persistentDataPath + "/options.dat", FileMode.Open);
-			OptionsManager.OptionsData optionsData = (OptionsManager.OptionsData)binaryFormatter.Deserialize(fileStream);
-			fileStream.Close();
+			OptionsManager.OptionsData optionsData;
+			using (FileStream fileStream = File.Open(Application.persistentDataPath + "/options.dat", FileMode.Open))
+			{
+				optionsData = (OptionsManager.OptionsData)binaryFormatter.Deserialize(fileStream);
+			}
 			GameDataManager.currentvolume = optionsData.volume;
 			GameDataManager.currentmusicvolume = optionsData.musicVolume;
 			GameDataManager.camerasensitivity = optionsData.cameraSensitivity;
@@ -69,6 +71,10 @@ public class OptionsManager : MonoBehaviour
 				this.uifunctions.music.Play();
 			}
 			this.uifunctions.music.volume = GameDataManager.currentmusicvolume;
+		}
+		else
+		{
+			this.uifunctions.music.Stop();
 		}
 		this.uifunctions.loadError.SetActive(false);
 		this.uifunctions.oceansound.volume = GameDataManager.currentvolume;

@@ -311,7 +311,7 @@ public class Projectile : MonoBehaviour {
 			}
 		}
 		if (weaponType < 0 && explodeSprite != 0 && explodeSprite < 10) {
-			torpedoTotalRunTime = 5f;
+			timerProjectile = 5f;
 			CreateExplosionEffect (projectileCalibre);
 			explodeSprite = 10;
 		}
@@ -564,7 +564,7 @@ public class Projectile : MonoBehaviour {
 					// Other navies store the landing x and z in world coordinates; the player's
 					// shells store the offset from the firing ship.
 					if (weaponType == 1 && whichNavy != GameDataManager.playerNavy) {
-						selectGunSource.shotHistory [selectGunSource.shotsfired] = new Vector3 (selectGunSource.shotHistory [selectGunSource.shotsfired].x, distance, transform.position.x);
+						selectGunSource.shotHistory [selectGunSource.shotsfired] = new Vector4 (selectGunSource.shotHistory [selectGunSource.shotsfired].x, distance, transform.position.x, transform.position.z);
 						selectGunSource.lastShotXY.x = transform.position.x;
 						selectGunSource.lastShotXY.y = transform.position.z;
 						selectGunSource.positionHistory [selectGunSource.shotsfired].z = transform.position.x;

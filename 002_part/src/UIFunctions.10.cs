@@ -47,7 +47,7 @@ public partial class UIFunctions : MonoBehaviour {
 	public void LookAtTarget(){
 		// The label text works as the target state, so these strings must match the ones written
 		// in GetRayInfo.
-		if(targetInfo.Text == "No Target" || targetInfo.Text == string.Empty){
+		if(targetInfo.Text == "No Target" || targetInfo.Text == "Smoke" || targetInfo.Text == string.Empty){
 			return;
 		}
 		if(ManualCameraZoom.binoculars){
@@ -508,8 +508,7 @@ public partial class UIFunctions : MonoBehaviour {
 		
 		if(distance > 15){
 			// Range beyond 15 units widens the spread by 0.001 per unit: 115 units adds 0.1.
-			distance = (distance - 15.0f) / 1000.0f;
-			knotModifier += distance;
+			knotModifier += (distance - 15.0f) / 1000.0f;
 		}
 		
 		if(RadarOnTarget(activeVessel, angletotarget)){

@@ -350,9 +350,7 @@ public partial class UIFunctions : MonoBehaviour
                         Vector2 vector5 = this.GetASWDepth();
                         Vector3 vector6 = new Vector3(this.asw_marker.transform.position.x, vector5.y, this.asw_marker.transform.position.z);
                         GameObject obj5 = this.allies_SquidArray;
-                        // This spawns at the marker's own height. vector6, which holds the clamped
-                        // height, is not used.
-                        obj5 = ObjectPoolManager.CreatePooled(obj5, this.asw_marker.transform.position, Quaternion.identity);
+                        obj5 = ObjectPoolManager.CreatePooled(obj5, vector6, Quaternion.identity);
                         obj5.transform.rotation = Quaternion.Slerp(obj5.transform.rotation, Quaternion.Euler(0f, playerObjectToModify.transform.eulerAngles.y, 0f), 1f);
                         Projectile_DepthCharge charge3 = obj5.GetComponent<Projectile_DepthCharge>();
                         charge3.dcExplodeDepth = vector5.x;

@@ -268,7 +268,7 @@ public partial class UIFunctions : MonoBehaviour
         if (degreestotarget > 180)
         {
 
-            degreestotarget = -1.0f * (degreestotarget - 180 - 180);
+            degreestotarget = degreestotarget - 180 - 180;
         }
 
         return degreestotarget;
@@ -973,7 +973,7 @@ public partial class UIFunctions : MonoBehaviour
                 }
             }
         }
-        else if (GameDataManager.missionMode == false && GameDataManager.chainMode == false) //is merchant
+        else if (GameDataManager.missionMode == false && GameDataManager.chainMode == false && (text == "Sunk" || text == "Scuttled")) //is merchant
         {
             if (currentVessel.whichNavy == GameDataManager.playerNavy)
             {

@@ -229,7 +229,7 @@ public partial class UIFunctions : MonoBehaviour
 					// If reload has been completed reset the reloadstatustracker for the array
 					gun.gunsReloadStatus [barrelgroup] = 0; 
 					// check each barrel in each wing
-					for (int barrel = 0; barrel < gun.numberOfBarrels [barrelgroup]; barrel++) {
+					for (int barrel = gun.numberOfLoadedBarrels [barrelgroup]; barrel < gun.numberOfBarrels [barrelgroup]; barrel++) {
 						if (gun.ammoShells > 0) {
 							//add barrel
 							gun.numberOfLoadedBarrels [barrelgroup]++;
@@ -261,7 +261,7 @@ public partial class UIFunctions : MonoBehaviour
 						// If reload has been completed reset the reloadstatustracker for the array
 						gun.gunsReloadStatus [barrelgroup] = 0; 
 						// check each barrel in each wing
-						for (int barrel = 0; barrel < gun.numberOfBarrels [barrelgroup]; barrel++) {
+						for (int barrel = gun.numberOfLoadedBarrels [barrelgroup]; barrel < gun.numberOfBarrels [barrelgroup]; barrel++) {
 							if (gun.ammoShells > 0) {
 								//add barrel
 								gun.numberOfLoadedBarrels [barrelgroup] += 1;
@@ -741,8 +741,7 @@ public partial class UIFunctions : MonoBehaviour
 		} else {
 			torpedo.torpedoSplash = false;
 		}
-		// Both flags are written only when at least one piece of equipment is present. Otherwise
-		// the pooled torpedo keeps whatever values it already holds.
+		// Both flags are written on every launch, so a pooled torpedo keeps none from its last use.
 		if (hasTDC || hasDetonators) {
 			if (hasTDC) {
 				torpedo.hasTDC = true;
@@ -754,6 +753,9 @@ public partial class UIFunctions : MonoBehaviour
 			} else {
 				torpedo.hasDetonators = false;
 			}
+		} else {
+			torpedo.hasTDC = false;
+			torpedo.hasDetonators = false;
 		}
 		GameDataManager.currentProjectile = torpedo1;
 		// Only the last torpedo of the spread updates the counters, resets the tubes and takes the

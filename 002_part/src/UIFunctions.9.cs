@@ -206,6 +206,10 @@ public partial class UIFunctions : MonoBehaviour
 						cameraFollowingTorpedo = activeTorpedo;
 						HUD.StartTransition("Dismiss Back");
 					}
+					else
+					{
+						activeTorpedo.cameraFollowObject = false;
+					}
 					firstTorp = false;
 					torpedoSide = activeTorpedo.whichNavy;
 				}	
@@ -226,6 +230,10 @@ public partial class UIFunctions : MonoBehaviour
 						activeTorpedo.cameraFollowObject = true;
 						cameraFollowingTorpedo = activeTorpedo;
 						HUD.StartTransition("Dismiss Back");
+					}
+					else
+					{
+						activeTorpedo.cameraFollowObject = false;
 					}
 					firstTorp = false;
 				}
@@ -865,10 +873,10 @@ public partial class UIFunctions : MonoBehaviour
 		{
 			if(combatai.enemyVessels[i].submerged)
 			{
+				// A boat deeper than periscope depth is heard 20 further off.
+				detectionDistance = 30f;
 				if(combatai.enemyVessels[i].submarineFunctions.currentDepth > 1)
 				{
-					// The raise is never reset inside the loop, so each deep boat found widens the
-					// range for every boat checked after it.
 					detectionDistance += 20f;
 				}
 				checkDistance = Vector3.Distance(GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot].transform.position, combatai.enemyVessels[i].transform.position);

@@ -576,7 +576,7 @@ public class Vessel : MonoBehaviour
                 }
                 if (rosterShipDamage[25] == -10)
                 {
-                    damagesystem.DestroySensor(0);
+                    damagesystem.DestroySensor(2);
                     damagesystem.damageArrayValues[5] = -10;
                     damagesystem.damageArrayValues[8] = -10;
                 }
@@ -766,9 +766,7 @@ public class Vessel : MonoBehaviour
 			engineSound.volume = num / 2f;
 			if (submerged)
 			{
-				// Halving num here happens after the volume has already been set, so it has no
-				// effect.
-				num /= 2f;
+				engineSound.volume /= 2f;
 			}
 			if (!engineSound.isPlaying)
 			{
@@ -1553,8 +1551,7 @@ public class Vessel : MonoBehaviour
 		{
 			float value = Vector3.Distance(base.transform.position, shipData.collidedVessel.transform.position);
 			// Past 4 units the contact is cleared on both ships, so neither keeps blocking the
-			// other. The bearing then stays 0, which still counts as ahead and returns -1 for this
-			// call.
+			// other, and nothing is recorded any more.
 			if (value < 4f)
 			{
 				num = uifunctions.GetBearingToVessel(damagesystem.parentVessel, shipData.collidedVessel);
@@ -1563,6 +1560,7 @@ public class Vessel : MonoBehaviour
 			{
 				shipData.collidedVessel.shipData.collidedVessel = null;
 				shipData.collidedVessel = null;
+				return 0;
 			}
 			if (num > -90f && num < 90f)
 			{
