@@ -5,8 +5,8 @@ public partial class UIFunctions : MonoBehaviour
 {
     /// <summary>
     /// Runs the action in GameDataManager.CurrentAction for the active player ship. Action codes:
-    /// 0-4 guns (4 fires the main or secondary battery as a salvo without a shot-history entry), 5
-    /// torpedoes, 6-9 torpedoes of type 1-4, 10-12 ASW weapons, 13-18 aircraft and air wing steps,
+    /// 0-4 guns (4 fires a star shell from the secondary battery, or the main one, without a
+    /// shot-history entry), 5 torpedoes, 6-9 torpedoes of type 1-4, 10-12 ASW weapons, 13-18 aircraft and air wing steps,
     /// 19-21 dive and surface, -1 move, 22 leave combat, 23 end the turn. Many branches return
     /// early with a message, which skips the HUD cleanup at the end of the method.
     /// </summary>
@@ -72,16 +72,16 @@ public partial class UIFunctions : MonoBehaviour
         // 500, so an empty enemy list also clears detection.
         if (playerVessel.submerged)
         {
-            float num = 500f;
+            float nearestEnemyDistance = 500f;
             for (int j = 0; j < GameDataManager.enemyvesselsonlevel.Length; j++)
             {
-                float num3 = Vector3.Distance(playerVessel.transform.position, GameDataManager.enemyvesselsonlevel[j].transform.position);
-                if (num3 < num)
+                float enemyDistance = Vector3.Distance(playerVessel.transform.position, GameDataManager.enemyvesselsonlevel[j].transform.position);
+                if (enemyDistance < nearestEnemyDistance)
                 {
-                    num = num3;
+                    nearestEnemyDistance = enemyDistance;
                 }
             }
-            if (num > 30f)
+            if (nearestEnemyDistance > 30f)
             {
                 playerVessel.detected = false;
             }
@@ -116,14 +116,10 @@ public partial class UIFunctions : MonoBehaviour
                 this.SetMessageText("Cannot fire gun when submerged");
                 return;
             }
-            bool flag = false;
-            if (currentAction == 4)
-            {
-                flag = true;
-            }
-            // A salvo (code 4) goes to the secondary battery when the ship has one, otherwise to
-            // the main battery.
-            if (flag)
+            bool starshell = currentAction == 4;
+            // A star shell (code 4) comes from the secondary battery when the ship has one,
+            // otherwise from the main battery.
+            if (starshell)
             {
                 currentAction = 0;
                 if (playerVessel.hasSecondaryGuns)
@@ -136,16 +132,16 @@ public partial class UIFunctions : MonoBehaviour
                 float gunCalibre = playerVessel.gunSource.gunCalibre;
                 float fireForce = playerVessel.gunSource.fireForce;
                 float localElevation = -playerVessel.CurrentElevation;
-                GameObject gameObject = this.alliesProjectile;
+                GameObject modelProjectile = this.alliesProjectile;
                 if (GameDataManager.playerNavy == 1)
                 {
-                    gameObject = this.axisProjectile;
+                    modelProjectile = this.axisProjectile;
                 }
                 // The shell is aimed along the bearing label's yaw. The elevation is negated so
                 // that a positive CurrentElevation pitches the barrel upward.
                 Quaternion fireRotation = Quaternion.Euler(localElevation, this.bearinglabels[0].transform.eulerAngles.y, 0f);
-                this.FireGuns(playerVessel, gameObject, localElevation, fireRotation, playerVessel.gunSource, flag);
-                if (!flag)
+                this.FireGuns(playerVessel, modelProjectile, localElevation, fireRotation, playerVessel.gunSource, starshell);
+                if (!starshell)
                 {
                     this.ShotHistoryUpdate(playerVessel, playerVessel.CurrentElevation, playerVessel.gunSource);
                 }
@@ -161,8 +157,8 @@ public partial class UIFunctions : MonoBehaviour
                     modelProjectile = this.axisProjectile;
                 }
                 Quaternion rotation = Quaternion.Euler(elevation, this.bearinglabels[0].transform.eulerAngles.y, 0f);
-                this.FireGuns(playerVessel, modelProjectile, elevation, rotation, playerVessel.secondaryGunSource, flag);
-                if (!flag)
+                this.FireGuns(playerVessel, modelProjectile, elevation, rotation, playerVessel.secondaryGunSource, starshell);
+                if (!starshell)
                 {
                     this.ShotHistoryUpdate(playerVessel, playerVessel.CurrentElevation, playerVessel.secondaryGunSource);
                 }
@@ -181,8 +177,7 @@ public partial class UIFunctions : MonoBehaviour
         {
             // Default rotation along the bearing label. The air strike cases replace it with one
             // facing the opposite way.
-            Quaternion quaternion2 = Quaternion.Euler(0f, this.bearinglabels[0].transform.eulerAngles.y, 0f);
-            int modifier = 0;
+            Quaternion strikeRotation = Quaternion.Euler(0f, this.bearinglabels[0].transform.eulerAngles.y, 0f);
             // Codes 6-9 choose torpedo type 1-4 and are then handled as action 5. For example,
             // code 7 gives torpedoType 2.
             if ((currentAction > 5) && (currentAction < 10))
@@ -254,10 +249,9 @@ public partial class UIFunctions : MonoBehaviour
                             prefabTorp = this.axisTorpedo;
                         }
                         GameDataManager.followIJN = false;
-                        float num4 = 999.98f;
                         for (int m = 0; m < playerVessel.torpedoSource.torpedoNumber; m++)
                         {
-                            base.StartCoroutine(this.SpawnTorpedo(playerVessel, prefabTorp, m, num4));
+                            base.StartCoroutine(this.SpawnTorpedo(playerVessel, prefabTorp, m, 999.98f));
                         }
                         GameDataManager.currentProjectileType = 0;
                         this.followIJNButton.Hide(true);
@@ -286,7 +280,7 @@ public partial class UIFunctions : MonoBehaviour
                     }
                     {
                         // GetASWDepth returns x as the fuse depth and y as the spawn height.
-                        Vector2 vector = this.GetASWDepth();
+                        Vector2 aswDepth = this.GetASWDepth();
                         GameObject objectThrower = this.allies_DepthChargeArray;
                         if (GameDataManager.playerNavy == 1)
                         {
@@ -294,13 +288,13 @@ public partial class UIFunctions : MonoBehaviour
                         }
                         // Depth charges drop from the ship's own mount, while hedgehog and squid
                         // are placed at asw_marker.
-                        Vector3 vector2 = new Vector3(playerVessel.shipData.depthChargeMount.position.x, vector.y, playerVessel.shipData.depthChargeMount.position.z);
-                        objectThrower = ObjectPoolManager.CreatePooled(objectThrower, vector2, playerObjectToModify.transform.rotation);
+                        Vector3 chargePosition = new Vector3(playerVessel.shipData.depthChargeMount.position.x, aswDepth.y, playerVessel.shipData.depthChargeMount.position.z);
+                        objectThrower = ObjectPoolManager.CreatePooled(objectThrower, chargePosition, playerObjectToModify.transform.rotation);
                         // A Slerp with t = 1 just sets the target rotation, here the level yaw
                         // with pitch and roll removed.
                         objectThrower.transform.rotation = Quaternion.Slerp(objectThrower.transform.rotation, Quaternion.Euler(0f, objectThrower.transform.eulerAngles.y, 0f), 1f);
                         Projectile_DepthCharge charge = objectThrower.GetComponent<Projectile_DepthCharge>();
-                        charge.dcExplodeDepth = vector.x;
+                        charge.dcExplodeDepth = aswDepth.x;
                         if (GameDataManager.followIJN)
                         {
                             ManualCameraZoom.distance = 6f;
@@ -320,13 +314,12 @@ public partial class UIFunctions : MonoBehaviour
                         return;
                     }
                     {
-                        Vector2 vector3 = this.GetASWDepth();
-                        Vector3 vector4 = new Vector3(this.asw_marker.transform.position.x, vector3.y, this.asw_marker.transform.position.z);
-                        GameObject obj4 = this.allies_HedgeHogArray;
-                        obj4 = ObjectPoolManager.CreatePooled(obj4, vector4, Quaternion.identity);
-                        obj4.transform.rotation = Quaternion.Slerp(obj4.transform.rotation, Quaternion.Euler(0f, playerObjectToModify.transform.eulerAngles.y, 0f), 1f);
-                        Projectile_DepthCharge charge2 = obj4.GetComponent<Projectile_DepthCharge>();
-                        charge2.dcExplodeDepth = vector3.x;
+                        Vector2 aswDepth = this.GetASWDepth();
+                        Vector3 hedgehogPosition = new Vector3(this.asw_marker.transform.position.x, aswDepth.y, this.asw_marker.transform.position.z);
+                        GameObject hedgehog = ObjectPoolManager.CreatePooled(this.allies_HedgeHogArray, hedgehogPosition, Quaternion.identity);
+                        hedgehog.transform.rotation = Quaternion.Slerp(hedgehog.transform.rotation, Quaternion.Euler(0f, playerObjectToModify.transform.eulerAngles.y, 0f), 1f);
+                        Projectile_DepthCharge charge = hedgehog.GetComponent<Projectile_DepthCharge>();
+                        charge.dcExplodeDepth = aswDepth.x;
                         autoNextTimer = 1f;
                         if (GameDataManager.followIJN)
                         {
@@ -347,13 +340,12 @@ public partial class UIFunctions : MonoBehaviour
                         return;
                     }
                     {
-                        Vector2 vector5 = this.GetASWDepth();
-                        Vector3 vector6 = new Vector3(this.asw_marker.transform.position.x, vector5.y, this.asw_marker.transform.position.z);
-                        GameObject obj5 = this.allies_SquidArray;
-                        obj5 = ObjectPoolManager.CreatePooled(obj5, vector6, Quaternion.identity);
-                        obj5.transform.rotation = Quaternion.Slerp(obj5.transform.rotation, Quaternion.Euler(0f, playerObjectToModify.transform.eulerAngles.y, 0f), 1f);
-                        Projectile_DepthCharge charge3 = obj5.GetComponent<Projectile_DepthCharge>();
-                        charge3.dcExplodeDepth = vector5.x;
+                        Vector2 aswDepth = this.GetASWDepth();
+                        Vector3 squidPosition = new Vector3(this.asw_marker.transform.position.x, aswDepth.y, this.asw_marker.transform.position.z);
+                        GameObject squid = ObjectPoolManager.CreatePooled(this.allies_SquidArray, squidPosition, Quaternion.identity);
+                        squid.transform.rotation = Quaternion.Slerp(squid.transform.rotation, Quaternion.Euler(0f, playerObjectToModify.transform.eulerAngles.y, 0f), 1f);
+                        Projectile_DepthCharge charge = squid.GetComponent<Projectile_DepthCharge>();
+                        charge.dcExplodeDepth = aswDepth.x;
                         if (GameDataManager.followIJN)
                         {
                             ManualCameraZoom.distance = 6f;
@@ -378,18 +370,17 @@ public partial class UIFunctions : MonoBehaviour
                         this.cancelprojectilebutton.active = true;
                         GameDataManager.currentProjectileType = 1;
                         this.followIJNButton.Hide(true);
-                        quaternion2 = Quaternion.Euler(0f, this.bearinglabels[2].transform.eulerAngles.y + 180f, 0f);
-                        GameObject obj6 = this.aircraftmanager.GetAircraftLaunched(playerVessel);
-                        obj6 = ObjectPoolManager.CreatePooled(obj6, new Vector3(this.bearinglabels[2].transform.position.x, this.aircraftmanager.startHeight, this.bearinglabels[2].transform.position.z), quaternion2);
+                        strikeRotation = Quaternion.Euler(0f, this.bearinglabels[2].transform.eulerAngles.y + 180f, 0f);
+                        GameObject strikeAircraft = ObjectPoolManager.CreatePooled(this.aircraftmanager.GetAircraftLaunched(playerVessel), new Vector3(this.bearinglabels[2].transform.position.x, this.aircraftmanager.startHeight, this.bearinglabels[2].transform.position.z), strikeRotation);
                         // The force direction comes from this UI object's transform, not from the
                         // ship's.
-                        Vector3 vector7 = base.transform.TransformDirection(base.transform.forward);
-                        obj6.GetComponent<Rigidbody>().velocity = Vector3.zero;
-                        obj6.GetComponent<Rigidbody>().AddRelativeForce(vector7 * this.aircraftmanager.aircraftSpeed);
-                        GameDataManager.currentProjectile = obj6;
-                        this.aircraftmanager.currentAirStrikeAircraft = obj6.GetComponent<Aircraft>();
+                        Vector3 launchDirection = base.transform.TransformDirection(base.transform.forward);
+                        strikeAircraft.GetComponent<Rigidbody>().velocity = Vector3.zero;
+                        strikeAircraft.GetComponent<Rigidbody>().AddRelativeForce(launchDirection * this.aircraftmanager.aircraftSpeed);
+                        GameDataManager.currentProjectile = strikeAircraft;
+                        this.aircraftmanager.currentAirStrikeAircraft = strikeAircraft.GetComponent<Aircraft>();
                         this.aircraftmanager.currentAirStrikeAircraft.takeoffVessel = playerVessel;
-                        this.AircraftCamera(obj6.transform, true, this.aircraftmanager.currentAirStrikeAircraft.startcameradist, 14f);
+                        this.AircraftCamera(strikeAircraft.transform, true, this.aircraftmanager.currentAirStrikeAircraft.startcameradist, 14f);
                         autoNextTimer = 4f;
                     }
                     break;
@@ -407,12 +398,12 @@ public partial class UIFunctions : MonoBehaviour
                         {
                             this.CancelZoom();
                         }
-                        int num5 = 0;
+                        int loadout = 0;
                         GameObject prefab = this.aircraftmanager.alliesStrikeAircraft;
                         if (GameDataManager.playerNavy == 0)
                         {
                             this.aircraftmanager.alliesAirStrikes--;
-                            num5 = this.aircraftmanager.alliesStrikeLoadout;
+                            loadout = this.aircraftmanager.alliesStrikeLoadout;
                             if (this.aircraftmanager.alliesAirStrikes == 0)
                             {
                                 this.SetLandBasedStrikes(false);
@@ -421,7 +412,7 @@ public partial class UIFunctions : MonoBehaviour
                         else
                         {
                             this.aircraftmanager.axisAirStrikes--;
-                            num5 = this.aircraftmanager.axisStrikeLoadout;
+                            loadout = this.aircraftmanager.axisStrikeLoadout;
                             if (this.aircraftmanager.axisAirStrikes == 0)
                             {
                                 this.SetLandBasedStrikes(false);
@@ -432,20 +423,19 @@ public partial class UIFunctions : MonoBehaviour
                         // close to the water plane.
                         this.aircraftmanager.startHeight = 1005f;
                         this.aircraftmanager.aircraftSpeed = 65f;
-                        if (num5 == 1)
+                        if (loadout == 1)
                         {
                             this.aircraftmanager.startHeight = 1000.2f;
                         }
                         this.cancelprojectilebutton.active = true;
                         GameDataManager.currentProjectileType = 1;
                         this.followIJNButton.Hide(true);
-                        quaternion2 = Quaternion.Euler(0f, this.bearinglabels[2].transform.eulerAngles.y + 180f, 0f);
-                        prefab = ObjectPoolManager.CreatePooled(prefab, new Vector3(this.bearinglabels[2].transform.position.x, this.aircraftmanager.startHeight, this.bearinglabels[2].transform.position.z), quaternion2);
-                        Vector3 vector8 = base.transform.TransformDirection(base.transform.forward);
+                        strikeRotation = Quaternion.Euler(0f, this.bearinglabels[2].transform.eulerAngles.y + 180f, 0f);
+                        prefab = ObjectPoolManager.CreatePooled(prefab, new Vector3(this.bearinglabels[2].transform.position.x, this.aircraftmanager.startHeight, this.bearinglabels[2].transform.position.z), strikeRotation);
+                        Vector3 launchDirection = base.transform.TransformDirection(base.transform.forward);
                         prefab.GetComponent<Rigidbody>().velocity = Vector3.zero;
-                        prefab.GetComponent<Rigidbody>().AddRelativeForce(vector8 * this.aircraftmanager.aircraftSpeed);
+                        prefab.GetComponent<Rigidbody>().AddRelativeForce(launchDirection * this.aircraftmanager.aircraftSpeed);
                         GameDataManager.currentProjectile = prefab;
-                        Aircraft component = GameDataManager.currentProjectile.GetComponent<Aircraft>();
                         this.aircraftmanager.currentAirStrikeAircraft = prefab.GetComponent<Aircraft>();
                         this.AircraftCamera(prefab.transform, true, this.aircraftmanager.currentAirStrikeAircraft.startcameradist, 14f);
                         autoNextTimer = 4f;
@@ -503,14 +493,13 @@ public partial class UIFunctions : MonoBehaviour
                         return;
                     }
                     {
-                        GameObject obj7 = playerVessel.airwingsource.airWingLaunchObjects[playerVessel.airwingsource.wingOnDeck];
-                        obj7 = ObjectPoolManager.CreatePooled(obj7, playerVessel.airwingsource.catapultPosition.position, playerVessel.airwingsource.catapultPosition.rotation);
-                        LaunchAircraft aircraft2 = obj7.GetComponent<LaunchAircraft>();
-                        aircraft2.launchedAirwing = playerVessel.airwingsource;
-                        obj7.transform.Translate(Vector3.up * aircraft2.catapultHeight);
-                        Vector3 vector9 = base.transform.TransformDirection(base.transform.forward);
-                        obj7.GetComponent<Rigidbody>().velocity = Vector3.zero;
-                        obj7.GetComponent<Rigidbody>().AddRelativeForce(vector9 * 50f);
+                        GameObject launchObject = ObjectPoolManager.CreatePooled(playerVessel.airwingsource.airWingLaunchObjects[playerVessel.airwingsource.wingOnDeck], playerVessel.airwingsource.catapultPosition.position, playerVessel.airwingsource.catapultPosition.rotation);
+                        LaunchAircraft launcher = launchObject.GetComponent<LaunchAircraft>();
+                        launcher.launchedAirwing = playerVessel.airwingsource;
+                        launchObject.transform.Translate(Vector3.up * launcher.catapultHeight);
+                        Vector3 launchDirection = base.transform.TransformDirection(base.transform.forward);
+                        launchObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
+                        launchObject.GetComponent<Rigidbody>().AddRelativeForce(launchDirection * 50f);
                         playerVessel.airwingsource.wingOnDeck = -1;
                         playerVessel.airwingsource.airWingStatus[playerVessel.airwingsource.currentWing] = 2;
                         this.aircraftmanager.CheckAirWingActions();
@@ -818,9 +807,9 @@ public partial class UIFunctions : MonoBehaviour
         {
             this.SetBearingTape(false);
         }
-        foreach (GameObject obj2 in this.bearinglabels)
+        foreach (GameObject bearinglabel in this.bearinglabels)
         {
-            obj2.active = false;
+            bearinglabel.active = false;
         }
         GameDataManager.freeLookMode = 1;
         this.bearinglabels[1].SetActive(false);
@@ -877,16 +866,16 @@ public partial class UIFunctions : MonoBehaviour
     /// </summary>
     private Vector2 GetASWDepth()
     {
-        Vector2 vector = Vector2.zero;
+        Vector2 depths = Vector2.zero;
         float depth = this.GetNearestEnemySubDepth();
-        vector.x = depth;
+        depths.x = depth;
         depth += 0.5f;
         if (depth > 1000f)
         {
             depth = 1000f;
         }
-        vector.y = depth;
-        return vector;
+        depths.y = depth;
+        return depths;
     }
 
     /// <summary>
