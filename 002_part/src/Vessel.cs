@@ -407,9 +407,9 @@ public class Vessel : MonoBehaviour
             navdata = new Vector3(0f, 0f, 0f);
             RudderAngle = 0f;
             moveAhead = false;
-            for (int num = 0; num < bouyancyCompartments.Length; num++)
+            for (int i = 0; i < bouyancyCompartments.Length; i++)
             {
-                Compartment compartment = bouyancyCompartments[num];
+                Compartment compartment = bouyancyCompartments[i];
                 compartment.lowestYValue = compartment.compartmentHeight;
                 compartment.isSinking = false;
                 compartment.isCapsizing = false;
@@ -486,16 +486,16 @@ public class Vessel : MonoBehaviour
                     torpedoSource.InitialLoadTubes();
                 }
             }
-            shipData.antiAircraftValues.z = shipData.antiAircraftValues.x + shipData.antiAircraftValues.z / 10f * (float)shipData.shipXPRank;
+            shipData.antiAircraftValues.z = shipData.antiAircraftValues.x + shipData.antiAircraftValues.z / 10f * shipData.shipXPRank;
             damagesystem.damageArrayValues = new int[28];
             if (!GameDataManager.missionMode && !GameDataManager.chainMode && !shipData.isMerchant)
             {
-                string text = "player";
+                string side = "player";
                 if (whichNavy != GameDataManager.playerNavy)
                 {
-                    text = "enemy";
+                    side = "enemy";
                 }
-                if (text == "player")
+                if (side == "player")
                 {
                     if (hasGuns)
                     {
@@ -527,15 +527,15 @@ public class Vessel : MonoBehaviour
                         torpedoSource.InitialLoadTubes();
                     }
                 }
-                int[] rosterShipDamage = uifunctions.database.GetRosterShipDamage(shipData.rosterIndex, text);
+                int[] rosterShipDamage = uifunctions.database.GetRosterShipDamage(shipData.rosterIndex, side);
                 // The roster damage array is laid out as follows: 0..9 compartment damage in
                 // percent; 10..26 component flags where -10 means destroyed; 27 superstructure; 28
                 // a further flag; 29 total damage. Entries 12..19 map to guns 0..7.
                 for (int j = 0; j < 10; j++)
                 {
-                    bouyancyCompartments[j].compartmentCurrentDamage = (float)rosterShipDamage[j] / 100f;
+                    bouyancyCompartments[j].compartmentCurrentDamage = rosterShipDamage[j] / 100f;
                 }
-                vesselTotalDamage = (float)rosterShipDamage[29] / 100f;
+                vesselTotalDamage = rosterShipDamage[29] / 100f;
                 if (vesselTotalDamage > 0f)
                 {
                     if (!isSubmarine)
@@ -554,10 +554,10 @@ public class Vessel : MonoBehaviour
                         }
                     }
                 }
-                vesselTotalSuperstructureDamage = (float)rosterShipDamage[27] / 100f;
+                vesselTotalSuperstructureDamage = rosterShipDamage[27] / 100f;
                 // Anti-aircraft strength gains 10% per XP rank and is then cut by superstructure
                 // damage. For example, base 10 at rank 2 with 25% damage gives 12 * 0.75 = 9.
-                shipData.antiAircraftValues.z = (shipData.antiAircraftValues.x + shipData.antiAircraftValues.x / 10f * (float)shipData.shipXPRank) * (1f - vesselTotalSuperstructureDamage);
+                shipData.antiAircraftValues.z = (shipData.antiAircraftValues.x + shipData.antiAircraftValues.x / 10f * shipData.shipXPRank) * (1f - vesselTotalSuperstructureDamage);
                 if (shipData.antiAircraftValues.z < 0f)
                 {
                     shipData.antiAircraftValues.z = 0f;
@@ -604,22 +604,21 @@ public class Vessel : MonoBehaviour
                 damagesystem.damageArrayValues[0] = 5;
             }
             CalculateTurnModifier();
-            int num2 = 0;
-            // num2 is a negative campaign turn used to gate equipment. Chain mode counts as -500,
+            // equipmentTurn is a negative campaign turn used to gate equipment. Chain mode counts as -500,
             // and so does mission 0. Other missions use their equivalent turn negated. Campaigns
             // use the repair-time value. Lower values unlock more.
-            num2 = (GameDataManager.chainMode ? (-500) : ((!GameDataManager.missionMode) ? (uifunctions.dynamiccampaign.playerShipRepairTime[shipData.rosterIndex]) : ((uifunctions.missionmanager.currentMission == 0) ? (-500) : (-uifunctions.missionmanager.missionrosterobjects[uifunctions.missionmanager.currentMission].equivalentTurn))));
+            int equipmentTurn = (GameDataManager.chainMode ? (-500) : ((!GameDataManager.missionMode) ? (uifunctions.dynamiccampaign.playerShipRepairTime[shipData.rosterIndex]) : ((uifunctions.missionmanager.currentMission == 0) ? (-500) : (-uifunctions.missionmanager.missionrosterobjects[uifunctions.missionmanager.currentMission].equivalentTurn))));
             if (shipData.isCarrier)
             {
                 if (GameDataManager.chainMode && MissionManager.chainPlaying < 29)
                 {
-                    num2 = 0;
+                    equipmentTurn = 0;
                 }
                 if (shipData.shipDesignation != "CVE")
                 {
-                    // Fleet carriers get dive bombers only when num2 is below -321. That reuses
+                    // Fleet carriers get dive bombers only when equipmentTurn is below -321. That reuses
                     // the slot-2 wing objects in slot 1.
-                    if (num2 < -321)
+                    if (equipmentTurn < -321)
                     {
                         airwingsource.hasDiveBombers = true;
                         airwingsource.airWingObjects[1] = airwingsource.airWingObjects[2];
@@ -661,14 +660,14 @@ public class Vessel : MonoBehaviour
                         shipData.hasSquid = true;
                     }
                 }
-                // Hedgehog needs num2 at or below -303 outside training. Squid needs -353 or
+                // Hedgehog needs equipmentTurn at or below -303 outside training. Squid needs -353 or
                 // lower.
-                if (capableactions[11] && !GameDataManager.trainingMode && num2 > -303)
+                if (capableactions[11] && !GameDataManager.trainingMode && equipmentTurn > -303)
                 {
                     capableactions[11] = false;
                     shipData.hasHedgeHog = false;
                 }
-                if (capableactions[12] && num2 > -353)
+                if (capableactions[12] && equipmentTurn > -353)
                 {
                     capableactions[12] = false;
                     shipData.hasSquid = false;
@@ -679,7 +678,7 @@ public class Vessel : MonoBehaviour
                 float value = UnityEngine.Random.value;
                 // Merchants fly flag animation 1 with a 10% chance above -217, and with a 50%
                 // chance otherwise.
-                if (num2 > -217)
+                if (equipmentTurn > -217)
                 {
                     if (value < 0.1f)
                     {
@@ -704,8 +703,7 @@ public class Vessel : MonoBehaviour
 
 	private void CalculateTurnModifier()
 	{
-		string text = shipData.shipDesignation;
-		switch (text)
+		switch (shipData.shipDesignation)
 		{
 		case "BB":
 			turnModifier = 6f;
@@ -758,12 +756,12 @@ public class Vessel : MonoBehaviour
 	{
 		speed *= 10f;
 		propParameters = new Vector3(speed / 7.5f, speed / 150f, speed / 5.2f);
-		cavBubbles.startSpeed = 0f - propParameters.y;
+		cavBubbles.startSpeed = -propParameters.y;
 		cavBubbles.emissionRate = propParameters.z;
-		float num = GameDataManager.currentvolume * (shipSpeed.z / (shipSpeed.x / 10f));
-		if (num > 0f)
+		float volume = GameDataManager.currentvolume * (shipSpeed.z / (shipSpeed.x / 10f));
+		if (volume > 0f)
 		{
-			engineSound.volume = num / 2f;
+			engineSound.volume = volume / 2f;
 			if (submerged)
 			{
 				engineSound.volume /= 2f;
@@ -790,9 +788,9 @@ public class Vessel : MonoBehaviour
 		{
 			// Roll amplitude falls as compartment volume grows. For volume 300 it is 200 / 300 +
 			// 0.4, about 1.07. Larger hulls rock less.
-			float num = 200f / compartmentvolume * 1f + 0.4f;
+			float rollAmplitude = 200f / compartmentvolume * 1f + 0.4f;
 			float xclock = GameDataManager.xclock;
-			meshHolder.transform.localRotation = Quaternion.Slerp(meshHolder.transform.localRotation, Quaternion.Euler(num * GameDataManager.yclock / 15f, 0f, num * xclock / 1f), 1f);
+			meshHolder.transform.localRotation = Quaternion.Slerp(meshHolder.transform.localRotation, Quaternion.Euler(rollAmplitude * GameDataManager.yclock / 15f, 0f, rollAmplitude * xclock / 1f), 1f);
 		}
 		if (wakeMoving)
 		{
@@ -846,19 +844,19 @@ public class Vessel : MonoBehaviour
 			}
 			if (wakeObject.activeSelf)
 			{
-				float num2 = wakeplaneMaterials[0].GetFloat("_Opacity");
-				if (num2 > 0f)
+				float wakeFade = wakeplaneMaterials[0].GetFloat("_Opacity");
+				if (wakeFade > 0f)
 				{
-					num2 -= 0.03f * Time.deltaTime;
-					wakeplaneMaterials[0].SetFloat("_Opacity", num2);
-					wakeplaneMaterials[1].SetFloat("_Opacity", num2);
+					wakeFade -= 0.03f * Time.deltaTime;
+					wakeplaneMaterials[0].SetFloat("_Opacity", wakeFade);
+					wakeplaneMaterials[1].SetFloat("_Opacity", wakeFade);
 				}
-				num2 = wakeplaneMaterials[0].GetFloat("_FadeOutDistFar");
-				if (num2 > 0f)
+				wakeFade = wakeplaneMaterials[0].GetFloat("_FadeOutDistFar");
+				if (wakeFade > 0f)
 				{
-					num2 -= Time.deltaTime;
-					wakeplaneMaterials[0].SetFloat("_FadeOutDistFar", num2);
-					wakeplaneMaterials[1].SetFloat("_FadeOutDistFar", num2);
+					wakeFade -= Time.deltaTime;
+					wakeplaneMaterials[0].SetFloat("_FadeOutDistFar", wakeFade);
+					wakeplaneMaterials[1].SetFloat("_FadeOutDistFar", wakeFade);
 				}
 				else
 				{
@@ -869,13 +867,13 @@ public class Vessel : MonoBehaviour
 		if (!isSleeping)
 		{
 			vesselTotalFlooding = 0f;
-			float num3 = 0f;
-			float num4 = 0f;
+			float flooding = 0f;
+			float totalFlooding = 0f;
 			for (int i = 0; i < bouyancyCompartments.Length; i++)
 			{
 				Compartment compartment = bouyancyCompartments[i];
 				float floodingAmount = compartment.floodingAmount;
-				num4 += floodingAmount;
+				totalFlooding += floodingAmount;
 				vesselTotalFlooding += compartment.compartmentCurrentDamage;
 				if (isCapsizing)
 				{
@@ -885,21 +883,21 @@ public class Vessel : MonoBehaviour
 			// Total flooding below 1 is squared, so light flooding barely lowers the hull. For
 			// example, 0.5 becomes 0.25, while 2 stays 2. Multiplying by damageBouyancy raises the
 			// effective water level by that amount.
-			float num5 = 0f;
-			if (num4 < 1f)
+			float floodedWaterLevel = 0f;
+			if (totalFlooding < 1f)
 			{
-				num4 *= num4;
+				totalFlooding *= totalFlooding;
 			}
-			num5 = num4 * damageBouyancy;
-			// The second condition holds only when num5 is positive. Otherwise buoyancy uses the
+			floodedWaterLevel = totalFlooding * damageBouyancy;
+			// The second condition holds only when floodedWaterLevel is positive. Otherwise buoyancy uses the
 			// plain water level.
-			if (num4 > 0f && waterLevel < waterLevel + num5)
+			if (totalFlooding > 0f && waterLevel < waterLevel + floodedWaterLevel)
 			{
-				num5 += waterLevel;
+				floodedWaterLevel += waterLevel;
 			}
 			else
 			{
-				num5 = waterLevel;
+				floodedWaterLevel = waterLevel;
 			}
 			if (shipSpeed.y < 0f)
 			{
@@ -907,18 +905,18 @@ public class Vessel : MonoBehaviour
 			}
 			for (int j = 0; j < bouyancyCompartments.Length; j++)
 			{
-				Vector3 position2 = bouyancyCompartments[j].transform.position;
+				Vector3 compartmentPosition = bouyancyCompartments[j].transform.position;
 				// Submersion fraction for this compartment relative to floatHeight, split evenly
 				// across compartments. Only compartments below the float line push up.
-				float num6 = (1f - (position2.y - num5) / floatHeight) / (float)bouyancyCompartments.Length;
-				if (num6 > 0f)
+				float submersion = (1f - (compartmentPosition.y - floodedWaterLevel) / floatHeight) / bouyancyCompartments.Length;
+				if (submersion > 0f)
 				{
-					Vector3 force = -Physics.gravity * (num6 - GetComponent<Rigidbody>().velocity.y * (bounceDamp / (float)bouyancyCompartments.Length * Time.deltaTime));
+					Vector3 force = -Physics.gravity * (submersion - GetComponent<Rigidbody>().velocity.y * (bounceDamp / bouyancyCompartments.Length * Time.deltaTime));
 					Compartment compartment2 = bouyancyCompartments[j];
-					num3 = compartment2.floodingAmount;
+					flooding = compartment2.floodingAmount;
 					// A fully flooded compartment, with floodingAmount 1, gives no lift.
-					force.y *= 1f - num3;
-					GetComponent<Rigidbody>().AddForceAtPosition(force, position2);
+					force.y *= 1f - flooding;
+					GetComponent<Rigidbody>().AddForceAtPosition(force, compartmentPosition);
 				}
 			}
 			if (!isCapsizing && !isSinking && !submerged)
@@ -990,8 +988,8 @@ public class Vessel : MonoBehaviour
 		// clip indices are 0..8, so screeches needs at least 9 entries.
 		if (!damagesystem.screechSound.isPlaying && position.y < 1001f)
 		{
-			int num7 = UnityEngine.Random.Range(0, 9);
-			damagesystem.screechSound.clip = damagesystem.screeches[num7];
+			int screech = UnityEngine.Random.Range(0, 9);
+			damagesystem.screechSound.clip = damagesystem.screeches[screech];
 			damagesystem.screechSound.volume = GameDataManager.currentvolume;
 			if (base.enabled)
 			{
@@ -1107,10 +1105,10 @@ public class Vessel : MonoBehaviour
 	{
 		if ((bool)tracertarget)
 		{
-			float num = Vector3.Distance(base.transform.position, tracertarget.position);
-			if (num > 1f)
+			float distance = Vector3.Distance(base.transform.position, tracertarget.position);
+			if (distance > 1f)
 			{
-				tracerEmitter.transform.LookAt(tracertarget.TransformPoint(Vector3.forward * (num * 0.15f + 1f)));
+				tracerEmitter.transform.LookAt(tracertarget.TransformPoint(Vector3.forward * (distance * 0.15f + 1f)));
 			}
 			tracerEmitter.emit = false;
 			if (tracerpos.Length > 0)
@@ -1172,25 +1170,25 @@ public class Vessel : MonoBehaviour
 			// Physics buoyancy is suspended during a depth change, so it cannot fight the scripted
 			// vertical motion.
 			SleepVessel();
-			float num = submarineFunctions.depthTiers[submarineFunctions.currentDepth];
-			float num2 = 0.2f;
+			float tierDepth = submarineFunctions.depthTiers[submarineFunctions.currentDepth];
+			float depthSpeed = 0.2f;
 			// Above the first submerged tier, the ship moves half as fast: 0.1 instead of 0.2
 			// units per second.
 			if (position.y > submarineFunctions.depthTiers[1])
 			{
-				num2 = 0.1f;
+				depthSpeed = 0.1f;
 			}
 			if (diving)
 			{
-				if (position.y > num)
+				if (position.y > tierDepth)
 				{
-					base.transform.position = new Vector3(position.x, position.y - num2 * Time.deltaTime, position.z);
+					base.transform.position = new Vector3(position.x, position.y - depthSpeed * Time.deltaTime, position.z);
 					wakedirection = -1;
 					ApplyDiveRotation();
 				}
 				else
 				{
-					base.transform.position = new Vector3(position.x, num, position.z);
+					base.transform.position = new Vector3(position.x, tierDepth, position.z);
 					diving = false;
 					submerged = true;
 					if (submarineFunctions.currentDepth == 1)
@@ -1216,15 +1214,15 @@ public class Vessel : MonoBehaviour
 					}
 				}
 			}
-			else if (position.y < num)
+			else if (position.y < tierDepth)
 			{
-				base.transform.position = new Vector3(position.x, position.y + num2 * Time.deltaTime, position.z);
+				base.transform.position = new Vector3(position.x, position.y + depthSpeed * Time.deltaTime, position.z);
 				wakedirection = 1;
 				ApplyDiveRotation();
 			}
 			else
 			{
-				base.transform.position = new Vector3(position.x, num, position.z);
+				base.transform.position = new Vector3(position.x, tierDepth, position.z);
 				surfacing = false;
 				if (submarineFunctions.currentDepth == 0)
 				{
@@ -1255,18 +1253,16 @@ public class Vessel : MonoBehaviour
 			}
 			ManualCameraZoom.cameraMount.transform.position = new Vector3(vessel.transform.position.x, y, vessel.transform.position.z);
 		}
-		Vector3 position2 = base.transform.position;
-		float y2 = position2.y;
+		float startHeight = base.transform.position.y;
 		// aheadtimer counts seconds of movement this turn. It is 0 only on the first frame, which
 		// is when the new speed is computed.
 		if (aheadtimer < 0f)
 		{
 			aheadtimer = 0f;
 		}
-		float num3 = 0f;
-		float num4 = RudderAngle / currentTurnModifier;
-		float num5 = 1f;
-		float z = shipSpeed.z;
+		float moveSpeed = 0f;
+		float turnRate = RudderAngle / currentTurnModifier;
+		float direction = 1f;
 		if (playercontrolled)
 		{
 			if (aheadtimer == 0f)
@@ -1275,21 +1271,21 @@ public class Vessel : MonoBehaviour
 				// 0.75, matching the 0.75 default in Start. The result is averaged with the
 				// current speed counted twice, so speed changes by a third of the gap per turn.
 				// For example, current 0 and target 3 gives 1.
-				num3 = (float)(-1 + Telegraphvalue) / 4f * shipSpeed.y;
-				num3 *= aheadModifier;
-				num3 = (num3 + shipSpeed.z + shipSpeed.z) / 3f;
-				int num6 = CheckCollision();
+				moveSpeed = (-1 + Telegraphvalue) / 4f * shipSpeed.y;
+				moveSpeed *= aheadModifier;
+				moveSpeed = (moveSpeed + shipSpeed.z + shipSpeed.z) / 3f;
+				int collision = CheckCollision();
 				// When blocked ahead, the player cannot gain forward speed, although reversing is
 				// still allowed.
-				if (num6 == -1 && num3 > 0f)
+				if (collision == -1 && moveSpeed > 0f)
 				{
-					num3 = 0f;
+					moveSpeed = 0f;
 				}
-				if (num3 > shipSpeed.z)
+				if (moveSpeed > shipSpeed.z)
 				{
 					speedDirection = 1;
 				}
-				else if (num3 < shipSpeed.z)
+				else if (moveSpeed < shipSpeed.z)
 				{
 					speedDirection = -1;
 				}
@@ -1297,11 +1293,11 @@ public class Vessel : MonoBehaviour
 				{
 					speedDirection = 0;
 				}
-				shipSpeed.z = num3;
+				shipSpeed.z = moveSpeed;
 				// Bow wave sinks as speed drops below rated. At full rated speed it sits at 0. At
 				// zero speed it sits at -0.1. Wake opacity follows as (0.1 + height) * 10, which
 				// runs 0..1.
-				bowwaveHeight = (-1f + num3 / (shipSpeed.x / 10f)) * 0.1f;
+				bowwaveHeight = (-1f + moveSpeed / (shipSpeed.x / 10f)) * 0.1f;
 				if (bowwaveHeight > 0f)
 				{
 					bowwaveHeight = 0f;
@@ -1323,34 +1319,34 @@ public class Vessel : MonoBehaviour
 				{
 					detected = false;
 				}
-				AdjustProps(num3);
+				AdjustProps(moveSpeed);
 			}
 			else
 			{
-				num3 = shipSpeed.z;
+				moveSpeed = shipSpeed.z;
 			}
 		}
 		else
 		{
-			num4 = navdata.x / currentTurnModifier;
+			turnRate = navdata.x / currentTurnModifier;
 			if (aheadtimer == 0f)
 			{
-				num3 = 1f * shipSpeed.y;
-				num3 *= aheadModifier;
-				num3 = (num3 + shipSpeed.z + shipSpeed.z) / 3f;
-				int num7 = CheckCollision();
-				if (num7 == -1)
+				moveSpeed = 1f * shipSpeed.y;
+				moveSpeed *= aheadModifier;
+				moveSpeed = (moveSpeed + shipSpeed.z + shipSpeed.z) / 3f;
+				int collision = CheckCollision();
+				if (collision == -1)
 				{
 					// AI ships blocked ahead aim for a quarter-speed reverse instead of stopping.
-					num3 = -0.25f * shipSpeed.y;
-					num3 *= aheadModifier;
-					num3 = (num3 + shipSpeed.z + shipSpeed.z) / 3f;
+					moveSpeed = -0.25f * shipSpeed.y;
+					moveSpeed *= aheadModifier;
+					moveSpeed = (moveSpeed + shipSpeed.z + shipSpeed.z) / 3f;
 				}
-				if (num3 > shipSpeed.z)
+				if (moveSpeed > shipSpeed.z)
 				{
 					speedDirection = 1;
 				}
-				else if (num3 < shipSpeed.z)
+				else if (moveSpeed < shipSpeed.z)
 				{
 					speedDirection = -1;
 				}
@@ -1358,14 +1354,14 @@ public class Vessel : MonoBehaviour
 				{
 					speedDirection = 0;
 				}
-				shipSpeed.z = num3;
+				shipSpeed.z = moveSpeed;
 				// Disengaged AI surface ships snap to the shared convoy speed, overriding the
 				// averaging. The bow wave below still uses the averaged value.
 				if (!uifunctions.combatai.engaged && !isSubmarine)
 				{
 					shipSpeed.z = uifunctions.combatai.globalSpeed / 10f;
 				}
-				bowwaveHeight = (-1f + num3 / (shipSpeed.x / 10f)) * 0.1f;
+				bowwaveHeight = (-1f + moveSpeed / (shipSpeed.x / 10f)) * 0.1f;
 				if (bowwaveHeight > 0f)
 				{
 					bowwaveHeight = 0f;
@@ -1387,33 +1383,33 @@ public class Vessel : MonoBehaviour
 				{
 					detected = false;
 				}
-				AdjustProps(num3);
+				AdjustProps(moveSpeed);
 			}
 			else if (navdata.y != 1f)
 			{
-				num3 = navdata.y * shipSpeed.z;
+				moveSpeed = navdata.y * shipSpeed.z;
 			}
 			else
 			{
-				num3 = shipSpeed.z;
+				moveSpeed = shipSpeed.z;
 			}
 		}
 		// Submerged boats run at 40% of speed, except Type XXI, which instead loses 10% on the
 		// surface.
 		if (shipData.shipclass != "Type XXI" && submerged)
 		{
-			num3 *= 0.4f;
+			moveSpeed *= 0.4f;
 		}
 		else if (shipData.shipclass == "Type XXI" && !submerged)
 		{
-			num3 *= 0.9f;
+			moveSpeed *= 0.9f;
 		}
-		// Reverse is carried as a positive duration with num5 set to -1. That flips both
+		// Reverse is carried as a positive duration with direction set to -1. That flips both
 		// translation direction and rudder effect.
-		if (num3 < 0f)
+		if (moveSpeed < 0f)
 		{
-			num3 *= -1f;
-			num5 *= -1f;
+			moveSpeed *= -1f;
+			direction *= -1f;
 		}
 		if (bowwavedirection == -1)
 		{
@@ -1421,11 +1417,11 @@ public class Vessel : MonoBehaviour
 			{
 				bowwave.transform.localPosition = new Vector3(0f, bowwave.transform.localPosition.y - Time.deltaTime * 0.2f, bowwave.transform.localPosition.z);
 			}
-			float num8 = wakeplaneMaterials[0].GetFloat("_Opacity");
-			if (num8 > wakeMultiplier)
+			float wakeOpacity = wakeplaneMaterials[0].GetFloat("_Opacity");
+			if (wakeOpacity > wakeMultiplier)
 			{
-				wakeplaneMaterials[0].SetFloat("_Opacity", num8 - Time.deltaTime * 1f);
-				wakeplaneMaterials[1].SetFloat("_Opacity", num8 - Time.deltaTime * 1f);
+				wakeplaneMaterials[0].SetFloat("_Opacity", wakeOpacity - Time.deltaTime * 1f);
+				wakeplaneMaterials[1].SetFloat("_Opacity", wakeOpacity - Time.deltaTime * 1f);
 			}
 		}
 		else if (bowwavedirection == 1)
@@ -1434,53 +1430,53 @@ public class Vessel : MonoBehaviour
 			{
 				bowwave.transform.localPosition = new Vector3(0f, bowwave.transform.localPosition.y + Time.deltaTime * 0.2f, bowwave.transform.localPosition.z);
 			}
-			float num9 = wakeplaneMaterials[0].GetFloat("_Opacity");
-			if (num9 < wakeMultiplier)
+			float wakeOpacity = wakeplaneMaterials[0].GetFloat("_Opacity");
+			if (wakeOpacity < wakeMultiplier)
 			{
-				wakeplaneMaterials[0].SetFloat("_Opacity", num9 + Time.deltaTime * 1f);
-				wakeplaneMaterials[1].SetFloat("_Opacity", num9 + Time.deltaTime * 1f);
+				wakeplaneMaterials[0].SetFloat("_Opacity", wakeOpacity + Time.deltaTime * 1f);
+				wakeplaneMaterials[1].SetFloat("_Opacity", wakeOpacity + Time.deltaTime * 1f);
 			}
 		}
 		aheadtimer += 1f * Time.deltaTime;
-		num4 *= 1.5f;
-		num4 *= rudderModifier;
-		num4 *= num5;
+		turnRate *= 1.5f;
+		turnRate *= rudderModifier;
+		turnRate *= direction;
 		if (submerged)
 		{
-			num4 *= 2f;
+			turnRate *= 2f;
 		}
 		// Turning rate grows as speed falls: rate scale ranges from 2.5 times at standstill down
-		// to 1.5 times at rated speed. Rated 30 at speed 3 gives num10 = 0.5.
-		float num10 = 1f - shipSpeed.z / (shipSpeed.x / 10f) * 0.5f;
-		num4 *= 1f + num10;
-		float num11 = (0f - num4) * 2.55f * wakeRotationMod;
-		float num12 = 1f;
+		// to 1.5 times at rated speed. Rated 30 at speed 3 gives lowSpeedFactor = 0.5.
+		float lowSpeedFactor = 1f - shipSpeed.z / (shipSpeed.x / 10f) * 0.5f;
+		turnRate *= 1f + lowSpeedFactor;
+		float wakeBendTarget = -turnRate * 2.55f * wakeRotationMod;
+		float compression = 1f;
 		// Compressed moves run the same distance in 1 + StateNum times more movement time.
 		if (uifunctions.compressMove.StateNum != 0)
 		{
-			num12 = (float)(uifunctions.compressMove.StateNum + 1);
+			compression = uifunctions.compressMove.StateNum + 1;
 		}
-		float num13 = num3 * num12;
-		// The ship moves 1 unit per second for num13 seconds, so distance per turn equals the
+		float moveTime = moveSpeed * compression;
+		// The ship moves 1 unit per second for moveTime seconds, so distance per turn equals the
 		// computed speed. Height is restored after rotation so turning cannot change the ship's
 		// draught.
-		if (aheadtimer < num13)
+		if (aheadtimer < moveTime)
 		{
-			base.transform.Translate(0f, 0f, num5 * Time.deltaTime, Space.Self);
-			base.transform.Rotate(new Vector3(0f, num4, 0f) * Time.deltaTime, Space.World);
-			base.transform.position = new Vector3(base.transform.position.x, y2, base.transform.position.z);
-			float num14 = wakeBends[1].rotate;
-			float num15 = (num11 - num14) / 2f;
-			if (num11 < num14)
+			base.transform.Translate(0f, 0f, direction * Time.deltaTime, Space.Self);
+			base.transform.Rotate(new Vector3(0f, turnRate, 0f) * Time.deltaTime, Space.World);
+			base.transform.position = new Vector3(base.transform.position.x, startHeight, base.transform.position.z);
+			float wakeBend = wakeBends[1].rotate;
+			float wakeBendStep = (wakeBendTarget - wakeBend) / 2f;
+			if (wakeBendTarget < wakeBend)
 			{
-				wakeBends[1].rotate += num15 * Time.deltaTime;
+				wakeBends[1].rotate += wakeBendStep * Time.deltaTime;
 				wakeBends[0].rotate = wakeBends[1].rotate / 3f;
 				wakeBends[1].bendme = true;
 				wakeBends[0].bendme = true;
 			}
-			else if (num11 > num14)
+			else if (wakeBendTarget > wakeBend)
 			{
-				wakeBends[1].rotate += num15 * Time.deltaTime;
+				wakeBends[1].rotate += wakeBendStep * Time.deltaTime;
 				wakeBends[0].rotate = wakeBends[1].rotate / 3f;
 				wakeBends[1].bendme = true;
 				wakeBends[0].bendme = true;
@@ -1489,7 +1485,7 @@ public class Vessel : MonoBehaviour
 			{
 				// In compressed mode, or while smoking, intermediate positions are recorded along
 				// the way. numberOfMoves is never reset here.
-				if (aheadtimer > num13 / num12 * (float)numberOfMoves)
+				if (aheadtimer > moveTime / compression * numberOfMoves)
 				{
 					SaveShipPosition();
 					numberOfMoves++;
@@ -1546,7 +1542,7 @@ public class Vessel : MonoBehaviour
 	/// </summary>
 	private int CheckCollision()
 	{
-		float num = 0f;
+		float bearing = 0f;
 		if (shipData.collidedVessel != null)
 		{
 			float value = Vector3.Distance(base.transform.position, shipData.collidedVessel.transform.position);
@@ -1554,7 +1550,7 @@ public class Vessel : MonoBehaviour
 			// other, and nothing is recorded any more.
 			if (value < 4f)
 			{
-				num = uifunctions.GetBearingToVessel(damagesystem.parentVessel, shipData.collidedVessel);
+				bearing = uifunctions.GetBearingToVessel(damagesystem.parentVessel, shipData.collidedVessel);
 			}
 			else
 			{
@@ -1562,7 +1558,7 @@ public class Vessel : MonoBehaviour
 				shipData.collidedVessel = null;
 				return 0;
 			}
-			if (num > -90f && num < 90f)
+			if (bearing > -90f && bearing < 90f)
 			{
 				return -1;
 			}
@@ -1635,21 +1631,21 @@ public class Vessel : MonoBehaviour
 	/// </summary>
 	private void FadeWake()
 	{
-		float num = wakeplaneMaterials[0].GetFloat("_Opacity");
+		float opacity = wakeplaneMaterials[0].GetFloat("_Opacity");
 		// Speed ratio: current speed over a tenth of rated speed. For example, rated 30 gives 3,
 		// and a current speed of 2.25 gives 0.75.
-		float num2 = shipSpeed.z / (shipSpeed.x / 10f);
-		if (wakedirection == -1 && num > 0f)
+		float speedRatio = shipSpeed.z / (shipSpeed.x / 10f);
+		if (wakedirection == -1 && opacity > 0f)
 		{
-			num -= 0.3f * Time.fixedDeltaTime;
-			wakeplaneMaterials[0].SetFloat("_Opacity", num);
-			wakeplaneMaterials[1].SetFloat("_Opacity", num);
+			opacity -= 0.3f * Time.fixedDeltaTime;
+			wakeplaneMaterials[0].SetFloat("_Opacity", opacity);
+			wakeplaneMaterials[1].SetFloat("_Opacity", opacity);
 		}
-		else if (num < num2)
+		else if (opacity < speedRatio)
 		{
-			num += 0.3f * Time.fixedDeltaTime;
-			wakeplaneMaterials[0].SetFloat("_Opacity", num);
-			wakeplaneMaterials[1].SetFloat("_Opacity", num);
+			opacity += 0.3f * Time.fixedDeltaTime;
+			wakeplaneMaterials[0].SetFloat("_Opacity", opacity);
+			wakeplaneMaterials[1].SetFloat("_Opacity", opacity);
 		}
 		else
 		{
@@ -1658,7 +1654,7 @@ public class Vessel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pitches the hull while changing depth, only at or below depthTiers[1]. num2 is progress
+	/// Pitches the hull while changing depth, only at or below depthTiers[1]. progress runs
 	/// through the current tier gap from 0 to 1. The parabola -20.979*t^2 + 20.979*t - 0.0559 peaks
 	/// at about 5.19 degrees at t = 0.5. At t = 0 it is slightly negative and is clamped to 0.
 	/// </summary>
@@ -1666,42 +1662,36 @@ public class Vessel : MonoBehaviour
 	{
 		if (!(base.transform.position.y > submarineFunctions.depthTiers[1]))
 		{
-			float num = 0f;
-			float num2 = 0f;
+			float tierGap = 0f;
+			float progress = 0f;
 			if (diving)
 			{
 				// Diving reads currentDepth - 1, so currentDepth must be at least 1 here.
 				// Surfacing reads currentDepth + 1, which must be a valid tier.
-				num = submarineFunctions.depthTiers[submarineFunctions.currentDepth] - submarineFunctions.depthTiers[submarineFunctions.currentDepth - 1];
-				num2 = (base.transform.position.y - submarineFunctions.depthTiers[submarineFunctions.currentDepth]) / num;
-				num2 *= -1f;
+				tierGap = submarineFunctions.depthTiers[submarineFunctions.currentDepth] - submarineFunctions.depthTiers[submarineFunctions.currentDepth - 1];
+				progress = (base.transform.position.y - submarineFunctions.depthTiers[submarineFunctions.currentDepth]) / tierGap;
+				progress *= -1f;
 			}
 			else
 			{
-				num = submarineFunctions.depthTiers[submarineFunctions.currentDepth] - submarineFunctions.depthTiers[submarineFunctions.currentDepth + 1];
-				num2 = (base.transform.position.y - submarineFunctions.depthTiers[submarineFunctions.currentDepth + 1]) / num;
+				tierGap = submarineFunctions.depthTiers[submarineFunctions.currentDepth] - submarineFunctions.depthTiers[submarineFunctions.currentDepth + 1];
+				progress = (base.transform.position.y - submarineFunctions.depthTiers[submarineFunctions.currentDepth + 1]) / tierGap;
 			}
-			float num3 = (0f - 20.979f) * (num2 * num2) + 20.979f * num2 - 0.0559f;
-			// num4 is computed but never read.
-			float num4 = 2f * num2;
-			if (num4 > 0.5f)
+			float pitch = -20.979f * (progress * progress) + 20.979f * progress - 0.0559f;
+			if (pitch < 0f)
 			{
-				num4 = 2f - num2 * 2f;
-			}
-			if (num3 < 0f)
-			{
-				num3 = 0f;
+				pitch = 0f;
 			}
 			if (diving)
 			{
-				num3 *= -1f;
+				pitch *= -1f;
 			}
 			// whichNavy 1 pitches twice as steeply.
 			if (whichNavy == 1)
 			{
-				num3 *= 2f;
+				pitch *= 2f;
 			}
-			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, Quaternion.Euler(0f - num3, base.transform.eulerAngles.y, base.transform.eulerAngles.z), 1f);
+			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, Quaternion.Euler(-pitch, base.transform.eulerAngles.y, base.transform.eulerAngles.z), 1f);
 		}
 	}
 }
