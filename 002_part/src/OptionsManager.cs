@@ -244,12 +244,12 @@ public class OptionsManager : MonoBehaviour
 	public void SetHUDSize()
 	{
 		// Uses long and short sides, so portrait and landscape give the same result.
-		float screenLong = (float)Screen.width;
-		float screenShort = (float)Screen.height;
+		float screenLong = Screen.width;
+		float screenShort = Screen.height;
 		if (screenShort > screenLong)
 		{
-			screenLong = (float)Screen.height;
-			screenShort = (float)Screen.width;
+			screenLong = Screen.height;
+			screenShort = Screen.width;
 		}
 		// 1.25 is the ratio with zero offset, and it is also used when a side is zero.
 		float aspectRatio = 1.25f;

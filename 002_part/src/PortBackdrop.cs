@@ -34,16 +34,16 @@ public class PortBackdrop : MonoBehaviour
 		/// </summary>
 		public void SetupPortBackground(int weatherType)
 		{
-				var num = 0;
+				float cloudYaw = 0;
 				// Random.value lies in [0, 1], so each facing comes up about half the time. A 180°
 				// turn about Y shows the cloud layer mirrored.
 				if (UnityEngine.Random.value < 0.5f) {
-						num = 180;
+						cloudYaw = 180;
 				}
-				this.cloudLayer.transform.localRotation = Quaternion.Euler(0f, (float)num, 0f);
-				num = 0;
+				this.cloudLayer.transform.localRotation = Quaternion.Euler(0f, cloudYaw, 0f);
+				cloudYaw = 0;
 				if (UnityEngine.Random.value < 0.5f) {
-						num = 180;
+						cloudYaw = 180;
 				}
 				// Zones not listed here keep whatever texture the material already has, including
 				// one set by an earlier call. Zones 9 and 30 share one texture.

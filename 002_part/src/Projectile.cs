@@ -186,8 +186,8 @@ public class Projectile : MonoBehaviour {
 		} else if (weaponType == 5 && alreadyHit == 0 && guidanceActive) {
 			Vector3 position = this.targetposition - base.transform.position;
 			float maxRadiansDelta = 0.1f * Time.fixedDeltaTime;
-			Vector3 vector = Vector3.RotateTowards (this.torpedoGuidance.transform.forward, position, maxRadiansDelta, 0f);
-			this.torpedoGuidance.transform.rotation = Quaternion.LookRotation (vector);
+			Vector3 guidanceForward = Vector3.RotateTowards (this.torpedoGuidance.transform.forward, position, maxRadiansDelta, 0f);
+			this.torpedoGuidance.transform.rotation = Quaternion.LookRotation (guidanceForward);
 			float angleY = this.torpedoGuidance.transform.localEulerAngles.y;
 			float angleX = this.torpedoGuidance.transform.localEulerAngles.x;
 			// Euler angles come in 0..360; moving them to -180..180 makes the steering force

@@ -366,7 +366,7 @@ public partial class UIFunctions : MonoBehaviour
 			tapeRange.SetTextureOffset ("_MainTex", new Vector2 (0, currentElevation + .0045f));
 		}
 		// Rudder angle -30..30 maps onto slider values 0..1. An angle of 15 gives 0.75.
-		RudderSlider.Value = (activeVessel.RudderAngle / (float)60) + .5f;
+		RudderSlider.Value = (activeVessel.RudderAngle / 60f) + .5f;
 		HeadingSliderAircraft.Value = (activeVessel.CurrentAircraftHeading);
 		ElevationSliderAircraft.Value = (activeVessel.CurrentAircraftElevation);
 		telegraph.SetToggleState (activeVessel.Telegraphvalue);

@@ -12,8 +12,8 @@ public partial class UIFunctions : MonoBehaviour {
 		{
 			wallDistance = hit.distance;
 		}
-		int layerMask2 = 1 << 13;
-		if (Physics.Raycast(bearinglabels[0].transform.position, bearinglabels[0].transform.forward, out hit, 500.0f, layerMask2))
+		int vesselLayerMask = 1 << 13;
+		if (Physics.Raycast(bearinglabels[0].transform.position, bearinglabels[0].transform.forward, out hit, 500.0f, vesselLayerMask))
 		{
 		    Vessel hitVessel = hit.transform.gameObject.GetComponent<Vessel>();
 			// A layer 19 hit nearer than the vessel, or a smoking vessel, hides the target. The
@@ -110,7 +110,7 @@ public partial class UIFunctions : MonoBehaviour {
 		if(GameDataManager.isNight){
 			// At night illumination lowers the penalty by 0.05 per step; illumination 4 adds
 			// nothing, and higher values subtract.
-			b += 0.2f - ((float)illumination * 0.05f);
+			b += 0.2f - (illumination * 0.05f);
 		}
 		float l = 0.0f;
 		DamageSystem d = GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot].damagesystem;
@@ -234,13 +234,13 @@ public partial class UIFunctions : MonoBehaviour {
 					content = "RADAR Contact\n";
 				}
 				escapecontact = true;
-				float grd = GetBearingToVessel(GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot], targetVessel);
-				if(grd < 0){
+				float bearing = GetBearingToVessel(GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot], targetVessel);
+				if(bearing < 0){
 					// Bearings come back in the range -180..180 and are moved into 0..360 for
 					// display.
-					grd += 360;
+					bearing += 360;
 				}
-				content += string.Format(stringFormat, grd) + "$";
+				content += string.Format(stringFormat, bearing) + "$";
 			}
 			if(targetVessel.submerged && targetVessel != GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot]){
 				

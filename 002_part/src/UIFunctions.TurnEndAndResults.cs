@@ -280,38 +280,38 @@ public partial class UIFunctions : MonoBehaviour
     /// </summary>
     private float GetNewHeading(float degreesHeading, float distance, float xoffset, int actionToTake, bool lastShotHit, float firingDistance)
     {
-        float tempnum = UnityEngine.Random.value * 5f * (10.0f / distance);
+        float headingOffset = UnityEngine.Random.value * 5f * (10.0f / distance);
 
         if (GameDataManager.ActiveShip > 4)
         {
-            tempnum *= 2f;
+            headingOffset *= 2f;
         }
         else if (GameDataManager.ActiveShip > 1)
         {
-            tempnum *= 1.5f;
+            headingOffset *= 1.5f;
         }
 
         if (UnityEngine.Random.value < 0.5f)
         {
-            tempnum *= -1.0f;
+            headingOffset *= -1.0f;
         }
 
-        if (xoffset < 0 && tempnum > 0)
+        if (xoffset < 0 && headingOffset > 0)
         {
-            tempnum *= -1.0f;
+            headingOffset *= -1.0f;
         }
-        else if (xoffset > 0 && tempnum < 0)
+        else if (xoffset > 0 && headingOffset < 0)
         {
-            tempnum *= -1.0f;
+            headingOffset *= -1.0f;
         }
 
         if (lastShotHit == true)
         {
-            tempnum /= 2f;
+            headingOffset /= 2f;
         }
         if (actionToTake == 3)
         {
-            tempnum *= 2;
+            headingOffset *= 2;
         }
 
         degreesHeading += 0;
@@ -418,7 +418,7 @@ public partial class UIFunctions : MonoBehaviour
                 // get no XP. Every ship is still capped at 200001.
                 if (dynamiccampaign.playerShipClasses[vessel.shipData.rosterIndex] != -1)
                 {
-                    dynamiccampaign.playerXP[vessel.shipData.rosterIndex] += (float)xptoadd;
+                    dynamiccampaign.playerXP[vessel.shipData.rosterIndex] += xptoadd;
                 }
                 if (dynamiccampaign.playerXP[vessel.shipData.rosterIndex] > 200001)
                 {
@@ -474,7 +474,7 @@ public partial class UIFunctions : MonoBehaviour
             // Stars come from the share of the zone's target tonnage that was sunk: 1 or more,
             // 0.66 or more, 0.33 or more. Below 0.33 no star is shown. Chain 49 at full tonnage
             // wins the war.
-            float starspossible =  (float)totalTons/(float)missionmanager.chainZoneTonnage[MissionManager.chainPlaying];
+            float starspossible =  (float)totalTons/missionmanager.chainZoneTonnage[MissionManager.chainPlaying];
             if (starspossible >= 1)
             {
                 victoryStars[0].gameObject.SetActive(true);
@@ -658,7 +658,7 @@ public partial class UIFunctions : MonoBehaviour
     /// </summary>
     private string GetShipStatus(Vessel currentVessel, bool playernavy)
     {
-        string text = "";
+        string status = "";
 
         float hits = currentVessel.vesselTotalDamage;
         float shiptons = 0;
@@ -687,12 +687,12 @@ public partial class UIFunctions : MonoBehaviour
 
         if (currentVessel.isSinking == true || currentVessel.isCapsizing == true)
         {
-            text = "Sunk";
+            status = "Sunk";
             if (playernavy == true)
             {
                 if (currentVessel.shipData.scuttled == true)
                 {
-                    text = "Scuttled";
+                    status = "Scuttled";
                 }
 
                 // "MS" ships count toward merchant tonnage; every other designation counts toward
@@ -720,29 +720,29 @@ public partial class UIFunctions : MonoBehaviour
         }
         else if (hits == 0)
         {
-            text = "";
+            status = "";
             // Damaged but afloat ships show no tonnage, because shiptons is zeroed and the tons
             // line stays empty.
             shiptons = shiptons * 0;
         }
         else if (hits < totaldamageavailabe/4)
         {
-            text = "Light";
+            status = "Light";
             shiptons = shiptons * 0;
         }
         else if (hits < totaldamageavailabe/2)
         {
-            text = "Medium";
+            status = "Medium";
             shiptons = shiptons * 0;
         }
         else if (hits < totaldamageavailabe)
         {
-            text = "Heavy";
+            status = "Heavy";
             shiptons = shiptons * 0;
         }
         else
         {
-            text = "Scuttled";
+            status = "Scuttled";
             if (playernavy == true)
             {
                 if (currentVessel.shipData.shipDesignation != "MS")
@@ -771,7 +771,7 @@ public partial class UIFunctions : MonoBehaviour
         {
             // A lost ship is struck from the roster by setting its class and location to -1. Code
             // elsewhere, including the XP loop, tests the class for -1.
-            if (text == "Sunk" || text == "Scuttled")
+            if (status == "Sunk" || status == "Scuttled")
             {
                 int classIndex = currentVessel.shipData.classID;
                 if (currentVessel.whichNavy == GameDataManager.playerNavy)
@@ -973,7 +973,7 @@ public partial class UIFunctions : MonoBehaviour
                 }
             }
         }
-        else if (GameDataManager.missionMode == false && GameDataManager.chainMode == false && (text == "Sunk" || text == "Scuttled")) //is merchant
+        else if (GameDataManager.missionMode == false && GameDataManager.chainMode == false && (status == "Sunk" || status == "Scuttled")) //is merchant
         {
             if (currentVessel.whichNavy == GameDataManager.playerNavy)
             {
@@ -990,7 +990,7 @@ public partial class UIFunctions : MonoBehaviour
         {
             // In chain mode only the player's lost ships are removed. Enemy losses leave the
             // roster unchanged.
-            if (text == "Sunk" || text == "Scuttled")
+            if (status == "Sunk" || status == "Scuttled")
             {
                 if (currentVessel.whichNavy == GameDataManager.playerNavy)
                 {
@@ -1007,14 +1007,14 @@ public partial class UIFunctions : MonoBehaviour
         // when the ship was lost.
         if (shiptons > 0)
         {
-            text += "\n" + string.Format("{0:#,0}", shiptons);
+            status += "\n" + string.Format("{0:#,0}", shiptons);
         }
         else
         {
-            text += "\n";   
+            status += "\n";   
         }
 
-        return text;
+        return status;
     }
 
     private void WithdrawAll()
