@@ -282,14 +282,14 @@ public class Projectile : MonoBehaviour {
 					} else if ((weaponType == 3)) {
 						// An air-dropped torpedo spawns a water torpedo at the surface, keeping
 						// its heading, and hands it on as currentProjectile.
-						GameObject t = ObjectPoolManager.CreatePooled (Torpedo, (new Vector3 (currentPosition.x, 1000f, currentPosition.z)), Quaternion.Euler (0f, newRotation.eulerAngles.y, newRotation.eulerAngles.z));
+						GameObject waterTorpedo = ObjectPoolManager.CreatePooled (Torpedo, (new Vector3 (currentPosition.x, 1000f, currentPosition.z)), Quaternion.Euler (0f, newRotation.eulerAngles.y, newRotation.eulerAngles.z));
 						TorpedoSplash(currentPosition);
-						t.GetComponent<Rigidbody>().AddRelativeForce(Vector3.forward * 50f);
+						waterTorpedo.GetComponent<Rigidbody>().AddRelativeForce(Vector3.forward * 50f);
 						GetComponent<Rigidbody>().velocity = Vector3.zero;
 						ObjectPoolManager.DestroyPooled(gameObject);
-						GameDataManager.currentProjectile = t;
+						GameDataManager.currentProjectile = waterTorpedo;
 						GameDataManager.currentProjectileType = 0;
-						uifunctions.aircraftmanager.AddAerialTorpedo(t.GetComponent<Projectile>());
+						uifunctions.aircraftmanager.AddAerialTorpedo(waterTorpedo.GetComponent<Projectile>());
 					} else if ((weaponType == 4)) {
 						ObjectPoolManager.CreatePooled (Explosion [0], (new Vector3 (currentPosition.x, 1000f, currentPosition.z)), Quaternion.identity);
 						DestroyProjectile ();

@@ -1008,11 +1008,7 @@ public partial class UIFunctions : MonoBehaviour
 
     private bool IsFacingTarget(string name, float rotation, float actualrotation)
     {
-        bool gunIsFacingEnemy = false;
-
-        gunIsFacingEnemy = false;
-       
-        return gunIsFacingEnemy;
+        return false;
     }
 
     private void CompleteActionM()

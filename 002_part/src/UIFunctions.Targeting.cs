@@ -71,62 +71,61 @@ public partial class UIFunctions : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Range error grows with distance: 150 units gives a = 0.25. The total is capped at ±10%,
-	/// except that smoke always forces ±15%.
+	/// Range error grows with distance: 150 units gives rangeError = 0.25. The total is capped at
+	/// ±10%, except that smoke always forces ±15%.
 	/// </summary>
 	private float GetModifiedDistance(float distance, float y, bool issmoking, int illumination){
-		float a = (distance / 150.0f) * 0.25f;
-		float b = 0.0f;
-		float c = y;
+		float rangeError = (distance / 150.0f) * 0.25f;
+		float visibilityError = 0.0f;
 		if(y > 180.0f){
 			y = (360.0f - y) * -1.0f;
 		}
 		switch(levelloadmanager.environmenttype){
 			case 0:
-				b = 0.0f;
+				visibilityError = 0.0f;
 				break;
 			case 1:
-				b = 0.05f;
+				visibilityError = 0.05f;
 				break;
 			case 2:
-				b = 0.1f;
+				visibilityError = 0.1f;
 				break;
 			case 3:
-				b = 0.15f;
+				visibilityError = 0.15f;
 				break;
 			case 4:
-				b = 0.25f;
+				visibilityError = 0.25f;
 				break;
 			case 5:
-				b = 0.3f;
+				visibilityError = 0.3f;
 				break;
 			case 6:
-				b = 0.3f;
+				visibilityError = 0.3f;
 				break;
 			case 7:
-				b = 0.3f;
+				visibilityError = 0.3f;
 				break;
 		}
 		if(GameDataManager.isNight){
 			// At night illumination lowers the penalty by 0.05 per step; illumination 4 adds
 			// nothing, and higher values subtract.
-			b += 0.2f - (illumination * 0.05f);
+			visibilityError += 0.2f - (illumination * 0.05f);
 		}
-		float l = 0.0f;
-		DamageSystem d = GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot].damagesystem;
+		float equipmentError = 0.0f;
+		DamageSystem damageSystem = GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot].damagesystem;
 		// GUNS
 		for(int i=3;i<6;i++){
-			if(d.damageArray[i] && d.damageArrayValues[i] == 0){
-				l -= 0.02f;
+			if(damageSystem.damageArray[i] && damageSystem.damageArrayValues[i] == 0){
+				equipmentError -= 0.02f;
 			}
 		}
 		// TUBES
 		for(int i=6;i<9;i++){
-			if(d.damageArray[i] && d.damageArrayValues[i] == 0){
-				l -= 0.02f;
+			if(damageSystem.damageArray[i] && damageSystem.damageArrayValues[i] == 0){
+				equipmentError -= 0.02f;
 			}
 		}
-		float error = a + b + l;
+		float error = rangeError + visibilityError + equipmentError;
 		if(error > 0.10f){
 			error = 0.10f;
 		}
@@ -395,28 +394,28 @@ public partial class UIFunctions : MonoBehaviour {
 				knot *= 0.9f;
 			}
 		}
-		float l = 1.0f;
+		float speedFactor = 1.0f;
 		// Slot 0 of the damage array scales speed. Value 0 also resets aheadModifier to 1, and an
 		// ASW hunt then overrides it to 0.3. Unknown values above 4 stop the ship.
 		if(activeVessel.damagesystem.damageArrayValues.Length > 0){
 			if(activeVessel.damagesystem.damageArrayValues[0] == 0){
 				activeVessel.aheadModifier = 1.0f;
 			}else if(activeVessel.damagesystem.damageArrayValues[0] == 1){ // rudder
-				l = 0.8f;
+				speedFactor = 0.8f;
 			}else if(activeVessel.damagesystem.damageArrayValues[0] == 2){ // shaft
-				l = 0.6f;
+				speedFactor = 0.6f;
 			}else if(activeVessel.damagesystem.damageArrayValues[0] == 3){ // cutter
-				l = 0.4f;
+				speedFactor = 0.4f;
 			}else if(activeVessel.damagesystem.damageArrayValues[0] == 4){ // batteries
-				l = 0.2f;
+				speedFactor = 0.2f;
 			}else{ // dead
-				l = 0.0f;
+				speedFactor = 0.0f;
 			}
 		}
 		if(activeVessel.shipData.aswHunt){
 			activeVessel.aheadModifier = 0.3f;
 		}
-		knot *= l;
+		knot *= speedFactor;
 		return knot;
 	}
 	
@@ -424,36 +423,36 @@ public partial class UIFunctions : MonoBehaviour {
 		if(angletotarget < 0){
 			angletotarget *= -1;
 		}
-		bool l = false;
+		bool spotted = false;
 		if(activeVessel.damagesystem.damageArray[3] && activeVessel.damagesystem.damageArrayValues[3] == 0){
-			l = true;
+			spotted = true;
 		}
 		// Slot 3 covers every bearing; slot 4 covers the forward half (≤90°) and slot 5 the rear
 		// half (≥90°). At exactly 90° both count. The same layout applies to radar slots 6-8.
 		if(activeVessel.damagesystem.damageArray[4] && activeVessel.damagesystem.damageArrayValues[4] == 0 && angletotarget <= 90){
-			l = true;
+			spotted = true;
 		}
 		if(activeVessel.damagesystem.damageArray[5] && activeVessel.damagesystem.damageArrayValues[5] == 0 && angletotarget >= 90){
-			l = true;
+			spotted = true;
 		}
-		return l;
+		return spotted;
 	}
 	
 	public bool RadarOnTarget(Vessel activeVessel, float angletotarget){
 		if(angletotarget < 0){
 			angletotarget *= -1;
 		}
-		bool l = false;
+		bool onRadar = false;
 		if(activeVessel.damagesystem.damageArray[6] && activeVessel.damagesystem.damageArrayValues[6] == 0){
-			l = true;
+			onRadar = true;
 		}
 		if(activeVessel.damagesystem.damageArray[7] && activeVessel.damagesystem.damageArrayValues[7] == 0 && angletotarget <= 90){
-			l = true;
+			onRadar = true;
 		}
 		if(activeVessel.damagesystem.damageArray[8] && activeVessel.damagesystem.damageArrayValues[8] == 0 && angletotarget >= 90){
-			l = true;
+			onRadar = true;
 		}
-		return l;
+		return onRadar;
 	}
 	
 	public float CalculateSolutionModifier(Vessel activeVessel, Vessel targetVessel, float angletotarget){

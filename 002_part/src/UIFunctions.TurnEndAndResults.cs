@@ -674,7 +674,7 @@ public partial class UIFunctions : MonoBehaviour
 
         // Damage bands against 3: under 0.75 is Light, under 1.5 Medium, under 3 Heavy, and 3 or
         // more counts as scuttled.
-        float totaldamageavailabe = 3;
+        float totalDamageAvailable = 3;
         if (currentVessel.shipData.isMerchant == true)
         {
             // With killAllMerhcants set, enemy merchants are marked sinking here, so they are
@@ -725,17 +725,17 @@ public partial class UIFunctions : MonoBehaviour
             // line stays empty.
             shiptons = shiptons * 0;
         }
-        else if (hits < totaldamageavailabe/4)
+        else if (hits < totalDamageAvailable/4)
         {
             status = "Light";
             shiptons = shiptons * 0;
         }
-        else if (hits < totaldamageavailabe/2)
+        else if (hits < totalDamageAvailable/2)
         {
             status = "Medium";
             shiptons = shiptons * 0;
         }
-        else if (hits < totaldamageavailabe)
+        else if (hits < totalDamageAvailable)
         {
             status = "Heavy";
             shiptons = shiptons * 0;

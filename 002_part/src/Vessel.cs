@@ -1103,7 +1103,7 @@ public class Vessel : MonoBehaviour
 	/// </summary>
 	private void Tracers()
 	{
-		if ((bool)tracertarget)
+		if (tracertarget)
 		{
 			float distance = Vector3.Distance(base.transform.position, tracertarget.position);
 			if (distance > 1f)
