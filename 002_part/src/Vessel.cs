@@ -912,8 +912,8 @@ public class Vessel : MonoBehaviour
 				if (submersion > 0f)
 				{
 					Vector3 force = -Physics.gravity * (submersion - GetComponent<Rigidbody>().velocity.y * (bounceDamp / bouyancyCompartments.Length * Time.deltaTime));
-					Compartment compartment2 = bouyancyCompartments[j];
-					flooding = compartment2.floodingAmount;
+					Compartment compartment = bouyancyCompartments[j];
+					flooding = compartment.floodingAmount;
 					// A fully flooded compartment, with floodingAmount 1, gives no lift.
 					force.y *= 1f - flooding;
 					GetComponent<Rigidbody>().AddForceAtPosition(force, compartmentPosition);
@@ -1000,10 +1000,8 @@ public class Vessel : MonoBehaviour
 
 	public void SetSelectedShipTacMapData()
 	{
-		int allVesselListIndex = shipData.allVesselListIndex;
-		int allVesselListIndex2 = GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot].shipData.allVesselListIndex;
-		uifunctions.levelloadmanager.tacticalmap.tacPlayerShip = allVesselListIndex2;
-		uifunctions.levelloadmanager.tacticalmap.tacActiveShip = allVesselListIndex;
+		uifunctions.levelloadmanager.tacticalmap.tacPlayerShip = GameDataManager.playervesselsonlevel[GameDataManager.activePlayerSlot].shipData.allVesselListIndex;
+		uifunctions.levelloadmanager.tacticalmap.tacActiveShip = shipData.allVesselListIndex;
 		uifunctions.levelloadmanager.tacticalmap.AimAt();
 	}
 
