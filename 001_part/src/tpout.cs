@@ -9,10 +9,9 @@ using UnityEngine;
 public static class tpout
 {
 	/// <summary>
-	/// English source strings, one slot per pair. The length 1288 must match the loop bound in tout
-	/// and the highest index written (1287). Adding a pair means growing this array, cn and the
-	/// loop bound together; otherwise the new entry is never reached or the write throws
-	/// IndexOutOfRangeException.
+	/// English source strings, one slot per pair. The length 1288 must match the highest index
+	/// written (1287). Adding a pair means growing this array, and cn with it; otherwise the write
+	/// throws IndexOutOfRangeException.
 	/// </summary>
 	public static string[] en = new string[1288];
 
@@ -21,7 +20,7 @@ public static class tpout
 	/// equals en[i], so shifting one array without the other pairs every later phrase with the
 	/// wrong output.
 	/// </summary>
-	public static string[] cn = new string[1288];
+	public static string[] cn = new string[en.Length];
 
 	/// <summary>
 	/// Becomes true once the table has been filled. It is public and static, so setting it to true
@@ -1356,7 +1355,6 @@ public static class tpout
 			cn[631] = "船队 HX 106";
 			en[632] = "Convoy PQ13";
 			cn[632] = "船队 PQ13";
-			// The last valid index, one less than the array length of 1288.
 			en[633] = "Convoy SC7";
 			cn[633] = "船队 SC7";
 			en[634] = "Convoy TM1";
@@ -2665,21 +2663,21 @@ public static class tpout
 			cn[1285] = "返回外观视图";
 			en[1286] = "Commands Menu";
 			cn[1286] = "指令菜单";
+			// The last valid index, one less than the array length of 1288.
 			en[1287] = "Key bindings may be edited in the Configuration Panel at game start up.";
 			cn[1287] = "在开始游戏的时候可以键位进行设置。";
 		}
-		// Linear scan over all pairs, so a miss costs up to 1288 string comparisons. The bound
-		// must stay equal to the length of both arrays.
-		for (int a=0; a < 1288; a++)
+		// Linear scan over all pairs, so a miss costs up to 1288 string comparisons.
+		for (int i=0; i < en.Length; i++)
         {
             // String == compares by value, not by reference. A null val matches nothing here
             // because every slot is filled with a non-null string, so the loop falls through and
             // null is returned.
-            if(val==en[a])
+            if(val==en[i])
             {
                 // The first match wins, which is what makes the lowest index of a repeated key the
                 // effective one.
-                return  cn[a];
+                return  cn[i];
             }
         }
         // When nothing matches, the caller gets back the same string it passed in. Unlisted text
