@@ -6,9 +6,10 @@ public partial class UIFunctions : MonoBehaviour
     /// <summary>
     /// Runs the action in GameDataManager.CurrentAction for the active player ship. Action codes:
     /// 0-4 guns (4 fires a star shell from the secondary battery, or the main one, without a
-    /// shot-history entry), 5 torpedoes, 6-9 torpedoes of type 1-4, 10-12 ASW weapons, 13-18 aircraft and air wing steps,
-    /// 19-21 dive and surface, -1 move, 22 leave combat, 23 end the turn. Many branches return
-    /// early with a message, which skips the HUD cleanup at the end of the method.
+    /// shot-history entry), 5 torpedoes, 6-9 torpedoes of type 1-4, 10-12 ASW weapons, 13-18
+    /// aircraft and air wing steps, 19-21 dive and surface, -1 move, 22 leave combat, 23 end the
+    /// turn. Many branches return early with a message, which skips the HUD cleanup at the end of
+    /// the method.
     /// </summary>
     public void DoAction()
     {

@@ -604,9 +604,9 @@ public class Vessel : MonoBehaviour
                 damagesystem.damageArrayValues[0] = 5;
             }
             CalculateTurnModifier();
-            // equipmentTurn is a negative campaign turn used to gate equipment. Chain mode counts as -500,
-            // and so does mission 0. Other missions use their equivalent turn negated. Campaigns
-            // use the repair-time value. Lower values unlock more.
+            // equipmentTurn is a negative campaign turn used to gate equipment. Chain mode counts as
+            // -500, and so does mission 0. Other missions use their equivalent turn negated.
+            // Campaigns use the repair-time value. Lower values unlock more.
             int equipmentTurn = (GameDataManager.chainMode ? (-500) : ((!GameDataManager.missionMode) ? (uifunctions.dynamiccampaign.playerShipRepairTime[shipData.rosterIndex]) : ((uifunctions.missionmanager.currentMission == 0) ? (-500) : (-uifunctions.missionmanager.missionrosterobjects[uifunctions.missionmanager.currentMission].equivalentTurn))));
             if (shipData.isCarrier)
             {
@@ -616,8 +616,8 @@ public class Vessel : MonoBehaviour
                 }
                 if (shipData.shipDesignation != "CVE")
                 {
-                    // Fleet carriers get dive bombers only when equipmentTurn is below -321. That reuses
-                    // the slot-2 wing objects in slot 1.
+                    // Fleet carriers get dive bombers only when equipmentTurn is below -321. That
+                    // reuses the slot-2 wing objects in slot 1.
                     if (equipmentTurn < -321)
                     {
                         airwingsource.hasDiveBombers = true;
@@ -660,8 +660,8 @@ public class Vessel : MonoBehaviour
                         shipData.hasSquid = true;
                     }
                 }
-                // Hedgehog needs equipmentTurn at or below -303 outside training. Squid needs -353 or
-                // lower.
+                // Hedgehog needs equipmentTurn at or below -303 outside training. Squid needs -353
+                // or lower.
                 if (capableactions[11] && !GameDataManager.trainingMode && equipmentTurn > -303)
                 {
                     capableactions[11] = false;
@@ -889,8 +889,8 @@ public class Vessel : MonoBehaviour
 				totalFlooding *= totalFlooding;
 			}
 			floodedWaterLevel = totalFlooding * damageBouyancy;
-			// The second condition holds only when floodedWaterLevel is positive. Otherwise buoyancy uses the
-			// plain water level.
+			// The second condition holds only when floodedWaterLevel is positive. Otherwise
+			// buoyancy uses the plain water level.
 			if (totalFlooding > 0f && waterLevel < waterLevel + floodedWaterLevel)
 			{
 				floodedWaterLevel += waterLevel;
