@@ -130,8 +130,6 @@ public partial class UIFunctions : MonoBehaviour
             }
             if (currentAction < 2)
             {
-                float gunCalibre = playerVessel.gunSource.gunCalibre;
-                float fireForce = playerVessel.gunSource.fireForce;
                 float localElevation = -playerVessel.CurrentElevation;
                 GameObject modelProjectile = this.alliesProjectile;
                 if (GameDataManager.playerNavy == 1)
@@ -149,8 +147,6 @@ public partial class UIFunctions : MonoBehaviour
             }
             else if (currentAction < 4)
             {
-                float fireCalibre = playerVessel.secondaryGunSource.gunCalibre;
-                float force = playerVessel.secondaryGunSource.fireForce;
                 float elevation = -playerVessel.CurrentElevation;
                 GameObject modelProjectile = this.alliesProjectile;
                 if (GameDataManager.playerNavy == 1)
